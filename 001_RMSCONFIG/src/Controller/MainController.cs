@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using wDevicePortable.PlattformImplementations.OSImpl;
+using wDevicePortable.PlattformImplementations;
 
 namespace RMSCONFIG.Controller
 {
@@ -246,7 +246,7 @@ namespace RMSCONFIG.Controller
             {
                 //read file
                 byte[] fileBytes = File.ReadAllBytes(GetAppDataSettingsFilePath());
-                settings = XMLSerialization.XMLDeSerialize<AppSettings>(true, fileBytes);
+                settings = OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, fileBytes);
             }
             catch
             {
@@ -275,7 +275,7 @@ namespace RMSCONFIG.Controller
                     Directory.CreateDirectory(folder);
 
                 string file = GetAppDataSettingsFilePath();
-                File.WriteAllBytes(file, XMLSerialization.XMLSerialize(true, Settings));
+                File.WriteAllBytes(file, OSImpl.XMLSerialization.XMLSerialize(true, Settings));
             }
             catch { }
         }

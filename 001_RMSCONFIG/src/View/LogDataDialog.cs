@@ -13,7 +13,7 @@ using RMSCONFIG.View.Controls;
 using wDevicePortable.Driver.Enums;
 using wDevicePortable.Driver.Log;
 using wDevicePortable.Driver.Measurement;
-using wDevicePortable.PlattformImplementations.OSImpl;
+using static wDevicePortable.PlattformImplementations.OSImpl;
 using ZedGraph;
 
 namespace RMSCONFIG.View

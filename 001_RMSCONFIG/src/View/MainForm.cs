@@ -4,13 +4,11 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using IPAddressControlLib;
 using RMSCONFIG.Controller;
 using RMSCONFIG.Model;
 using RMSCONFIG.Model.Devices;
 using RMSCONFIG.Properties;
 using RMSCONFIG.View.Controls;
-using Settings = RMSCONFIG.Properties.Settings;
 
 namespace RMSCONFIG.View
 {

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using wDevicePortable.Driver.Enums;
-using wDevicePortable.Driver.SAG._SAGData;
+using static wDevicePortable.Driver.SAG._SAGData;
 using wDevicePortable.Driver.RfInit;
 
 namespace RMSCONFIG.View

@@ -1,4 +1,3 @@
-using i18n;
 using System;
 using System.Linq;
 using wDevicePortable.Driver;

@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+using RMSCONFIG.Model.Devices;
+
+namespace RMSCONFIG.View.Controls
+{
+    public class DeviceControlLogData : UserControl
+    {
+        public void SetDevice(BaseDevice d)
+        {
+        }
+    }
+}

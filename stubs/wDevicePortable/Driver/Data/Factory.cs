@@ -1,0 +1,13 @@
+// Stand-in for the device library wDevicePortable: factory data (serial number, product code).
+namespace wDevicePortable.Driver.Factory
+{
+   public class FactoryData
+   {
+      public uint Serial { get; set; }
+
+      /// <summary>
+      /// Product code of the device.
+      /// </summary>
+      public string RPC { get; set; }
+   }
+}
