@@ -7,6 +7,9 @@
 #   usage: stubs/bench.sh COMMAND [ARGS...]
 #   BENCH_SIM=0 starts no DeviceSim (tests that start their own).
 set -euo pipefail
+# One bench at a time on this machine: its namespaces and /dev links have fixed names.
+exec 9>/tmp/rms-bench.lock
+flock 9
 here=$(cd "$(dirname "$0")" && pwd)
 root=$(cd "$here/.." && pwd)
 B=${BENCH_DIR:-/tmp/rms-bench}
