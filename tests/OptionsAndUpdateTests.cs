@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using RMSCONFIG.Controller;
+using RMSCONFIG.Model;
+using RMSCONFIG.View;
+using wDevicePortable.Driver.Enums;
+using Xunit;
+
+namespace RMSCONFIG.Tests
+{
+    /// <summary>
+    /// Jobs 8 and 10: Settings > Options and the update check at start.
+    /// </summary>
+    public class OptionsAndUpdateTests : IDisposable
+    {
+        public OptionsAndUpdateTests() { TestSetup.Init(); }
+
+        public void Dispose()
+        {
+            ValueFormatConvert.TempUnit = AppSettings.UnitTemp.Celsius;
+            ValueFormatConvert.CO2Unit = AppSettings.UnitCO2.ppm;
+        }
+
+        /// <summary>
+        /// Runs the action on the first shown dialog of type T from inside its modal loop.
+        /// </summary>
+        static EventHandler WhenShown<T>(Action<T> act) where T : Form
+        {
+            EventHandler h = null;
+            h = (s, e) =>
+            {
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(d => d.Visible);
+                if (dialog == null) return;
+                Application.Idle -= h;
+                act(dialog);
+            };
+            Application.Idle += h;
+            return h;
+        }
+
+        static T Find<T>(Form form, string name) where T : Control { return (T)form.Controls.Find(name, true).Single(); }
+
+        [Fact]
+        public void OptionsOkAppliesUnitsAtOnceAndCancelKeepsThem()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", TestSetup.NewTempDir());
+            MainController main = null;
+            using (TestSetup.WithoutUpdateOffer())
+                main = StartTests.RunProgram(form =>
+                {
+                    var controller = (MainController)typeof(MainForm).GetField("_Main", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                    WhenShown<AppSettingsDialog>(d =>
+                    {
+                        Find<ComboBox>(d, "cbTemp").SelectedValue = AppSettings.UnitTemp.Fahrenheit;
+                        Find<Button>(d, "btOK").PerformClick();
+                    });
+                    controller.EditAppSettings();
+                    Assert.Equal("°F", ValueFormatConvert.Create(MeasurePointType.Temperature, 25f).ConvertedUnit);
+
+                    WhenShown<AppSettingsDialog>(d =>
+                    {
+                        Find<ComboBox>(d, "cbCO2").SelectedValue = AppSettings.UnitCO2.Percent;
+                        Find<CheckBox>(d, "chkCheckUpdate").Checked = false;
+                        Find<Button>(d, "btCancel").PerformClick();
+                    });
+                    controller.EditAppSettings();
+                    Assert.Equal(AppSettings.UnitCO2.ppm, ValueFormatConvert.CO2Unit);
+                });
+            Assert.Equal(AppSettings.UnitTemp.Fahrenheit, main.Settings.TempUnit);
+            Assert.Equal(AppSettings.UnitCO2.ppm, main.Settings.CO2Unit);
+            Assert.True(main.Settings.CheckUpdate);
+        }
+
+        [Fact]
+        public void AboutShowsNameVersionAndMaker()
+        {
+            string[] texts = null;
+            UiThread.Run(() =>
+            {
+                WhenShown<AboutDialog>(d =>
+                {
+                    texts = new[] { "lblAppName", "lblVersion", "lblMaker" }.Select(n => Find<Label>(d, n).Text).ToArray();
+                    d.Close();
+                });
+                new MainController().AboutRMSConfig();
+            }).Wait();
+            Assert.Equal(new[] { "RMS-CONFIG", "1.0.0.0", "Brasatra AG" }, texts);
+        }
+
+        /// <summary>
+        /// Serves an update.xml offering the version on the bench's update server (null: none).
+        /// </summary>
+        static void Offer(string version)
+        {
+            string file = Path.Combine(Environment.GetEnvironmentVariable("BENCH_DIR") ?? "/tmp/rms-bench", "www", "div", "me", "rmsconfig", "update.xml");
+            if (version == null)
+                File.Delete(file);
+            else
+                File.WriteAllText(file, File.ReadAllText(Path.Combine(TagScanner.RepoRoot(), "stubs", "update.xml")).Replace("99.0.0.0", version));
+        }
+
+        static UpdateInformation CheckUpdate()
+        {
+            UpdateInformation shown = null;
+            UiThread.Run(() =>
+            {
+                var h = WhenShown<UpdateSoftwareDialog>(d =>
+                {
+                    shown = (UpdateInformation)typeof(UpdateSoftwareDialog).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Single(f => f.FieldType == typeof(UpdateInformation)).GetValue(d);
+                    d.Close();
+                });
+                SoftwareUpdate.CheckUpdate();
+                Application.Idle -= h;
+            }).Wait();
+            return shown;
+        }
+
+        [Fact]
+        public void UpdateDialogOpensOnlyForANewerVersion()
+        {
+            try
+            {
+                Offer("99.1.0.0");
+                Assert.Equal(new Version(99, 1, 0, 0), CheckUpdate().OnlineVersion);
+                Offer("0.9.0.0");
+                Assert.Null(CheckUpdate());
+                Offer(null);
+                Assert.Null(CheckUpdate());
+            }
+            finally { Offer("99.0.0.0"); }
+        }
+    }
+}
