@@ -9,6 +9,12 @@ namespace wDevicePortable.Driver.RfInit
    /// </summary>
    public class RfInitRequestData
    {
+      public uint Serial { get; set; }
+
+      /// <summary>
+      /// The measure points the radio device offers.
+      /// </summary>
+      public List<_SAGData.SearchResult.MeasurePoint> MeasurePoints { get; set; } = new List<_SAGData.SearchResult.MeasurePoint>();
    }
 
    /// <summary>

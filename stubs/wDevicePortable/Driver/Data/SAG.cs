@@ -17,7 +17,23 @@ namespace wDevicePortable.Driver.SAG
          /// </summary>
          public class MeasurePoint
          {
+            public MeasurePointType PointType { get; set; } = MeasurePointType.TYPE_NONE;
+            public byte ProbeIndex { get; set; }
+            public byte PointIndex { get; set; }
          }
+
+         public SAG_SaveDeviceType Type { get; set; }
+         public uint Serial { get; set; }
+
+         /// <summary>
+         /// The device's own name, offered as its description.
+         /// </summary>
+         public string Description { get; set; }
+
+         public string Host { get; set; }
+         public byte Address { get; set; }
+         public bool Slave { get; set; }
+         public List<MeasurePoint> MeasurePoints { get; set; } = new List<MeasurePoint>();
       }
    }
 
@@ -91,10 +107,18 @@ namespace wDevicePortable.Driver.SAG
    }
 
    /// <summary>
-   /// Add found devices to the gateway's device list.
+   /// Add a found device (as the search described it) with the chosen measure points to the
+   /// gateway's device list.
    /// </summary>
    public class AddDeviceData
    {
+      public SAG_SaveDeviceType Type { get; set; }
+      public uint Serial { get; set; }
+      public string Description { get; set; }
+      public string Host { get; set; }
+      public byte Address { get; set; }
+      public bool Slave { get; set; }
+      public List<_SAGData.SearchResult.MeasurePoint> Points { get; set; } = new List<_SAGData.SearchResult.MeasurePoint>();
    }
 
    public class DeletedDeviceData
