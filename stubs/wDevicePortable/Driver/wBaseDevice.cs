@@ -89,8 +89,14 @@ namespace wDevicePortable.Driver
          return Exchange(RoModbusProtocoll.FunctionReadObject, data);
       }
 
+      /// <summary>
+      /// A FirmwareUpdateData goes as one write per part of its file.
+      /// </summary>
       public RoModbusProtocoll.Status Write(object data)
       {
+         var firmware = data as FirmwareUpdate.FirmwareUpdateData;
+         if (firmware != null)
+            return firmware.WriteParts(part => Exchange(RoModbusProtocoll.FunctionWriteObject, part));
          return Exchange(RoModbusProtocoll.FunctionWriteObject, data);
       }
 

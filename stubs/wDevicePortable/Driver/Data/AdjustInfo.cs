@@ -19,6 +19,17 @@ namespace wDevicePortable.Driver.AdjustInfo
       public MeasurePointType ValueType { get; set; }
       public byte Index { get; set; }
       public List<AcquiredPoint> AcquiredPoints { get; set; } = new List<AcquiredPoint>();
+
+      /// <summary>
+      /// When the user adjustment in force was made; DateTime.MinValue while the factory adjustment is in force.
+      /// </summary>
+      public DateTime AdjustDate { get; set; }
+
+      /// <summary>
+      /// The user adjustment in force: value = measured * Gain + Offset (1 and 0 for the factory adjustment).
+      /// </summary>
+      public float Gain { get; set; } = 1f;
+      public float Offset { get; set; }
    }
 
    /// <summary>

@@ -14,6 +14,9 @@ namespace wDevicePortable.Driver.Event2
       public List<EventEntry> Events { get; set; } = new List<EventEntry>();
    }
 
+   /// <summary>
+   /// One entry of the event or state log; Id is an EventId, Timestamp is UTC.
+   /// </summary>
    public class EventEntry
    {
       public DateTime Timestamp { get; set; }
@@ -21,9 +24,35 @@ namespace wDevicePortable.Driver.Event2
       public string Description { get; set; }
    }
 
+   /// <summary>
+   /// What an event or state entry records.
+   /// </summary>
+   public enum EventId : ushort
+   {
+      PowerOn = 1,
+      Reset = 2,
+      PropertiesChanged = 3,
+      WriteProtectionOn = 4,
+      WriteProtectionOff = 5,
+      AddressChanged = 6,
+      FirmwareUpdated = 7,
+      LogDeleted = 8,
+      PointAcquired = 9,
+      Adjusted = 10,
+      FactoryAdjustRestored = 11,
+      PointDeleted = 12,
+      MeasurementDefinitionChanged = 13,
+      ProbeError = 20,
+      ProbeOK = 21,
+   }
+
+   /// <summary>
+   /// Request the state changes between FromTime and ToTime; the answer fills Entries.
+   /// </summary>
    public class StateLog
    {
       public DateTime FromTime { get; set; }
       public DateTime ToTime { get; set; }
+      public List<EventEntry> Entries { get; set; } = new List<EventEntry>();
    }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the device library wDevicePortable: factory data (serial number, product code).
+using System;
+
 namespace wDevicePortable.Driver.Factory
 {
    public class FactoryData
@@ -9,5 +11,9 @@ namespace wDevicePortable.Driver.Factory
       /// Product code of the device.
       /// </summary>
       public string RPC { get; set; }
+
+      public string HardwareVersion { get; set; }
+      public string FirmwareVersion { get; set; }
+      public DateTime ProductionDate { get; set; }
    }
 }

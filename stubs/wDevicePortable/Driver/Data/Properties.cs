@@ -3,6 +3,13 @@ namespace wDevicePortable.Driver.Properties
 {
    public class PropertiesData
    {
+      public string Name { get; set; }
+      public string Location { get; set; }
+
+      /// <summary>
+      /// Seconds between two entries of the data log.
+      /// </summary>
+      public ushort LogInterval { get; set; }
    }
 
    /// <summary>
