@@ -1,7 +1,11 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using RMSCONFIG.Model;
+using RMSCONFIG.Model.Devices;
+using wDevicePortable.PortDriver;
 
 namespace RMSCONFIG
 {
@@ -22,6 +26,48 @@ namespace RMSCONFIG
             }
             else
                 action(control);
+        }
+
+        /// <summary>
+        /// Runs a device call on a Task while the control shows the wait cursor and takes no input.
+        /// Back on the control's thread a failure is shown with ShowDeviceError, a success goes on to done.
+        /// </summary>
+        public static void StartDeviceCall<T>(this T control, Func<ActionResult> call, Action<T> done) where T : Control
+        {
+            control.Cursor = Cursors.WaitCursor;
+            control.Enabled = false;
+            var ts = new Task<ActionResult>(call);
+            ts.ContinueWith((rt) =>
+            {
+                control.BeginInvokeIfRequired((t) =>
+                {
+                    t.Cursor = Cursors.Default;
+                    t.Enabled = true;
+                    ActionResult result = rt.IsFaulted ? ActionResult.Failed() : rt.Result;
+                    if (result)
+                        done?.Invoke(t);
+                    else
+                        ShowDeviceError(result);
+                });
+            });
+            ts.Start();
+        }
+
+        /// <summary>
+        /// Shows a failed device call as DeviceControlMeasure.EndSwitchDO does: a write timeout or a
+        /// refused write as write protection, anything else as a communication error.
+        /// </summary>
+        public static void ShowDeviceError(ActionResult result)
+        {
+            if (RoModbusProtocoll.Status.WriteTimeout.Equals(result.FailReason) ||
+                RoModbusProtocoll.Status.WriteFailed.Equals(result.FailReason))
+            {
+                MessageBox.Show(LanguageData.GetText("Errors.IsWriteProtected"), LanguageData.GetText("Errors.Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            else
+            {
+                MessageBox.Show(LanguageData.GetText("Errors.CommunicationError"), LanguageData.GetText("Errors.Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         /// <summary>

@@ -1,12 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using RMSCONFIG.Model;
 using RMSCONFIG.Model.Devices;
+using wDevicePortable.Driver.Event2;
 
 namespace RMSCONFIG.View.Controls
 {
+    /// <summary>
+    /// Info page: identify, factory and status data of the device, refreshed as they are read, and
+    /// its event log (events and state log) read on request.
+    /// </summary>
     public class DeviceControlInfo : UserControl
     {
+        #region Fields
+        private TableLayoutPanel tlpMain;
+        private ListView lvInfo;
+        private ColumnHeader chName;
+        private ColumnHeader chValue;
+        private Button btReadEvents;
+        private ListView lvEvents;
+        private ColumnHeader chTimestamp;
+        private ColumnHeader chEvent;
+        private ColumnHeader chDescription;
+        private BaseDevice _Dev;
+        #endregion
+
+        public DeviceControlInfo()
+        {
+            InitializeComponent();
+        }
+
         public void SetDevice(BaseDevice d)
         {
+            _Dev = d;
+        }
+
+        private void DeviceControlInfo_Load(object sender, EventArgs e)
+        {
+            if (DesignMode) return;
+            LanguageData.LanguageChanged += (ss, ee) => Localize();
+            _Dev.FactoryUpdated += (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateInfo());
+            _Dev.StatusUpdated += (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateInfo());
+            Localize();
+        }
+
+        private void UpdateInfo()
+        {
+            lvInfo.BeginUpdate();
+            lvInfo.Items.Clear();
+            var idn = _Dev.Identify;
+            AddInfo("Common.Firmware", LanguageData.GetFirmwareName(idn.FirmwareId));
+            AddInfo("Common.FirmwareId", (ushort)idn.FirmwareId);
+            AddInfo("Common.PropertyId", idn.PropertyId);
+            AddInfo("Common.FactoryId", idn.FactoryId);
+            AddInfo("Common.StatusId", idn.StatusId);
+            if (_Dev.FactoryReadDone.IsSet)
+            {
+                AddInfo("Common.DeviceSerial", _Dev.Factory.Serial);
+                AddInfo("Common.RPC", _Dev.Factory.RPC);
+                AddInfo("Common.HardwareVersion", _Dev.Factory.HardwareVersion);
+                AddInfo("Common.FirmwareVersion", _Dev.Factory.FirmwareVersion);
+                AddInfo("Common.ProductionDate", _Dev.Factory.ProductionDate.ToShortDateString());
+            }
+            if (_Dev.StatusReadDone.IsSet)
+            {
+                AddInfo("Common.DeviceTime", _Dev.Status.DeviceTime.ToLocalTime());
+                AddInfo("Common.WriteProtection", LanguageData.GetText(_Dev.Status.WriteProtected ? "Common.On" : "Common.Off"));
+                AddInfo("Common.LogCount", _Dev.Status.LogCount);
+                AddInfo("Common.ErrorFlags", string.Format("0x{0:X4}", _Dev.Status.Errors));
+            }
+            lvInfo.EndUpdate();
+        }
+
+        private void AddInfo(string tag, object value)
+        {
+            lvInfo.Items.Add(new ListViewItem(new[] { LanguageData.GetText(tag), Convert.ToString(value) }));
+        }
+
+        private void btReadEvents_Click(object sender, EventArgs e)
+        {
+            this.StartDeviceCall(() =>
+            {
+                var ret = _Dev.ReadEvents();
+                // Not every device keeps a state log; without one its list stays empty.
+                if (ret)
+                    _Dev.ReadStateLog();
+                return ret;
+            }, (t) => t.UpdateEvents());
+        }
+
+        private void UpdateEvents()
+        {
+            var entries = _Dev.Events.Events.Concat(_Dev.StateLog?.Entries ?? new List<EventEntry>());
+            lvEvents.BeginUpdate();
+            lvEvents.Items.Clear();
+            foreach (var entry in entries.OrderByDescending(en => en.Timestamp))
+            {
+                lvEvents.Items.Add(new ListViewItem(new[]
+                {
+                    entry.Timestamp.ToLocalTime().ToString(),
+                    LanguageData.GetText("AuditTrailNames." + (EventId)entry.Id),
+                    entry.Description
+                }));
+            }
+            lvEvents.EndUpdate();
+        }
+
+        private void Localize()
+        {
+            LanguageData.Localize(this);
+            chName.Text = LanguageData.GetText("Common.Name");
+            chValue.Text = LanguageData.GetText("Common.MeasurementValue");
+            chTimestamp.Text = LanguageData.GetText("Common.Timestamp");
+            chEvent.Text = LanguageData.GetText("Common.Event");
+            chDescription.Text = LanguageData.GetText("Common.Description");
+            UpdateInfo();
+            if (_Dev.Events != null)
+                UpdateEvents();
+        }
+
+        private void InitializeComponent()
+        {
+            tlpMain = new TableLayoutPanel();
+            lvInfo = new ListView();
+            chName = new ColumnHeader();
+            chValue = new ColumnHeader();
+            btReadEvents = new Button();
+            lvEvents = new ListView();
+            chTimestamp = new ColumnHeader();
+            chEvent = new ColumnHeader();
+            chDescription = new ColumnHeader();
+            tlpMain.SuspendLayout();
+            SuspendLayout();
+            // 
+            // tlpMain
+            // 
+            tlpMain.ColumnCount = 1;
+            tlpMain.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            tlpMain.Controls.Add(lvInfo, 0, 0);
+            tlpMain.Controls.Add(btReadEvents, 0, 1);
+            tlpMain.Controls.Add(lvEvents, 0, 2);
+            tlpMain.Dock = DockStyle.Fill;
+            tlpMain.Name = "tlpMain";
+            tlpMain.RowCount = 3;
+            tlpMain.RowStyles.Add(new RowStyle(SizeType.Percent, 50F));
+            tlpMain.RowStyles.Add(new RowStyle());
+            tlpMain.RowStyles.Add(new RowStyle(SizeType.Percent, 50F));
+            // 
+            // lvInfo
+            // 
+            lvInfo.Columns.AddRange(new[] { chName, chValue });
+            lvInfo.Dock = DockStyle.Fill;
+            lvInfo.FullRowSelect = true;
+            lvInfo.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+            lvInfo.Name = "lvInfo";
+            lvInfo.View = System.Windows.Forms.View.Details;
+            chName.Width = 220;
+            chValue.Width = 300;
+            // 
+            // btReadEvents
+            // 
+            btReadEvents.AutoSize = true;
+            btReadEvents.Name = "btReadEvents";
+            btReadEvents.Size = new Size(130, 27);
+            btReadEvents.Tag = "Common.ReadEvents";
+            btReadEvents.Text = "xReadEvents";
+            btReadEvents.UseVisualStyleBackColor = true;
+            btReadEvents.Click += new EventHandler(btReadEvents_Click);
+            // 
+            // lvEvents
+            // 
+            lvEvents.Columns.AddRange(new[] { chTimestamp, chEvent, chDescription });
+            lvEvents.Dock = DockStyle.Fill;
+            lvEvents.FullRowSelect = true;
+            lvEvents.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+            lvEvents.Name = "lvEvents";
+            lvEvents.View = System.Windows.Forms.View.Details;
+            chTimestamp.Width = 150;
+            chEvent.Width = 220;
+            chDescription.Width = 300;
+            // 
+            // DeviceControlInfo
+            // 
+            Controls.Add(tlpMain);
+            Font = new Font("Segoe UI", 9F);
+            Name = "DeviceControlInfo";
+            Size = new Size(786, 568);
+            Load += new EventHandler(DeviceControlInfo_Load);
+            tlpMain.ResumeLayout(false);
+            tlpMain.PerformLayout();
+            ResumeLayout(false);
         }
     }
 }
