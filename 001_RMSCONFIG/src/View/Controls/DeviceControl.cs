@@ -166,6 +166,8 @@ namespace RMSCONFIG.View.Controls
                 }
 
                 InitStandaloneGatewayPages();
+                // Mono leaves hidden the page that takes the place of a removed selected page.
+                tcMain.SelectedTab?.Show();
             }
         }
 
