@@ -278,7 +278,7 @@ namespace wDevicePortable.Driver
       /// <summary>
       /// Copies every public read/write property that takes part in the XML from src to dst.
       /// </summary>
-      static void CopyInto(object src, object dst)
+      internal static void CopyInto(object src, object dst)
       {
          foreach (PropertyInfo p in dst.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
          {

@@ -1,5 +1,6 @@
 // Stand-in for the device library wDevicePortable: the Amber radio modules in the USB dongles.
 using System;
+using System.Collections.Generic;
 using wDevicePortable.PortDriver;
 
 namespace wDevicePortable.Wireless.PortDriver
@@ -10,6 +11,7 @@ namespace wDevicePortable.Wireless.PortDriver
    public abstract class AmbBase
    {
       readonly object _Sync = new object();
+      readonly List<byte> _Received = new List<byte>();
       PortBase _Port;
 
       protected AmbBase(Type portType, string port)
@@ -19,7 +21,9 @@ namespace wDevicePortable.Wireless.PortDriver
       }
 
       /// <summary>
-      /// Radio channel on which devices in their boot loader ask for firmware.
+      /// Radio channel on which devices in their boot loader ask for firmware (with net id 1); it is
+      /// the module's usual channel, so RestartWithOtherConfig(254, ServiceChannel, 123) is the
+      /// usual setting again.
       /// </summary>
       public abstract byte ServiceChannel { get; }
 
@@ -70,6 +74,7 @@ namespace wDevicePortable.Wireless.PortDriver
             if (_Port == null)
                return;
             wDevicePortable.PortDriver.Port.RemoveUsedPort(_Port);
+            _Received.Clear();
             try
             {
                _Port.Close(true);
@@ -78,6 +83,46 @@ namespace wDevicePortable.Wireless.PortDriver
             {
             }
          }
+      }
+
+      /// <summary>
+      /// The bytes that came from the dongle since the last call (empty when none or closed).
+      /// </summary>
+      internal byte[] Receive()
+      {
+         lock (_Sync)
+         {
+            Drain();
+            byte[] res = _Received.ToArray();
+            _Received.Clear();
+            return res;
+         }
+      }
+
+      /// <summary>
+      /// Writes a frame to the dongle; false when the port is closed or the write fails.
+      /// </summary>
+      internal bool Send(byte[] frame)
+      {
+         lock (_Sync)
+         {
+            try
+            {
+               // The port driver drops unread input before it writes, so that input is kept first.
+               Drain();
+               return _Port != null && _Port.Write(frame) == frame.Length;
+            }
+            catch (Exception)
+            {
+               return false;
+            }
+         }
+      }
+
+      void Drain()
+      {
+         if (_Port != null && _Port.IsOpen)
+            _Received.AddRange(_Port.ReadAvailable(0));
       }
    }
 
@@ -91,7 +136,7 @@ namespace wDevicePortable.Wireless.PortDriver
       {
       }
 
-      public override byte ServiceChannel => 0x8C;
+      public override byte ServiceChannel => 0x82;
    }
 
    /// <summary>
@@ -104,7 +149,7 @@ namespace wDevicePortable.Wireless.PortDriver
       {
       }
 
-      public override byte ServiceChannel => 0x3C;
+      public override byte ServiceChannel => 0x1F;
    }
 
    public enum Amb8626Channel

@@ -92,9 +92,9 @@ namespace wDevicePortable.Wireless.Driver
       /// <summary>
       /// Takes a measurement broadcast of this device.
       /// </summary>
-      internal void SetMeasurement(MeasurementValue[] values, float rssi)
+      internal void SetMeasurement(MeasurementData measure, float rssi)
       {
-         Measure = new MeasurementData() { Values = values ?? new MeasurementValue[0] };
+         Measure = measure;
          Rssi = rssi;
          MeasurementUpdated?.Invoke(this, EventArgs.Empty);
       }

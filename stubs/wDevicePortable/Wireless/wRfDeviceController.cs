@@ -2,8 +2,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using wDevicePortable.Driver;
 using wDevicePortable.Driver.Enums;
+using wDevicePortable.Driver.Measurement;
+using wDevicePortable.PortDriver;
 using wDevicePortable.Wireless.PortDriver;
 
 namespace wDevicePortable.Wireless.Driver
@@ -11,16 +17,62 @@ namespace wDevicePortable.Wireless.Driver
    /// <summary>
    /// Runs a radio module on a channel with an own address and net id, keeps the paired devices
    /// (by serial) and the firmwares offered to devices in their boot loader.
+   /// <para>
+   /// Dongle link: RoModbusProtocoll frames over the dongle's serial port (115200 8N1). Frames of
+   /// the PC have the request flag set, frames of the dongle have it clear. Numbers little-endian,
+   /// rssi = signal strength in dBm as sbyte, object block = RoModbusProtocoll.PackObject.
+   /// <code>
+   /// function  from    data
+   /// 120       PC      [1: channel][1: own address][1: net id], on Start and RestartWithOtherConfig;
+   ///                   the dongle then passes on only what it hears on that channel and net id.
+   ///                   No answer. Devices in their boot loader send on the module's ServiceChannel
+   ///                   with net id 1.
+   /// 121       dongle  [4: serial][1: rssi]: a device that is not paired asks to pair.
+   /// 121       PC      [4: serial][1: address][1: interval in s]: the pairing answer, only while
+   ///                   IsResponsingInitRequests; the device then broadcasts every interval on the
+   ///                   dongle's channel and net id.
+   /// 122       dongle  [4: serial][1: address][1: rssi][object block of MeasurementData]: a
+   ///                   measurement broadcast; taken from paired serials only.
+   /// 65, 66    PC      [4: serial][object block]: read, write a data object of the device.
+   /// 65, 66    dongle  [4: serial][RoModbusProtocoll.PackAnswer data], with the request's sequence
+   ///                   number; OK is the only success. No answer within 5 s is a failure.
+   /// 123       dongle  [2: firmware id][2: part nr][1: rssi]: a device in its boot loader asks for
+   ///                   the firmware infos (part 0) or part 1..n.
+   /// 123       PC      [2: firmware id][2: part nr][content], only for a firmware AddFirmware took:
+   ///                   part 0: the file's 6-byte header and [1: part length]; part i: the image
+   ///                   bytes from (i - 1) * part length on, part length long (the last may be shorter).
+   /// 124       dongle  [2: firmware id]: the device has all parts and runs the new firmware.
+   /// </code>
+   /// Firmware file: [2: firmware id][4: length of the image][image].
+   /// </para>
    /// </summary>
    public class wRfDeviceController
    {
+      public const byte FunctionConfig = 120;
+      public const byte FunctionPair = 121;
+      public const byte FunctionMeasurement = 122;
+      public const byte FunctionFirmware = 123;
+      public const byte FunctionFirmwareDone = 124;
+      const int AnswerTimeout = 5000;
+      const byte DefaultPartLength = 64;
+
+      class Pending
+      {
+         public byte Function;
+         public uint Serial;
+         public object Data;
+         public TaskCompletionSource<wRfDevice.CommandStatus> Done = new TaskCompletionSource<wRfDevice.CommandStatus>();
+      }
+
       readonly object _Sync = new object();
       readonly AmbBase _Module;
       readonly Dictionary<FirmwareID, byte[]> _Firmwares = new Dictionary<FirmwareID, byte[]>();
-      bool _Running;
+      readonly Dictionary<byte, Pending> _Pending = new Dictionary<byte, Pending>();
+      CancellationTokenSource _Reader;
+      byte _Sequence;
 
       /// <summary>
-      /// Part length per firmware when parts are sent to a device in its boot loader.
+      /// Part length per firmware when parts are sent to a device in its boot loader (64 when not set).
       /// </summary>
       public ConcurrentDictionary<FirmwareID, byte> _FirmwarePartLength = new ConcurrentDictionary<FirmwareID, byte>();
 
@@ -33,14 +85,15 @@ namespace wDevicePortable.Wireless.Driver
          PairedDevices = new Dictionary<uint, wRfDevice>();
       }
 
-#pragma warning disable CS0067 // raised by the dongle link
       public event EventHandler<uint> DevicePaired;
       public event EventHandler<uint> DeviceUnPaired;
       public event EventHandler<RfEventArgs> FirmwareInfosRequested;
       public event EventHandler<RfEventArgs> FirmwarePackageRequested;
+      /// <summary>
+      /// A firmware part was sent: (part nr, number of parts).
+      /// </summary>
       public event EventHandler<Tuple<int, int>> FirmwarePackageSent;
       public event EventHandler FirmwareUpdateDone;
-#pragma warning restore CS0067
 
       internal byte Channel { get; private set; }
       internal byte OwnAddress { get; private set; }
@@ -61,24 +114,68 @@ namespace wDevicePortable.Wireless.Driver
 
       public Dictionary<uint, wRfDevice> PairedDevices { get; }
 
+      #region Start and Stop
       /// <summary>
-      /// Opens the radio module; without a module the controller stays stopped.
+      /// Opens the radio module and listens to it; without a module the controller stays stopped.
       /// </summary>
       public void Start()
       {
          lock (_Sync)
-            _Running = _Module.Open();
+         {
+            if (_Reader != null || !_Module.Open())
+               return;
+            _Reader = new CancellationTokenSource();
+            CancellationToken stop = _Reader.Token;
+            new Thread(() => ReadLoop(stop)) { IsBackground = true, Name = "wRfDeviceController" }.Start();
+         }
+         SendConfig();
       }
 
+      /// <summary>
+      /// Closes the module; requests still waiting for an answer fail.
+      /// </summary>
       public void Stop()
+      {
+         List<Pending> pending;
+         lock (_Sync)
+         {
+            _Reader?.Cancel();
+            _Reader = null;
+            _Module.Close();
+            pending = _Pending.Values.ToList();
+            _Pending.Clear();
+         }
+         foreach (Pending p in pending)
+            p.Done.TrySetResult(wRfDevice.CommandStatus.CRITICAL_ERROR);
+      }
+
+      /// <summary>
+      /// Runs the module with another own address, channel and net id (e.g. on the service
+      /// channel for firmware transfers).
+      /// </summary>
+      public void RestartWithOtherConfig(byte address, byte channel, byte netId)
       {
          lock (_Sync)
          {
-            _Running = false;
-            _Module.Close();
+            OwnAddress = address;
+            Channel = channel;
+            NetId = netId;
          }
+         SendConfig();
       }
 
+      public AmbBase GetAmberModule()
+      {
+         return _Module;
+      }
+
+      void SendConfig()
+      {
+         Send(FunctionConfig, NextSequence(), new[] { Channel, OwnAddress, NetId });
+      }
+      #endregion
+
+      #region Paired devices
       public void AddSerialAsPairedDevice(uint serial)
       {
          lock (_Sync)
@@ -90,17 +187,123 @@ namespace wDevicePortable.Wireless.Driver
 
       public void RemoveSerialFromPairedDevices(uint serial)
       {
+         bool removed;
          lock (_Sync)
-            PairedDevices.Remove(serial);
+            removed = PairedDevices.Remove(serial);
+         if (removed)
+            DeviceUnPaired?.Invoke(this, serial);
+      }
+
+      void TakePairRequest(byte[] d)
+      {
+         if (!IsResponsingInitRequests)
+            return;
+         uint serial = BitConverter.ToUInt32(d, 0);
+         byte address = ResponseInitAddress;
+         Send(FunctionPair, NextSequence(), BitConverter.GetBytes(serial).Concat(new[] { address, ResponseInitInterval }).ToArray());
+
+         wRfDevice dev;
+         bool isNew;
+         lock (_Sync)
+         {
+            isNew = !PairedDevices.TryGetValue(serial, out dev);
+            if (isNew)
+               PairedDevices.Add(serial, dev = new wRfDevice(serial, this));
+            dev.Address = address;
+         }
+         if (isNew)
+            DevicePaired?.Invoke(this, serial);
+      }
+
+      void TakeMeasurement(byte[] d)
+      {
+         wRfDevice dev;
+         lock (_Sync)
+         {
+            if (!PairedDevices.TryGetValue(BitConverter.ToUInt32(d, 0), out dev))
+               return;
+         }
+         var data = RoModbusProtocoll.UnpackObject(d, 6, d.Length - 6) as MeasurementData;
+         if (data == null)
+            return;
+         dev.Address = d[4];
+         dev.SetMeasurement(data, (sbyte)d[5]);
+      }
+      #endregion
+
+      #region Data objects
+      internal Task<wRfDevice.CommandStatus> ReadObject(wRfDevice device, object data)
+      {
+         return Request(RoModbusProtocoll.FunctionReadObject, device, data);
+      }
+
+      internal Task<wRfDevice.CommandStatus> WriteObject(wRfDevice device, object data)
+      {
+         return Request(RoModbusProtocoll.FunctionWriteObject, device, data);
       }
 
       /// <summary>
-      /// Offers a firmware image (6-byte header, then the parts) to devices that request fwId;
-      /// false when the image is too short to hold a part.
+      /// Sends a read or write of data to the device; the task ends with the answer's status, or
+      /// CRITICAL_ERROR when no answer comes in time.
+      /// </summary>
+      Task<wRfDevice.CommandStatus> Request(byte function, wRfDevice device, object data)
+      {
+         byte[] block;
+         try
+         {
+            block = RoModbusProtocoll.PackObject(data);
+         }
+         catch (Exception)
+         {
+            // No data object (or none that serializes): nothing to send.
+            return Task.FromResult(wRfDevice.CommandStatus.CRITICAL_ERROR);
+         }
+         var p = new Pending() { Function = function, Serial = device.Serial, Data = data };
+         byte seq = NextSequence();
+         lock (_Sync)
+            _Pending[seq] = p;
+         if (!Send(function, seq, BitConverter.GetBytes(device.Serial).Concat(block).ToArray()))
+            p.Done.TrySetResult(wRfDevice.CommandStatus.CRITICAL_ERROR);
+         Task.Delay(AnswerTimeout).ContinueWith(t => p.Done.TrySetResult(wRfDevice.CommandStatus.CRITICAL_ERROR));
+         p.Done.Task.ContinueWith(t =>
+         {
+            lock (_Sync)
+            {
+               Pending q;
+               if (_Pending.TryGetValue(seq, out q) && q == p)
+                  _Pending.Remove(seq);
+            }
+         });
+         return p.Done.Task;
+      }
+
+      void TakeAnswer(byte function, byte seq, byte[] d)
+      {
+         Pending p;
+         lock (_Sync)
+         {
+            if (!_Pending.TryGetValue(seq, out p) || p.Function != function || p.Serial != BitConverter.ToUInt32(d, 0))
+               return;
+         }
+         RoModbusProtocoll.Status status;
+         object received;
+         bool ok = RoModbusProtocoll.TryUnpackAnswer(d.Skip(4).ToArray(), out status, out received)
+            && status == RoModbusProtocoll.Status.OK
+            && (received == null || p.Data.GetType().IsInstanceOfType(received));
+         if (ok && received != null)
+            wBaseDevice.CopyInto(received, p.Data);
+         p.Done.TrySetResult(ok ? wRfDevice.CommandStatus.OK : wRfDevice.CommandStatus.CRITICAL_ERROR);
+      }
+      #endregion
+
+      #region Firmware
+      /// <summary>
+      /// Offers a firmware file (6-byte header, then the image) to devices that request fwId;
+      /// false when its header does not name fwId and the image's length.
       /// </summary>
       public bool AddFirmware(FirmwareID fwId, byte[] firmware)
       {
-         if (firmware == null || firmware.Length <= 6)
+         if (firmware.Length <= 6 || BitConverter.ToUInt16(firmware, 0) != (ushort)fwId || BitConverter.ToUInt32(firmware, 2) != firmware.Length - 6)
             return false;
          lock (_Sync)
             _Firmwares[fwId] = (byte[])firmware.Clone();
@@ -113,42 +316,115 @@ namespace wDevicePortable.Wireless.Driver
             _Firmwares.Clear();
       }
 
-      public AmbBase GetAmberModule()
+      void TakeFirmwareRequest(byte[] d)
       {
-         return _Module;
-      }
+         var id = (FirmwareID)BitConverter.ToUInt16(d, 0);
+         ushort part = BitConverter.ToUInt16(d, 2);
+         var e = new RfEventArgs(id, part, (sbyte)d[4]);
+         if (part == 0)
+            FirmwareInfosRequested?.Invoke(this, e);
+         else
+            FirmwarePackageRequested?.Invoke(this, e);
 
-      /// <summary>
-      /// Runs the module with another own address, channel and net id (e.g. on the service
-      /// channel for firmware transfers); a running controller restarts.
-      /// </summary>
-      public void RestartWithOtherConfig(byte address, byte channel, byte netId)
-      {
+         byte[] fw;
          lock (_Sync)
          {
-            OwnAddress = address;
-            Channel = channel;
-            NetId = netId;
-            if (_Running)
-            {
-               _Module.Close();
-               _Running = _Module.Open();
-            }
+            if (!_Firmwares.TryGetValue(id, out fw))
+               return;
+         }
+         byte len;
+         if (!_FirmwarePartLength.TryGetValue(id, out len))
+            len = DefaultPartLength;
+         int count = (fw.Length - 6 + len - 1) / len;
+         if (part > count)
+            return;
+         IEnumerable<byte> content = part == 0
+            ? fw.Take(6).Concat(new[] { len })
+            : fw.Skip(6 + (part - 1) * len).Take(len);
+         Send(FunctionFirmware, NextSequence(), d.Take(4).Concat(content).ToArray());
+         if (part > 0)
+            FirmwarePackageSent?.Invoke(this, Tuple.Create((int)part, count));
+      }
+      #endregion
+
+      #region Dongle link
+      byte NextSequence()
+      {
+         lock (_Sync)
+            return unchecked(++_Sequence);
+      }
+
+      bool Send(byte function, byte seq, byte[] data)
+      {
+         using (var m = new MemoryStream())
+         {
+            new RoModbusProtocoll().WriteMessageToStream(true, function, seq, data, m);
+            return _Module.Send(m.ToArray());
          }
       }
 
       /// <summary>
-      /// The radio exchange with a device; this stand-in has no radio link yet, so every request
-      /// fails.
+      /// Takes the dongle's frames until stop; bytes that are no frame are skipped.
       /// </summary>
-      internal Task<wRfDevice.CommandStatus> ReadObject(wRfDevice device, object data)
+      void ReadLoop(CancellationToken stop)
       {
-         return Task.FromResult(wRfDevice.CommandStatus.CRITICAL_ERROR);
+         var rx = new List<byte>();
+         while (!stop.IsCancellationRequested)
+         {
+            byte[] got;
+            try
+            {
+               got = _Module.Receive();
+            }
+            catch (Exception)
+            {
+               got = new byte[0];
+            }
+            if (got.Length == 0)
+            {
+               Thread.Sleep(5);
+               continue;
+            }
+            rx.AddRange(got);
+            byte[] buf = rx.ToArray();
+            int offset = 0, len;
+            bool request;
+            byte function, seq;
+            byte[] data;
+            while (true)
+            {
+               bool ok = RoModbusProtocoll.TryReadMessage(buf, offset, buf.Length - offset, out len, out request, out function, out seq, out data);
+               if (len == 0)
+                  break;
+               offset += len;
+               if (ok && !request && !stop.IsCancellationRequested)
+                  Take(function, seq, data);
+            }
+            rx.RemoveRange(0, offset);
+         }
       }
 
-      internal Task<wRfDevice.CommandStatus> WriteObject(wRfDevice device, object data)
+      /// <summary>
+      /// One frame of the dongle; a short frame or a failing event handler costs only this frame.
+      /// </summary>
+      void Take(byte function, byte seq, byte[] d)
       {
-         return Task.FromResult(wRfDevice.CommandStatus.CRITICAL_ERROR);
+         try
+         {
+            switch (function)
+            {
+               case FunctionPair: TakePairRequest(d); break;
+               case FunctionMeasurement: TakeMeasurement(d); break;
+               case RoModbusProtocoll.FunctionReadObject:
+               case RoModbusProtocoll.FunctionWriteObject: TakeAnswer(function, seq, d); break;
+               case FunctionFirmware: TakeFirmwareRequest(d); break;
+               case FunctionFirmwareDone: FirmwareUpdateDone?.Invoke(this, EventArgs.Empty); break;
+            }
+         }
+         catch (Exception)
+         {
+         }
       }
+      #endregion
    }
 }
