@@ -389,7 +389,7 @@ namespace RMSCONFIG.Model.Devices
                     writeDone.Set();
                     return;
                 });
-                writeRes &= writeDone.Wait(TimeSpan.FromSeconds(15));
+                writeRes = writeDone.Wait(TimeSpan.FromSeconds(15)) && writeRes;
 
                 if (!writeRes)
                 {
