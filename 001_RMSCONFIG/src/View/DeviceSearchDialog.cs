@@ -70,7 +70,6 @@ namespace RMSCONFIG.View
             LanguageData.LanguageChanged += (ss, ee) => Localize();
             Localize();
             tbFilter.SetCueText("{Filter}");
-            foundDeviceViewModelBindingSource.Sort = "Serial";
 
             if (_Mode == SearchMode.Local)
             {

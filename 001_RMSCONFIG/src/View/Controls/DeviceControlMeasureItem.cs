@@ -80,7 +80,7 @@ namespace RMSCONFIG.View.Controls
             // 
             pnlColor.Dock = DockStyle.Left;
             pnlColor.Name = "pnlColor";
-            pnlColor.Size = new Size(8, 72);
+            pnlColor.Size = new Size(8, 76);
             pnlColor.MouseClick += new MouseEventHandler(Child_MouseClick);
             // 
             // lblType
@@ -101,9 +101,9 @@ namespace RMSCONFIG.View.Controls
             // 
             // btSwitch
             // 
-            btSwitch.Location = new Point(14, 50);
+            btSwitch.Location = new Point(14, 48);
             btSwitch.Name = "btSwitch";
-            btSwitch.Size = new Size(100, 22);
+            btSwitch.Size = new Size(110, 26);
             btSwitch.Visible = false;
             btSwitch.UseVisualStyleBackColor = true;
             btSwitch.Click += new EventHandler(btSwitch_Click);
@@ -119,7 +119,7 @@ namespace RMSCONFIG.View.Controls
             Font = new Font("Segoe UI", 9F);
             Margin = new Padding(4);
             Name = "DeviceControlMeasureItem";
-            Size = new Size(170, 76);
+            Size = new Size(170, 80);
             ResumeLayout(false);
         }
     }
