@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using Xunit;
 
 // The program keeps units, language and OSImpl in static state, so tests run one at a time.
@@ -43,6 +46,101 @@ namespace RMSCONFIG.Tests
             public void Dispose() { _Undo(); }
         }
 
+
+        /// <summary>
+        /// A fresh, empty folder for the program's appsettings.cfg; returns the file's path.
+        /// </summary>
+        public static string NewSettingsFile()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", NewTempDir());
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Brasatra AG", "RMS-CONFIG", "appsettings.cfg");
+        }
+
+        static Exception _StepFailure;
+
+        /// <summary>
+        /// Calls step on this UI thread every 100 ms, inside modal dialogs too, until it returns true.
+        /// A step that throws or is not done within a minute closes the open dialogs, and
+        /// ThrowStepFailure reports it.
+        /// </summary>
+        public static void Until(Func<bool> step)
+        {
+            int start = Environment.TickCount;
+            var timer = new System.Windows.Forms.Timer() { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                try
+                {
+                    if (step())
+                        return;
+                    if (Environment.TickCount - start > 60000)
+                        throw new TimeoutException("a UI step was not done within a minute");
+                    timer.Start();
+                }
+                catch (Exception ex)
+                {
+                    _StepFailure = ex;
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                        f.Close();
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Pumps this UI thread's messages until done holds; fails after a minute.
+        /// </summary>
+        public static void Wait(Func<bool> done)
+        {
+            int start = Environment.TickCount;
+            while (!done())
+            {
+                Assert.True(Environment.TickCount - start < 60000, "not done within a minute");
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        public static void ClickMenu(Form form, string menuItem)
+        {
+            Items(form.Controls.OfType<MenuStrip>().Single().Items).Single(i => i.Name == menuItem).PerformClick();
+        }
+
+        static IEnumerable<ToolStripItem> Items(ToolStripItemCollection items)
+        {
+            return items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripMenuItem m ? Items(m.DropDownItems) : new ToolStripItem[0]));
+        }
+
+        /// <summary>
+        /// Closes an open message box and returns its text; null when there is none.
+        /// </summary>
+        public static string CloseMessageBox()
+        {
+            var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+            box?.Close();
+            return (string)box?.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+        }
+
+        /// <summary>
+        /// A device's Measure page stays subscribed to the static language and unit events after its
+        /// window is gone, which one program run per process never notices; the next run in this
+        /// process must not call the disposed page.
+        /// </summary>
+        public static void ForgetClosedWindows()
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            typeof(Model.LanguageData).GetField("LanguageChanged", flags).SetValue(null, null);
+            typeof(Model.ValueFormatConvert).GetField("UnitFormatChanged", flags).SetValue(null, null);
+        }
+
+        public static void ThrowStepFailure()
+        {
+            Exception f = _StepFailure;
+            _StepFailure = null;
+            if (f != null)
+                throw new Exception("in a UI step", f);
+        }
 
         public static string NewTempDir()
         {

@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DeviceSim;
+using RMSCONFIG.Controller;
+using RMSCONFIG.Model;
+using RMSCONFIG.Model.Devices;
+using RMSCONFIG.View;
+using RMSCONFIG.View.Controls;
+using wDevicePortable.Driver.Enums;
+using wDevicePortable.PlattformImplementations;
+using Xunit;
+
+namespace RMSCONFIG.Tests
+{
+    /// <summary>
+    /// A LAN logger in the main window: restored from the saved settings and polled (job 1), its
+    /// Measure page (job 13), and removed (job 7).
+    /// </summary>
+    public class ModbusDeviceTests
+    {
+        public ModbusDeviceTests() { TestSetup.Init(); }
+
+        /// <summary>
+        /// Saves a settings file that lists the simulated LAN logger at ip, then runs the program with it.
+        /// </summary>
+        static MainController Run(SimDevice sim, string ip, string file, Action<MainForm, ModbusDevice> whileShown)
+        {
+            var settings = new AppSettings();
+            settings.SetDefaultLanguage();
+            settings.DeviceList.Add(new ModbusSaveDevice()
+            {
+                PortTypeName = typeof(wDeviceWin.PortDrivers.TCP_AutoClose).AssemblyQualifiedName,
+                PortAddress = ip,
+                IdnFirmwareId = FirmwareID.LanLogger,
+            });
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, OSImpl.XMLSerialization.XMLSerialize(true, settings));
+            try
+            {
+                using (new TcpTransport(sim.Handle, ip))
+                using (TestSetup.WithoutUpdateOffer())
+                    return StartTests.RunProgram(form =>
+                    {
+                        var tab = ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab;
+                        whileShown(form, (ModbusDevice)((DeviceControl)tab.Controls[0]).Dev);
+                        TestSetup.ThrowStepFailure();
+                    });
+            }
+            finally { TestSetup.ForgetClosedWindows(); }
+        }
+
+        [Fact]
+        public void SavedDeviceComesBackAsATabAndPollsItsMeasurementsIntoItsHistory()
+        {
+            string file = TestSetup.NewSettingsFile();
+            var main = Run(SimDevice.LanLogger(4200001, "127.0.0.8"), "127.0.0.8", file, (form, dev) =>
+            {
+                TestSetup.Wait(() => dev.MeasureHistory.TryGetValue(MeasurePointType.Temperature, out var h) && h[0].Count >= 2);
+                Assert.Equal(4, dev.MeasureHistory.Values.Sum(h => h.Count));
+                Assert.Equal("LAN logger [4200001]", ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab.Text);
+            });
+            Assert.Single(main.ModbusDeviceController.Devices);
+            var saved = OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file));
+            Assert.Equal("127.0.0.8", Assert.IsType<ModbusSaveDevice>(Assert.Single(saved.DeviceList)).PortAddress);
+        }
+
+        [Fact]
+        public void MeasurePageShowsTilesAndChartsHidesACurveAndSwitchesTheOutput()
+        {
+            var sim = SimDevice.LanLogger(4200002, "127.0.0.10");
+            Run(sim, "127.0.0.10", TestSetup.NewSettingsFile(), (form, dev) =>
+            {
+                var page = (DeviceControl)((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab.Controls[0];
+                var tabs = (TabControl)page.Controls.Find("tcMain", true).Single();
+                tabs.SelectedTab = tabs.TabPages["tpMeasure"];
+                var tiles = page.Controls.Find("flpMeasureItems", true).Single().Controls;
+                var charts = page.Controls.Find("tlpCharts", true).Single().Controls;
+                TestSetup.Wait(() => tiles.Count == 4 && charts.Count == 4);
+
+                // A click on the temperature tile hides its curve, and with it the temperature chart.
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(tiles[0], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                Assert.False(((DeviceControlMeasureItem)tiles[0]).ItemSelected);
+                Assert.False(charts[0].Visible);
+
+                Button output = (Button)tiles[3].Controls.Find("btSwitch", true).Single();
+                output.PerformClick();
+                TestSetup.Wait(() => sim.Outputs.TryGetValue(3, out bool on) && on);
+
+                // A write protected device refuses the switch, which the page reports.
+                sim.WriteProtected = true;
+                string reported = null;
+                TestSetup.Until(() => (reported = TestSetup.CloseMessageBox()) != null);
+                output.PerformClick();
+                TestSetup.Wait(() => reported != null);
+                Assert.Equal(LanguageData.GetText("Errors.IsWriteProtected"), reported);
+                Assert.True(sim.Outputs[3]);
+            });
+        }
+
+        [Fact]
+        public void RemovedDeviceLeavesEveryControllerAndTheSavedList()
+        {
+            string file = TestSetup.NewSettingsFile();
+            var main = Run(SimDevice.LanLogger(4200003, "127.0.0.11"), "127.0.0.11", file, (form, dev) =>
+            {
+                TestSetup.ClickMenu(form, "xRemoveToolStripMenuItem");
+                TestSetup.Wait(() => ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).TabCount == 0);
+            });
+            Assert.Empty(main.ModbusDeviceController.Devices);
+            Assert.Empty(main.RfDeviceController.Devices);
+            Assert.Empty(main.ConverterDeviceController.Devices);
+            Assert.Empty(main.StandaloneGatewayDeviceController.Devices);
+            Assert.Empty(OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file)).DeviceList);
+        }
+    }
+}
