@@ -29,10 +29,12 @@ namespace RMSCONFIG.Tests
         /// </summary>
         static EventHandler WhenShown<T>(Action<T> act) where T : Form
         {
+            // Dialogs open before this call (e.g. one left by an earlier update check) are not it.
+            var before = Application.OpenForms.OfType<T>().ToList();
             EventHandler h = null;
             h = (s, e) =>
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(d => d.Visible);
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(d => d.Visible && !before.Contains(d));
                 if (dialog == null) return;
                 Application.Idle -= h;
                 act(dialog);
