@@ -63,7 +63,7 @@ namespace DeviceSim
       public static SimDevice LanLogger(uint serial, string ip)
       {
          var mac = new byte[] { 0x02, 0x52, (byte)(serial >> 24), (byte)(serial >> 16), (byte)(serial >> 8), (byte)serial };
-         return new SimDevice(FirmwareID.LanLogger, serial, "LAN-TH-DIO")
+         return DevicePages.Add(new SimDevice(FirmwareID.LanLogger, serial, "LAN-TH-DIO")
          {
             Channels = new[] { MeasurePointType.Temperature, MeasurePointType.RH, MeasurePointType.DigitalInput, MeasurePointType.DigitalOutput },
             Net = new UdpDiscoveryAnswer()
@@ -74,16 +74,16 @@ namespace DeviceSim
                MAC = new PhysicalAddress(mac),
                Mask = IPAddress.Parse("255.255.255.0"),
             },
-         };
+         });
       }
 
       /// <summary> a serial (Modbus RTU) logger: temperature and humidity </summary>
       public static SimDevice SerialLogger(uint serial)
       {
-         return new SimDevice(FirmwareID.HCD, serial, "HCD-TH")
+         return DevicePages.Add(new SimDevice(FirmwareID.HCD, serial, "HCD-TH")
          {
             Channels = new[] { MeasurePointType.Temperature, MeasurePointType.RH },
-         };
+         });
       }
 
       /// <summary>
