@@ -123,8 +123,8 @@ namespace RMSCONFIG.Tests
             var dev = Lan();
             DateTime from = DateTime.Now.AddHours(-5), to = DateTime.Now.AddHours(-4);
             Assert.True(dev.DownloadLogData(from, to, new ManualResetEventSlim(), out var log, null));
-            // entries every 5 minutes in one hour, although the device answers whole pages of 32
-            Assert.InRange(log.Data.Count, 12, 13);
+            // an entry a minute for one hour, although the device answers whole pages of 32
+            Assert.InRange(log.Data.Count, 60, 61);
             Assert.All(log.Data, e =>
             {
                 Assert.Equal(DateTimeKind.Local, e.Timestamp.Kind);

@@ -104,7 +104,7 @@ namespace DeviceSim
             {
                var p = (PropertiesData)dev.Data[t];
                p.Name = factory.RPC + " " + factory.Serial;
-               p.LogInterval = 300;
+               p.LogInterval = 60;
                if (p is IPropertiesData_Modbus_RTU rtu)
                   rtu.Address = 1;
                dev.Writes[t] = o => WriteProperties(t, (PropertiesData)o);
