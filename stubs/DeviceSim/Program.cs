@@ -10,7 +10,8 @@ namespace DeviceSim
    {
       /// <summary>
       /// --bench DIR: the bench's devices on its device side: LAN loggers at 10.213.0.2 and .3, a
-      /// LAN logger at .4 that answers the discovery but not TCP, and a serial logger on DIR/sim-serial.
+      /// LAN logger at .4 that answers the discovery but not TCP, a serial logger on DIR/sim-serial,
+      /// the standalone gateway at .5 and a converter at .6.
       /// Writes DIR/devicesim.ready when all listen, then runs until killed.
       /// </summary>
       public static int Main(string[] args)
@@ -34,6 +35,10 @@ namespace DeviceSim
          var serial = SimDevice.SerialLogger(3100001);
          devices.Add(serial);
          new SerialTransport(serial.Handle, Path.Combine(dir, "sim-serial"));
+         var gateway = new Gateway(4100001, "10.213.0.5");
+         devices.Add(gateway);
+         new TcpTransport(gateway.Handle, "10.213.0.5");
+         devices.Add(new Converter(4200001, "10.213.0.6"));
          new DiscoveryResponder(devices);
 
          File.WriteAllText(Path.Combine(dir, "devicesim.ready"), "");

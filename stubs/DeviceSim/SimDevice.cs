@@ -98,7 +98,11 @@ namespace DeviceSim
                return RoModbusProtocoll.PackAnswer(Status.NotImplemented, null);
             Type t = obj.GetType();
             if (function == RoModbusProtocoll.FunctionReadObject)
-               return RoModbusProtocoll.PackAnswer(Status.OK, Reads.TryGetValue(t, out var read) ? read(obj) : Data[t]);
+            {
+               // a read that finds nothing (e.g. no such index) answers NotImplemented
+               object answer = Reads.TryGetValue(t, out var read) ? read(obj) : Data[t];
+               return RoModbusProtocoll.PackAnswer(answer == null ? Status.NotImplemented : Status.OK, answer);
+            }
             if (function != RoModbusProtocoll.FunctionWriteObject)
                return null;
             if (WriteProtected && !(obj is WriteProtectionData))

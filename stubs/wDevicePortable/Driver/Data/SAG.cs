@@ -42,9 +42,9 @@ namespace wDevicePortable.Driver.SAG
       public static class DeviceType
       {
          /// <summary>
-         /// The device kind whose interval cannot be changed.
+         /// The device kind whose interval cannot be changed: the wired sensors on the gateway's bus.
          /// </summary>
-         public const SAG_SaveDeviceType Basic = SAG_SaveDeviceType.Undefined;
+         public const SAG_SaveDeviceType Basic = SAG_SaveDeviceType.Wired;
       }
    }
 
