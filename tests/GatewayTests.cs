@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DeviceSim;
+using RMSCONFIG.Controller;
+using RMSCONFIG.Model;
+using RMSCONFIG.Model.Devices;
+using RMSCONFIG.View;
+using wDevicePortable.Driver;
+using wDevicePortable.Driver.Enums;
+using wDevicePortable.Driver.SAG;
+using wDeviceWin.PortDrivers;
+using Xunit;
+
+namespace RMSCONFIG.Tests
+{
+   /// <summary>
+   /// Jobs 4 (gateway and converter routing), 19 and 20 against in-process DeviceSim gateways and
+   /// converters on 127.0.6.x, one address per test.
+   /// </summary>
+   public class GatewayTests
+   {
+      public GatewayTests() { TestSetup.Init(); }
+
+      static T Find<T>(Control c, string name) where T : Control { return (T)c.Controls.Find(name, true).Single(); }
+
+      /// <summary> a gateway at ip and the program's device for it, made from the found device as the search makes it </summary>
+      static StandaloneGatewayDevice Connect(string ip, out Gateway gw)
+      {
+         gw = new Gateway(4100009, ip);
+         new TcpTransport(gw.Handle, ip);
+         var driver = new wBaseDevice(typeof(TCP_AutoClose), ip);
+         Assert.Equal(wDevicePortable.PortDriver.RoModbusProtocoll.Status.OK, driver.ReadIdentify());
+         return new StandaloneGatewayDevice(1000, new FoundDevice() { Driver = driver });
+      }
+
+      /// <summary>
+      /// Runs dialogs on the UI thread: show() opens the first one modally, and on each idle pass
+      /// the first step whose form is shown acts on it, in order; the last step's form ends the run.
+      /// </summary>
+      static void Drive(Action show, params (Func<Form, bool> match, Action<Form> act)[] steps)
+      {
+         int next = 0;
+         EventHandler h = (s, e) =>
+         {
+            Form f = next < steps.Length ? Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && steps[next].match(x)) : null;
+            if (f != null)
+               steps[next++].act(f);
+         };
+         Assert.True(UiThread.Run(() =>
+         {
+            Application.Idle += h;
+            try { show(); }
+            finally { Application.Idle -= h; }
+         }).Wait(TimeSpan.FromSeconds(60)), "dialogs did not close");
+         Assert.Equal(steps.Length, next);
+      }
+
+      static (Func<Form, bool>, Action<Form>) When<T>(Action<T> act) where T : Form { return (f => f is T, f => act((T)f)); }
+
+      [Fact]
+      public void NetworkSearchRoutesTheGatewayAndTheConverterToTheirControllers()
+      {
+         Environment.SetEnvironmentVariable("XDG_DATA_HOME", TestSetup.NewTempDir());
+         Connect("127.0.6.1", out Gateway gw);
+         using (var conv = new Converter(4200009, "127.0.6.2"))
+         using (TestSetup.WithoutUpdateOffer())
+         {
+            var found = new List<FoundDevice>();
+            MainController main = StartTests.RunProgram(form =>
+            {
+               var controller = (MainController)typeof(MainForm).GetField("_Main", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+               var search = new DeviceSearchDialog(controller, DeviceSearchDialog.SearchMode.Ethernet);
+               MethodInfo searchNet = typeof(DeviceSearchDialog).GetMethod("SearchNet", BindingFlags.Instance | BindingFlags.NonPublic);
+               foreach (UdpDiscoveryAnswer disc in new[] { gw.Net, conv.Net })
+                  found.Add((FoundDevice)searchNet.Invoke(search, new object[] { disc }));
+               found.ForEach(controller.AddFoundDevice);
+               Assert.Equal(2, Find<TabControl>(form, "tcMainDevices").TabCount);
+            });
+            Assert.All(found, f => Assert.False(f.NetNotAvailable));
+            Assert.Equal("127.0.6.1", ((StandaloneGatewaySaveDevice)main.StandaloneGatewayDeviceController.Devices.Single().ToSaveDevice()).PortAddress);
+            ConverterDevice cd = main.ConverterDeviceController.Devices.Single();
+            Assert.Equal(4200009u, cd.Serial);
+            Assert.Equal("127.0.6.2", cd.IP.ToString());
+            Assert.Empty(main.ModbusDeviceController.Devices);
+            using (var web = new System.Net.WebClient())
+               Assert.Contains("Converter", web.DownloadString("http://" + cd.IP + "/"));
+         }
+      }
+
+      [Fact]
+      public void GatewayDevicesUpdateWithTheirHistory()
+      {
+         StandaloneGatewayDevice dev = Connect("127.0.6.3", out _);
+         int updates = 0;
+         dev.SAGDevicesUpdated += (s, e) => updates++;
+         dev.Update();
+         dev.Update();
+         var devs = dev.Devices.Values.OrderBy(d => d.Serial).ToList();
+         Assert.Equal(2, updates);
+         Assert.Equal(new[] { SAG_SaveDeviceType.Wired, SAG_SaveDeviceType.RadioDevice }, devs.Select(d => d.Type).ToArray());
+         Assert.Equal(TimeSpan.FromSeconds(20), devs[1].Interval);
+         foreach (var p in devs.SelectMany(d => d.MeasurePoints.Values))
+         {
+            Assert.Equal(2, p.History.Count);
+            Assert.InRange(p.LastValue, 15f, 60f);
+         }
+         Assert.Equal(devs[0].LastUpdate, devs[0].MeasurePoints.Values.First().History.Last().Item1);
+      }
+
+      [Fact]
+      public void SearchedDevicesAddedWithTheirDescriptionShowInTheNextUpdate()
+      {
+         StandaloneGatewayDevice dev = Connect("127.0.6.4", out _);
+         Drive(() => new SAGSearchDeviceDialog(dev).ShowDialog(),
+            When<SAGSearchDeviceDialog>(d =>
+            {
+               Find<ComboBox>(d, "cbType").SelectedValue = SAG_SaveDeviceType.AC3000;
+               Find<ComboBox>(d, "cbAc300SearchType").SelectedValue = SAG_AC3000SearchMode.ByNetworkRange;
+               Find<TextBox>(d, "tbHost").Text = "10.0.0.9";
+               Find<TextBox>(d, "tbAddr").Text = "3";
+               Find<Button>(d, "btStartSeach").PerformClick();
+            }),
+            When<SAGAddDevicesDialog>(d =>
+            {
+               var grid = Find<DataGridView>(d, "dgvDevices");
+               Assert.Equal(2, grid.RowCount);
+               grid.Rows[0].Cells["colDescription"].Value = "Hall";
+               Find<Button>(d, "btAdd").PerformClick();
+            }),
+            (f => f is SAGSearchDeviceDialog && !Application.OpenForms.OfType<SAGAddDevicesDialog>().Any(), f => f.Close()));
+         dev.Update();
+         var added = dev.Devices.Values.Where(d => d.Type == SAG_SaveDeviceType.AC3000).OrderBy(d => d.Address).ToList();
+         Assert.Equal(new byte[] { 3, 4 }, added.Select(d => d.Address).ToArray());
+         Assert.Equal("Hall", added[0].Description);
+         Assert.All(added, d => Assert.Equal(3, d.MeasurePoints.Count));
+         Assert.All(added, d => Assert.Equal("10.0.0.9", d.Host));
+      }
+
+      [Fact]
+      public void PairedRadioDeviceGetsAFreeAddressAndShowsInTheNextUpdate()
+      {
+         StandaloneGatewayDevice dev = Connect("127.0.6.5", out Gateway gw);
+         dev.Update();
+         List<byte> offered = null;
+         Drive(() => new SAGSearchDeviceDialog(dev).ShowDialog(),
+            When<SAGSearchDeviceDialog>(d =>
+            {
+               Find<ComboBox>(d, "cbType").SelectedValue = SAG_SaveDeviceType.Undefined;
+               Find<Button>(d, "btStartSeach").PerformClick();
+            }),
+            When<SAGAddRfDeviceDialog>(d =>
+            {
+               offered = Find<ComboBox>(d, "cbAddress").Items.Cast<byte>().ToList();
+               Find<TextBox>(d, "tbDescription").Text = "Cold room";
+               Find<Button>(d, "btAdd").PerformClick();
+            }),
+            (f => f is SAGSearchDeviceDialog && !Application.OpenForms.OfType<SAGAddRfDeviceDialog>().Any(), f => f.Close()));
+         // the radio sensor at address 5 every 20 s holds 5, 25 and 45 of the minute
+         Assert.DoesNotContain((byte)5, offered);
+         Assert.DoesNotContain((byte)25, offered);
+         dev.Update();
+         var rf = dev.Devices.Values.Single(d => d.Description == "Cold room");
+         Assert.Equal(SAG_SaveDeviceType.RadioDevice, rf.Type);
+         Assert.Equal(gw.Serial + 1000, rf.Serial);
+         Assert.Equal(1, rf.Address);
+         Assert.Equal(TimeSpan.FromMinutes(1), rf.Interval);
+         Assert.Equal(2, rf.MeasurePoints.Count);
+      }
+
+      [Fact]
+      public void RenameIntervalAndDeleteShowInTheNextUpdate()
+      {
+         StandaloneGatewayDevice dev = Connect("127.0.6.6", out _);
+         dev.Update();
+         var devs = dev.Devices.Values.OrderBy(d => d.Serial).ToList();
+         Assert.True(dev.ChangeDeviceDescriptionAndInterval(devs[0].Id, "Bus", 30));
+         Assert.True(dev.ChangeDeviceDescriptionAndInterval(devs[1].Id, "Roof", 30));
+         dev.Update();
+         var changed = dev.Devices;
+         Assert.Equal("Bus", changed[devs[0].Id].Description);
+         // a basic device keeps its interval
+         Assert.Equal(TimeSpan.FromSeconds(60), changed[devs[0].Id].Interval);
+         Assert.Equal(TimeSpan.FromSeconds(30), changed[devs[1].Id].Interval);
+
+         Assert.True(dev.DeleteDevice(devs[1].Id));
+         Assert.False(dev.DeleteDevice(devs[1].Id));
+         dev.Update();
+         Assert.Equal(new[] { devs[0].Id }, dev.Devices.Keys);
+      }
+
+      [Fact]
+      public void FreeAddressesLeaveOutEverySlotOfTheUsedOnes()
+      {
+         var dev = new StandaloneGatewayDevice(1000, new FoundDevice() { Driver = new wBaseDevice(typeof(TCP_AutoClose), "127.0.6.9") });
+         var used = new List<StandaloneGatewayDevice.AddressInterval>
+         {
+            new StandaloneGatewayDevice.AddressInterval() { Address = 5, Interval = 20 },
+            new StandaloneGatewayDevice.AddressInterval() { Address = 7, Interval = 60 },
+            new StandaloneGatewayDevice.AddressInterval() { Address = 9, Interval = 900 },
+         };
+         Assert.Equal(Enumerable.Range(1, 30).Except(new[] { 5, 7, 9, 25 }).Select(a => (byte)a), dev.CalcFreeAddresses(used, 30));
+         Assert.Equal(60 - 5, dev.CalcFreeAddresses(used, 3600).Count);
+      }
+
+      [Fact]
+      public void APartialReadKeepsTheDevicesAndTheirHistory()
+      {
+         StandaloneGatewayDevice dev = Connect("127.0.6.8", out Gateway gw);
+         dev.Update();
+         Func<object, object> read;
+         lock (gw)
+         {
+            read = gw.Reads[typeof(MeasurePointInfoData)];
+            gw.Reads[typeof(MeasurePointInfoData)] = r => ((MeasurePointInfoData)r).MeasurePointIndex == 1 ? null : read(r);
+            gw.Writes[typeof(DeletedDeviceData)](new DeletedDeviceData() { DeleteDeviceId = dev.Devices.Keys.First() });
+         }
+         dev.Update();
+         Assert.Equal(2, dev.Devices.Count);
+         Assert.All(dev.Devices.Values.SelectMany(d => d.MeasurePoints.Values), p => Assert.Single(p.History));
+         lock (gw)
+            gw.Reads[typeof(MeasurePointInfoData)] = read;
+         dev.Update();
+         Assert.Equal(2, Assert.Single(dev.Devices).Value.MeasurePoints.Values.First().History.Count);
+      }
+   }
+}
