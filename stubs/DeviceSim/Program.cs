@@ -35,10 +35,10 @@ namespace DeviceSim
          var serial = SimDevice.SerialLogger(3100001);
          devices.Add(serial);
          new SerialTransport(serial.Handle, Path.Combine(dir, "sim-serial"));
-         var gateway = new Gateway(4100001, "10.213.0.5");
+         var gateway = new Gateway(5100001, "10.213.0.5");
          devices.Add(gateway);
          new TcpTransport(gateway.Handle, "10.213.0.5");
-         devices.Add(new Converter(4200001, "10.213.0.6"));
+         devices.Add(new Converter(5200001, "10.213.0.6"));
          new DiscoveryResponder(devices);
 
          File.WriteAllText(Path.Combine(dir, "devicesim.ready"), "");
