@@ -10,7 +10,8 @@ namespace DeviceSim
    {
       /// <summary>
       /// --bench DIR: the bench's devices on its device side: LAN loggers at 10.213.0.2 and .3, a
-      /// LAN logger at .4 that answers the discovery but not TCP, and a serial logger on DIR/sim-serial.
+      /// LAN logger at .4 that answers the discovery but not TCP, a serial logger on DIR/sim-serial, and
+      /// the radio dongle on DIR/sim-dongle with two radio loggers and a device stuck in its boot loader.
       /// Writes DIR/devicesim.ready when all listen, then runs until killed.
       /// </summary>
       public static int Main(string[] args)
@@ -35,6 +36,8 @@ namespace DeviceSim
          devices.Add(serial);
          new SerialTransport(serial.Handle, Path.Combine(dir, "sim-serial"));
          new DiscoveryResponder(devices);
+         new RadioDongle(Path.Combine(dir, "sim-dongle"), new[] { RadioDongle.Logger(4100001), RadioDongle.Logger(4100002),
+            RadioDongle.StuckInBootLoader(wDevicePortable.Driver.Enums.FirmwareID.RfMiniLogger) });
 
          File.WriteAllText(Path.Combine(dir, "devicesim.ready"), "");
          Console.WriteLine("DeviceSim: {0} devices ready", devices.Count);

@@ -86,6 +86,15 @@ namespace DeviceSim
          };
       }
 
+      /// <summary> a radio logger behind the dongle (RadioDongle): temperature and humidity </summary>
+      public static SimDevice RfLogger(uint serial)
+      {
+         return new SimDevice(FirmwareID.RfMiniLogger, serial, "RF-TH")
+         {
+            Channels = new[] { MeasurePointType.Temperature, MeasurePointType.RH },
+         };
+      }
+
       /// <summary>
       /// Answer data to a request of function 65 or 66; null for other functions.
       /// </summary>
