@@ -41,7 +41,7 @@ namespace RMSCONFIG.Tests
             return h;
         }
 
-        static T Find<T>(Form form, string name) where T : Control { return (T)form.Controls.Find(name, true).Single(); }
+        internal static T Find<T>(Form form, string name) where T : Control { return (T)form.Controls.Find(name, true).Single(); }
 
         [Fact]
         public void OptionsOkAppliesUnitsAtOnceAndCancelKeepsThem()
