@@ -11,7 +11,8 @@ namespace DeviceSim
       /// <summary>
       /// --bench DIR: the bench's devices on its device side: LAN loggers at 10.213.0.2 and .3, a
       /// LAN logger at .4 that answers the discovery but not TCP, a serial logger on DIR/sim-serial,
-      /// the standalone gateway at .5 and a converter at .6.
+      /// the standalone gateway at .5, a converter at .6, and the radio dongle on DIR/sim-dongle
+      /// with two radio loggers and a device stuck in its boot loader.
       /// Writes DIR/devicesim.ready when all listen, then runs until killed.
       /// </summary>
       public static int Main(string[] args)
@@ -40,6 +41,8 @@ namespace DeviceSim
          new TcpTransport(gateway.Handle, "10.213.0.5");
          devices.Add(new Converter(5200001, "10.213.0.6"));
          new DiscoveryResponder(devices);
+         new RadioDongle(Path.Combine(dir, "sim-dongle"), new[] { RadioDongle.Logger(4100001), RadioDongle.Logger(4100002),
+            RadioDongle.StuckInBootLoader(wDevicePortable.Driver.Enums.FirmwareID.RfMiniLogger) });
 
          File.WriteAllText(Path.Combine(dir, "devicesim.ready"), "");
          Console.WriteLine("DeviceSim: {0} devices ready", devices.Count);
