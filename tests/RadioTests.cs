@@ -117,7 +117,7 @@ namespace RMSCONFIG.Tests
                 });
         }
 
-        [Fact(Skip = "flaky after other radio tests in the same bench run: identify or unpair answers get lost; issue 5 stays open")]
+        [Fact]
         public void SavedRfDeviceIsReboundOnStartAndRemoveUnpairsIt()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", TestSetup.NewTempDir());

@@ -76,6 +76,9 @@ namespace wDevicePortable.Wireless.Driver
 
       public T CreateSpecific<T>() where T : class
       {
+         // Unpairing is a radio command every device takes, known before its identify is read.
+         if (typeof(T) == typeof(wDevicePortable.Driver.RfUnpair.RfUnpairData))
+            return new wDevicePortable.Driver.RfUnpair.RfUnpairData() as T;
          return FirmwareTable.CreateSpecific<T>(Identify?.FirmwareId ?? FirmwareID.UNDEFINED);
       }
 
