@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using wDevicePortable.PortDriver;
@@ -14,7 +15,7 @@ namespace wDeviceWin.PortDrivers
       public const int DEFAULT_PORT = 502;
 
       string _Address;
-      TcpClient _Client;
+      Socket _Client;
       NetworkStream _Stream;
       Timer _CloseTimer;
       int _LastComTime;
@@ -60,15 +61,25 @@ namespace wDeviceWin.PortDrivers
                   host = _Address.Substring(0, colon);
                   port = StringHelper.TryParseIntDef(_Address.Substring(colon + 1), DEFAULT_PORT);
                }
-               TcpClient client = new TcpClient();
-               if (!client.ConnectAsync(host, port).Wait(maxWait) || !client.Connected)
+               // The connect waits on this thread, not on the thread pool, which the search's
+               // blocking tasks may hold.
+               Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) { Blocking = false };
+               try
+               {
+                  client.Connect(new IPEndPoint(Array.Find(Dns.GetHostAddresses(host), a => a.AddressFamily == AddressFamily.InterNetwork), port));
+               }
+               catch (SocketException e) when (e.SocketErrorCode == SocketError.WouldBlock || e.SocketErrorCode == SocketError.InProgress)
+               {
+               }
+               if (!client.Poll(maxWait * 1000, SelectMode.SelectWrite) || !client.Connected)
                {
                   client.Close();
                   return Port.OpenResult.PortProblem;
                }
+               client.Blocking = true;
                client.NoDelay = true;
                _Client = client;
-               _Stream = client.GetStream();
+               _Stream = new NetworkStream(client, true);
                _LastComTime = Environment.TickCount;
                _CloseTimer.Change(1000, -1);
                return Port.OpenResult.Success;
