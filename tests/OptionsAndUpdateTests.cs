@@ -27,20 +27,19 @@ namespace RMSCONFIG.Tests
         /// <summary>
         /// Runs the action on the first shown dialog of type T from inside its modal loop.
         /// </summary>
-        static EventHandler WhenShown<T>(Action<T> act) where T : Form
+        static IDisposable WhenShown<T>(Action<T> act) where T : Form
         {
             // Dialogs open before this call (e.g. one left by an earlier update check) are not it.
             var before = Application.OpenForms.OfType<T>().ToList();
-            EventHandler h = null;
-            h = (s, e) =>
+            IDisposable idle = null;
+            idle = TestSetup.WhileIdle((s, e) =>
             {
                 T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(d => d.Visible && !before.Contains(d));
                 if (dialog == null) return;
-                Application.Idle -= h;
+                idle.Dispose();
                 act(dialog);
-            };
-            Application.Idle += h;
-            return h;
+            });
+            return idle;
         }
 
         internal static T Find<T>(Form form, string name) where T : Control { return (T)form.Controls.Find(name, true).Single(); }
@@ -116,7 +115,7 @@ namespace RMSCONFIG.Tests
                     d.Close();
                 });
                 SoftwareUpdate.CheckUpdate();
-                Application.Idle -= h;
+                h.Dispose();
             }).Wait();
             return shown;
         }

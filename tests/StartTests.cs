@@ -28,18 +28,19 @@ namespace RMSCONFIG.Tests
         {
             MainController main = new MainController();
             Exception failure = null;
+            IDisposable idle = null;
             void Shown(object s, EventArgs e)
             {
                 MainForm form = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
                 if (form == null || !form.Visible) return;
-                Application.Idle -= Shown;
+                idle.Dispose();
                 try { whileShown(form); }
                 catch (Exception ex) { failure = ex; }
                 form.Close();
             }
             Task run = UiThread.Run(() =>
             {
-                Application.Idle += Shown;
+                idle = TestSetup.WhileIdle(Shown);
                 main.Start();
             });
             Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the program did not stop");

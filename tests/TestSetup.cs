@@ -39,6 +39,19 @@ namespace RMSCONFIG.Tests
             return new Restore(() => File.Move(file + ".off", file));
         }
 
+        /// <summary>
+        /// Mono raises Application.Idle only after a message, unless a timer runs on the thread; a
+        /// window that opens after the last message would never be seen. So a timer runs on this UI
+        /// thread until the returned handle is disposed.
+        /// </summary>
+        public static IDisposable WhileIdle(EventHandler handler)
+        {
+            var pulse = new System.Windows.Forms.Timer() { Interval = 100 };
+            pulse.Start();
+            Application.Idle += handler;
+            return new Restore(() => { Application.Idle -= handler; pulse.Dispose(); });
+        }
+
         class Restore : IDisposable
         {
             readonly Action _Undo;
