@@ -18,7 +18,7 @@ using static RMSCONFIG.Tests.OptionsAndUpdateTests;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Jobs 6, 7, 11 and 14 over radio, with the bench's dongle and its radio loggers (DeviceSim).
+    /// Jobs 6, 7, 11, 14, 15 and 16 over radio, with the bench's dongle and its radio loggers (DeviceSim).
     /// Each test unpairs what it paired.
     /// </summary>
     public class RadioTests
@@ -85,7 +85,7 @@ namespace RMSCONFIG.Tests
             }
         }
 
-        [Fact(Skip = "flaky after other radio tests in the same bench run: identify or unpair answers get lost; issue 5 stays open")]
+        [Fact]
         public void PairingOpensATabThatFillsWithMeasurementsAndRssi()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", TestSetup.NewTempDir());
@@ -172,6 +172,33 @@ namespace RMSCONFIG.Tests
                 Assert.True(dev.UpdateFirmware(right, (n, max) => { done = n; parts = max; }));
                 Assert.Equal(16, parts);
                 Assert.Equal(16, done);
+                RemoveAll(rf);
+            }
+            finally { rf.Stop(); }
+        }
+
+        [Fact]
+        public void LogDownloadAndAdjustOverRadio()
+        {
+            var rf = new RfDeviceController(new MainController());
+            rf.CheckInit();
+            try
+            {
+                RfDevice dev = Pair(rf);
+                Assert.True(Until(() => dev.Properties != null, 10));
+                // an entry a minute, read in parts of 32 until the range is done
+                DateTime from = DateTime.Now.AddHours(-2), to = DateTime.Now.AddHours(-1);
+                Assert.True(dev.DownloadLogData(from, to, new ManualResetEventSlim(), out var log, (n, max) => { }));
+                Assert.InRange(log.Data.Count, 60, 61);
+                Assert.All(log.Data, e => Assert.InRange(e.Timestamp, from, to));
+
+                var T = MeasurePointType.Temperature;
+                Assert.True(dev.Acquire(0, T, 20f));
+                Assert.True(dev.Acquire(0, T, 30f));
+                Assert.True(dev.Adjust(0, T));
+                Assert.True(dev.ReadAdjustInfo(0, T, out var info));
+                Assert.NotEqual(DateTime.MinValue, info.AdjustDate);
+                Assert.False(dev.Adjust(0, MeasurePointType.RH));
                 RemoveAll(rf);
             }
             finally { rf.Stop(); }

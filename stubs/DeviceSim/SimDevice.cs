@@ -89,10 +89,10 @@ namespace DeviceSim
       /// <summary> a radio logger behind the dongle (RadioDongle): temperature and humidity </summary>
       public static SimDevice RfLogger(uint serial)
       {
-         return new SimDevice(FirmwareID.RfMiniLogger, serial, "RF-TH")
+         return DevicePages.Add(new SimDevice(FirmwareID.RfMiniLogger, serial, "RF-TH")
          {
             Channels = new[] { MeasurePointType.Temperature, MeasurePointType.RH },
-         };
+         });
       }
 
       /// <summary>

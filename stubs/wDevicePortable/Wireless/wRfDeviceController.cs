@@ -364,13 +364,21 @@ namespace wDevicePortable.Wireless.Driver
       }
 
       /// <summary>
-      /// Takes the dongle's frames until stop; bytes that are no frame are skipped.
+      /// Takes the dongle's frames until stop; bytes that are no frame are skipped. The port drops
+      /// unread input when a frame is written, so a frame can lose its end: a frame start that has
+      /// not completed after a second is skipped too.
       /// </summary>
       void ReadLoop(CancellationToken stop)
       {
          var rx = new List<byte>();
+         int waitingSince = Environment.TickCount;
          while (!stop.IsCancellationRequested)
          {
+            if (rx.Count > 0 && Ticks.TimedOut(waitingSince, 1000))
+            {
+               rx.RemoveAt(0);
+               waitingSince = Environment.TickCount;
+            }
             byte[] got;
             try
             {
@@ -380,7 +388,7 @@ namespace wDevicePortable.Wireless.Driver
             {
                got = new byte[0];
             }
-            if (got.Length == 0)
+            if (got.Length == 0 && rx.Count == 0)
             {
                Thread.Sleep(5);
                continue;
@@ -401,6 +409,10 @@ namespace wDevicePortable.Wireless.Driver
                   Take(function, seq, data);
             }
             rx.RemoveRange(0, offset);
+            if (offset > 0 || rx.Count == 0)
+               waitingSince = Environment.TickCount;
+            else if (got.Length == 0)
+               Thread.Sleep(5);
          }
       }
 
