@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DeviceSim;
 using RMSCONFIG.Controller;
 using RMSCONFIG.Model;
 using RMSCONFIG.Model.Devices;
 using RMSCONFIG.View;
+using RMSCONFIG.View.Controls.SAG;
 using wDevicePortable.Driver;
 using wDevicePortable.Driver.Enums;
 using wDevicePortable.Driver.SAG;
@@ -17,7 +20,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
    /// <summary>
-   /// Jobs 4 (gateway and converter routing), 19 and 20 against in-process DeviceSim gateways and
+   /// Jobs 4 (gateway and converter routing), 19 and 20 (with the Modbus and SNMP tables) against in-process DeviceSim gateways and
    /// converters on 127.0.6.x, one address per test.
    /// </summary>
    public class GatewayTests
@@ -51,9 +54,8 @@ namespace RMSCONFIG.Tests
          };
          Assert.True(UiThread.Run(() =>
          {
-            Application.Idle += h;
-            try { show(); }
-            finally { Application.Idle -= h; }
+            using (TestSetup.WhileIdle(h))
+               show();
          }).Wait(TimeSpan.FromSeconds(60)), "dialogs did not close");
          Assert.Equal(steps.Length, next);
       }
@@ -189,6 +191,74 @@ namespace RMSCONFIG.Tests
          Assert.False(dev.DeleteDevice(devs[1].Id));
          dev.Update();
          Assert.Equal(new[] { devs[0].Id }, dev.Devices.Keys);
+      }
+
+      [Fact]
+      public void ModbusAndSnmpTablesListEveryDeviceAndMeasurePoint()
+      {
+         StandaloneGatewayDevice dev = Connect("127.0.6.7", out _);
+         string dir = TestSetup.NewTempDir();
+         var exports = new Queue<(string button, string file)>(new[] { ("btExpModbusTable", Path.Combine(dir, "modbus.csv")), ("btExpSnmpMib", Path.Combine(dir, "snmp.csv")) });
+         string saveAs = null;
+         Form host = null;
+         bool shown = false;
+         var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+         // Acts on the window on top: the file dialog saves under the export's name, the error box
+         // of a machine that has no program for .csv files is closed, the gateway's page exports.
+         EventHandler h = (s, e) =>
+         {
+            Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+            if (top?.GetType().Name == "DialogForm")
+            {
+               var fd = (FileDialog)top.GetType().GetField("owner", flags).GetValue(top);
+               ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = saveAs;
+               ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(fd)).PerformClick();
+            }
+            else if (top?.GetType().Name == "MessageBoxForm")
+               top.Close();
+            else if (top == host && shown && exports.Count == 0)
+               host.Close();
+            else if (top == host && shown)
+            {
+               var export = exports.Dequeue();
+               saveAs = export.file;
+               Find<Button>(host, export.button).PerformClick();
+            }
+         };
+         Assert.True(UiThread.Run(() =>
+         {
+            host = new Form();
+            // the page fills with the gateway's next update, as the controller's polling brings it
+            host.Shown += (s, e) => { dev.Update(); shown = true; };
+            var page = new SAGControlDevices() { Dock = DockStyle.Fill };
+            page.SetDevice(dev);
+            host.Controls.Add(page);
+            // The program's handler takes what the page's Load throws (its grid sort under Mono).
+            ThreadExceptionEventHandler ignore = (s, e) => { };
+            Application.ThreadException += ignore;
+            using (TestSetup.WhileIdle(h))
+               host.ShowDialog();
+            Application.ThreadException -= ignore;
+         }).Wait(TimeSpan.FromSeconds(60)), "the exports did not end");
+
+         // the wired sensor's block from 100, the radio sensor's from 109, each with two values
+         Assert.Equal(new[]
+         {
+            "Address;Info;Type;Length;Access", "",
+            ";Wired sensor [4100010@ / 1]", "100;Device serial;uint32;2;RO", "102;Device last update;uint32 (unix timestamp);2;RO",
+            "104;Device battery alarm;bool;1;RO", "105;Measure value;float;2;RO", "107;Measure value;float;2;RO", "",
+            ";Radio sensor [4100011@]", "109;Device serial;uint32;2;RO", "111;Device last update;uint32 (unix timestamp);2;RO",
+            "113;Device battery alarm;bool;1;RO", "114;Measure value;float;2;RO", "116;Measure value;float;2;RO",
+         }, File.ReadAllLines(Path.Combine(dir, "modbus.csv")));
+         string oid = "1.3.6.1.4.1.48460.249.";
+         Assert.Equal(new[]
+         {
+            "OID;Info;Type;Access", "",
+            ";Wired sensor [4100010@ / 1]", oid + "4100010.1.1;Device last update;uint32 (unix timestamp);GET", oid + "4100010.1.2;Device battery alarm;bool;GET",
+            oid + "4100010.2.1;Measure value;float;GET", oid + "4100010.2.2;Measure value;float;GET", "",
+            ";Radio sensor [4100011@]", oid + "4100011.1.1;Device last update;uint32 (unix timestamp);GET", oid + "4100011.1.2;Device battery alarm;bool;GET",
+            oid + "4100011.2.1;Measure value;float;GET", oid + "4100011.2.2;Measure value;float;GET",
+         }, File.ReadAllLines(Path.Combine(dir, "snmp.csv")));
       }
 
       [Fact]

@@ -20,7 +20,7 @@ namespace RMSCONFIG.Tests
     {
         static TestSetup()
         {
-            UiThread.Run(() => new System.Windows.Forms.Control().CreateControl()).Wait();
+            UiThread.Run(() => { }).Wait();
             wDeviceWin.OSInit.InitWindows();
             Model.LanguageData.LoadLanguageData("en");
         }
@@ -40,16 +40,16 @@ namespace RMSCONFIG.Tests
         }
 
         /// <summary>
-        /// Mono raises Application.Idle only after a message, unless a timer runs on the thread; a
-        /// window that opens after the last message would never be seen. So a timer runs on this UI
-        /// thread until the returned handle is disposed.
+        /// Calls handler on this UI thread's Idle passes until the returned handle is disposed. Mono
+        /// raises Idle only after a message unless a timer runs, so one runs meanwhile.
         /// </summary>
         public static IDisposable WhileIdle(EventHandler handler)
         {
             var pulse = new System.Windows.Forms.Timer() { Interval = 100 };
+            EventHandler idle = (s, e) => { handler(s, e); UiThread.Wake(); };
             pulse.Start();
-            Application.Idle += handler;
-            return new Restore(() => { Application.Idle -= handler; pulse.Dispose(); });
+            Application.Idle += idle;
+            return new Restore(() => { Application.Idle -= idle; pulse.Dispose(); });
         }
 
         class Restore : IDisposable
@@ -97,6 +97,7 @@ namespace RMSCONFIG.Tests
                     foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                         f.Close();
                 }
+                UiThread.Wake();
             };
             timer.Start();
         }
@@ -177,7 +178,12 @@ namespace RMSCONFIG.Tests
             {
                 if (_UiThread == null)
                 {
-                    _UiThread = new Thread(() => { foreach (var work in _UiWork.GetConsumingEnumerable()) work(); }) { IsBackground = true };
+                    _UiThread = new Thread(() =>
+                    {
+                        _Poster = new Control();
+                        _ = _Poster.Handle;
+                        foreach (var work in _UiWork.GetConsumingEnumerable()) work();
+                    }) { IsBackground = true };
                     _UiThread.SetApartmentState(ApartmentState.STA);
                     _UiThread.Start();
                 }
@@ -191,5 +197,19 @@ namespace RMSCONFIG.Tests
             return done.Task;
         }
         static Thread _UiThread;
+        static Control _Poster;
+
+        static readonly System.Reflection.MethodInfo _PostMessage = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI")
+            .GetMethod("PostMessage", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic, null,
+                new[] { typeof(IntPtr), typeof(Control).Assembly.GetType("System.Windows.Forms.Msg"), typeof(IntPtr), typeof(IntPtr) }, null);
+
+        /// <summary>
+        /// Posts an empty message to the UI thread. Mono's modal loop sees that its dialog closed only
+        /// when its next message comes; a close from a timer or Idle handler brings none itself.
+        /// </summary>
+        public static void Wake()
+        {
+            _PostMessage.Invoke(null, new object[] { _Poster.Handle, Enum.ToObject(_PostMessage.GetParameters()[1].ParameterType, 0), IntPtr.Zero, IntPtr.Zero });
+        }
     }
 }
