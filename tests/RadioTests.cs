@@ -108,7 +108,7 @@ namespace RMSCONFIG.Tests
                     RfDevice dev = Assert.Single(main.RfDeviceController.Devices);
                     var tabs = Ui(form, () => Find<TabControl>(form, "tcMainDevices"));
                     Assert.True(Until(() => Measured(dev) && Ui(form, () => tabs.TabCount == 1 && tabs.TabPages[0].Text == "Wireless mini logger [" + dev.Id + "]"
-                        && form.Controls.Find("tpMeasure", true).Any()), 30), "tab: " + Measured(dev) + " " + Ui(form, () => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => t.Text))) + " " + dev.Id);
+                        && form.Controls.Find("tpMeasure", true).Any()), 30), "tab: " + Measured(dev) + " " + Ui(form, () => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => t.Text))) + " " + dev.Id + " " + dev.Identify?.FirmwareId);
                     // its Measure page shows a tile per value
                     form.Invoke(new Action(() => Find<TabControl>(form, "tcMain").SelectedTab = Find<TabPage>(form, "tpMeasure")));
                     Assert.True(Until(() => Ui(form, () => Find<FlowLayoutPanel>(form, "flpMeasureItems").Controls.OfType<DeviceControlMeasureItem>().Count() == 2), 30), "tiles");

@@ -20,7 +20,8 @@ namespace RMSCONFIG.Tests
     {
         static TestSetup()
         {
-            UiThread.Run(() => { }).Wait();
+            if (!UiThread.Run(() => { }).Wait(TimeSpan.FromSeconds(60)))
+                throw new TimeoutException("the UI thread did not start");
             wDeviceWin.OSInit.InitWindows();
             Model.LanguageData.LoadLanguageData("en");
         }
@@ -178,12 +179,7 @@ namespace RMSCONFIG.Tests
             {
                 if (_UiThread == null)
                 {
-                    _UiThread = new Thread(() =>
-                    {
-                        _Poster = new Control();
-                        _ = _Poster.Handle;
-                        foreach (var work in _UiWork.GetConsumingEnumerable()) work();
-                    }) { IsBackground = true };
+                    _UiThread = new Thread(() => { foreach (var work in _UiWork.GetConsumingEnumerable()) work(); }) { IsBackground = true };
                     _UiThread.SetApartmentState(ApartmentState.STA);
                     _UiThread.Start();
                 }
@@ -191,7 +187,16 @@ namespace RMSCONFIG.Tests
             var done = new TaskCompletionSource<bool>();
             _UiWork.Add(() =>
             {
-                try { action(); done.SetResult(true); }
+                try
+                {
+                    if (_Poster == null)
+                    {
+                        _Poster = new Control();
+                        _ = _Poster.Handle;
+                    }
+                    action();
+                    done.SetResult(true);
+                }
                 catch (Exception ex) { done.SetException(ex); }
             });
             return done.Task;

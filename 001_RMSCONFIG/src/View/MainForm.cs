@@ -241,6 +241,11 @@ namespace RMSCONFIG.View
 
         private void AddDeviceTabPage(BaseDevice dev)
         {
+            // Subscribed before the title is made, so an identify read that ends meanwhile still renames the tab.
+            if (dev is RfDevice)
+            {
+                (dev as RfDevice).IdenitfyUpdated += Dev_IdenitfyUpdated;
+            }
             TabPage tabPage = new TabPage();
             tabPage.Text = CreatePageTitle(dev);
 
@@ -253,10 +258,6 @@ namespace RMSCONFIG.View
             dev.FactoryUpdated += Dev_MeasFactStaUpdated;
             dev.MeasurementUpdated += Dev_MeasFactStaUpdated;
             dev.StatusUpdated += Dev_MeasFactStaUpdated;
-            if (dev is RfDevice)
-            {
-                (dev as RfDevice).IdenitfyUpdated += Dev_IdenitfyUpdated;
-            }
         }
 
         private static BaseDevice GetDeviceFromPage(TabPage tab)

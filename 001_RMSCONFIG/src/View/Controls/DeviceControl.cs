@@ -44,8 +44,7 @@ namespace RMSCONFIG.View.Controls
 
             Localize();
 
-            InitPages();
-
+            // Subscribed before InitPages, so an identify read that ends meanwhile still brings its pages.
             if (this.Dev is RfDevice)
             {
                 (this.Dev as RfDevice).IdenitfyUpdated += (ss, ee) => {
@@ -56,6 +55,8 @@ namespace RMSCONFIG.View.Controls
                     });
                 };
             }
+
+            InitPages();
         }
 
         /// <summary>
