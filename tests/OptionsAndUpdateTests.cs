@@ -103,20 +103,26 @@ namespace RMSCONFIG.Tests
                 File.WriteAllText(file, File.ReadAllText(Path.Combine(TagScanner.RepoRoot(), "stubs", "update.xml")).Replace("99.0.0.0", version));
         }
 
+        /// <summary>
+        /// Runs the update check on the UI thread; from this thread, as a user would, reads and closes
+        /// the dialog it opens (again until its ShowDialog returns).
+        /// </summary>
         static UpdateInformation CheckUpdate()
         {
             UpdateInformation shown = null;
-            UiThread.Run(() =>
+            System.Threading.Tasks.Task run = UiThread.Run(SoftwareUpdate.CheckUpdate);
+            int start = Environment.TickCount;
+            while (!run.Wait(200))
             {
-                var h = WhenShown<UpdateSoftwareDialog>(d =>
+                Assert.True(Environment.TickCount - start < 60000, "the update dialog did not close");
+                var d = Application.OpenForms.OfType<UpdateSoftwareDialog>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
+                d?.Invoke(new Action(() =>
                 {
                     shown = (UpdateInformation)typeof(UpdateSoftwareDialog).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
                         .Single(f => f.FieldType == typeof(UpdateInformation)).GetValue(d);
                     d.Close();
-                });
-                SoftwareUpdate.CheckUpdate();
-                h.Dispose();
-            }).Wait();
+                }));
+            }
             return shown;
         }
 
