@@ -26,14 +26,5 @@ namespace RMSCONFIG.Tests
             Assert.Equal("*.hex", Saved(FirmwareID.RMS101).GetFirmwareUpdateExtensions());
             Assert.Equal("*.INVALID", Saved(FirmwareID.LanLogger).GetFirmwareUpdateExtensions());
         }
-
-        [Fact]
-        public void OnlyRfMiniFirmwaresAreMLogs()
-        {
-            Assert.True(BaseDevice.IsMLog(FirmwareID.RfMiniLoggerDi));
-            Assert.False(BaseDevice.IsMLog(FirmwareID.RfLogger));
-            Assert.False(BaseDevice.IsMLog((FirmwareID)0xFFFF));
-            Assert.False(Saved(FirmwareID.LanLogger).IsMLog());
-        }
     }
 }

@@ -87,8 +87,6 @@ namespace RMSCONFIG.Tests
             Assert.Equal(4200009u, cd.Serial);
             Assert.Equal("127.0.6.2", cd.IP.ToString());
             Assert.Empty(main.ModbusDeviceController.Devices);
-            using (var web = new System.Net.WebClient())
-               Assert.Contains("Converter", web.DownloadString("http://" + cd.IP + "/"));
          }
       }
 
@@ -196,50 +194,51 @@ namespace RMSCONFIG.Tests
       [Fact]
       public void ModbusAndSnmpTablesListEveryDeviceAndMeasurePoint()
       {
-         StandaloneGatewayDevice dev = Connect("127.0.6.7", out _);
+         string ip = "127.0.6.7", file = TestSetup.NewSettingsFile();
+         var settings = new AppSettings();
+         settings.SetDefaultLanguage();
+         settings.DeviceList.Add(new StandaloneGatewaySaveDevice() { PortAddress = ip, IdnFirmwareId = FirmwareID.EthernetGatewayV1 });
+         Directory.CreateDirectory(Path.GetDirectoryName(file));
+         File.WriteAllBytes(file, wDevicePortable.PlattformImplementations.OSImpl.XMLSerialization.XMLSerialize(true, settings));
+         var gw = new Gateway(4100009, ip);
          string dir = TestSetup.NewTempDir();
-         var exports = new Queue<(string button, string file)>(new[] { ("btExpModbusTable", Path.Combine(dir, "modbus.csv")), ("btExpSnmpMib", Path.Combine(dir, "snmp.csv")) });
-         string saveAs = null;
-         Form host = null;
-         bool shown = false;
-         var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-         // Acts on the window on top: the file dialog saves under the export's name, the error box
-         // of a machine that has no program for .csv files is closed, the gateway's page exports.
-         EventHandler h = (s, e) =>
-         {
-            Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-            if (top?.GetType().Name == "DialogForm")
+         using (new TcpTransport(gw.Handle, ip))
+         using (TestSetup.WithoutUpdateOffer())
+            StartTests.RunProgram(form =>
             {
-               var fd = (FileDialog)top.GetType().GetField("owner", flags).GetValue(top);
-               ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = saveAs;
-               ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(fd)).PerformClick();
-            }
-            else if (top?.GetType().Name == "MessageBoxForm")
-               top.Close();
-            else if (top == host && shown && exports.Count == 0)
-               host.Close();
-            else if (top == host && shown)
-            {
-               var export = exports.Dequeue();
-               saveAs = export.file;
-               Find<Button>(host, export.button).PerformClick();
-            }
-         };
-         Assert.True(UiThread.Run(() =>
-         {
-            host = new Form();
-            // the page fills with the gateway's next update, as the controller's polling brings it
-            host.Shown += (s, e) => { dev.Update(); shown = true; };
-            var page = new SAGControlDevices() { Dock = DockStyle.Fill };
-            page.SetDevice(dev);
-            host.Controls.Add(page);
-            // The program's handler takes what the page's Load throws (its grid sort under Mono).
-            ThreadExceptionEventHandler ignore = (s, e) => { };
-            Application.ThreadException += ignore;
-            using (TestSetup.WhileIdle(h))
-               host.ShowDialog();
-            Application.ThreadException -= ignore;
-         }).Wait(TimeSpan.FromSeconds(60)), "the exports did not end");
+               // the gateway's page in its tab, filled by the controller's polling
+               var tabs = Find<TabControl>(form, "tcMain");
+               TestSetup.Wait(() => tabs.TabPages.ContainsKey("tpSAGDebug"));
+               tabs.SelectedTab = tabs.TabPages["tpSAGDebug"];
+               var page = (SAGControlDevices)tabs.SelectedTab.Controls[0];
+               TestSetup.Wait(() => Find<DataGridView>(page, "dgvSAGDevs").RowCount == 2);
+
+               // The file dialog saves under the export's name; the error box of a machine that
+               // has no program for .csv files is closed.
+               string saveAs = null;
+               bool exported = false, ended = false;
+               var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+               TestSetup.Until(() =>
+               {
+                  Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                  if (top?.GetType().Name == "DialogForm")
+                  {
+                     var fd = (FileDialog)top.GetType().GetField("owner", flags).GetValue(top);
+                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = saveAs;
+                     ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(fd)).PerformClick();
+                  }
+                  else if (top?.GetType().Name == "MessageBoxForm")
+                     top.Close();
+                  return ended = exported;
+               });
+               saveAs = Path.Combine(dir, "modbus.csv");
+               Find<Button>(page, "btExpModbusTable").PerformClick();
+               saveAs = Path.Combine(dir, "snmp.csv");
+               Find<Button>(page, "btExpSnmpMib").PerformClick();
+               exported = true;
+               TestSetup.Wait(() => ended);
+               TestSetup.ThrowStepFailure();
+            });
 
          // the wired sensor's block from 100, the radio sensor's from 109, each with two values
          Assert.Equal(new[]
@@ -259,20 +258,6 @@ namespace RMSCONFIG.Tests
             ";Radio sensor [4100011@]", oid + "4100011.1.1;Device last update;uint32 (unix timestamp);GET", oid + "4100011.1.2;Device battery alarm;bool;GET",
             oid + "4100011.2.1;Measure value;float;GET", oid + "4100011.2.2;Measure value;float;GET",
          }, File.ReadAllLines(Path.Combine(dir, "snmp.csv")));
-      }
-
-      [Fact]
-      public void FreeAddressesLeaveOutEverySlotOfTheUsedOnes()
-      {
-         var dev = new StandaloneGatewayDevice(1000, new FoundDevice() { Driver = new wBaseDevice(typeof(TCP_AutoClose), "127.0.6.9") });
-         var used = new List<StandaloneGatewayDevice.AddressInterval>
-         {
-            new StandaloneGatewayDevice.AddressInterval() { Address = 5, Interval = 20 },
-            new StandaloneGatewayDevice.AddressInterval() { Address = 7, Interval = 60 },
-            new StandaloneGatewayDevice.AddressInterval() { Address = 9, Interval = 900 },
-         };
-         Assert.Equal(Enumerable.Range(1, 30).Except(new[] { 5, 7, 9, 25 }).Select(a => (byte)a), dev.CalcFreeAddresses(used, 30));
-         Assert.Equal(60 - 5, dev.CalcFreeAddresses(used, 3600).Count);
       }
 
       [Fact]

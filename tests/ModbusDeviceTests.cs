@@ -26,7 +26,7 @@ namespace RMSCONFIG.Tests
         /// <summary>
         /// Saves a settings file that lists the simulated LAN logger at ip, then runs the program with it.
         /// </summary>
-        static MainController Run(SimDevice sim, string ip, string file, Action<MainForm, ModbusDevice> whileShown)
+        internal static MainController Run(SimDevice sim, string ip, string file, Action<MainForm, ModbusDevice> whileShown)
         {
             var settings = new AppSettings();
             settings.SetDefaultLanguage();
@@ -38,18 +38,14 @@ namespace RMSCONFIG.Tests
             });
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllBytes(file, OSImpl.XMLSerialization.XMLSerialize(true, settings));
-            try
-            {
-                using (new TcpTransport(sim.Handle, ip))
-                using (TestSetup.WithoutUpdateOffer())
-                    return StartTests.RunProgram(form =>
-                    {
-                        var tab = ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab;
-                        whileShown(form, (ModbusDevice)((DeviceControl)tab.Controls[0]).Dev);
-                        TestSetup.ThrowStepFailure();
-                    });
-            }
-            finally { TestSetup.ForgetClosedWindows(); }
+            using (new TcpTransport(sim.Handle, ip))
+            using (TestSetup.WithoutUpdateOffer())
+                return StartTests.RunProgram(form =>
+                {
+                    var tab = ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab;
+                    whileShown(form, (ModbusDevice)((DeviceControl)tab.Controls[0]).Dev);
+                    TestSetup.ThrowStepFailure();
+                });
         }
 
         [Fact]

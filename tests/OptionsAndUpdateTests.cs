@@ -79,7 +79,7 @@ namespace RMSCONFIG.Tests
         public void AboutShowsNameVersionAndMaker()
         {
             string[] texts = null;
-            UiThread.Run(() =>
+            Assert.True(UiThread.Run(() =>
             {
                 WhenShown<AboutDialog>(d =>
                 {
@@ -87,7 +87,7 @@ namespace RMSCONFIG.Tests
                     d.Close();
                 });
                 new MainController().AboutRMSConfig();
-            }).Wait();
+            }).Wait(TimeSpan.FromSeconds(60)), "the About dialog did not close");
             Assert.Equal(new[] { "RMS-CONFIG", "1.0.0.0", "Brasatra AG" }, texts);
         }
 

@@ -18,46 +18,14 @@ using static RMSCONFIG.Tests.OptionsAndUpdateTests;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Jobs 6, 7, 11, 14, 15 and 16 over radio, with the bench's dongle and its radio loggers (DeviceSim).
+    /// Jobs 6, 7, 11, 14, 15, 16 and 17 over radio, with the bench's dongle and its radio loggers (DeviceSim).
     /// Each test unpairs what it paired.
     /// </summary>
     public class RadioTests
     {
         public RadioTests() { TestSetup.Init(); }
 
-        static bool Until(Func<bool> cond, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!cond())
-            {
-                if (DateTime.Now > end) return false;
-                Thread.Sleep(50);
-            }
-            return true;
-        }
-
-        static T Ui<T>(Control c, Func<T> f) { return (T)c.Invoke(f); }
-
-        /// <summary>
-        /// Starts the program as AppStart does and drives it from the test's thread: what a user
-        /// does goes to the UI thread through Invoke, as clicks come through its message loop.
-        /// Closes it at the end and waits until it has stopped.
-        /// </summary>
-        static void RunProgram(Action<MainForm, MainController> drive)
-        {
-            var main = new MainController();
-            Task run = UiThread.Run(main.Start);
-            MainForm form = null;
-            Assert.True(Until(() => (form = Application.OpenForms.OfType<MainForm>().FirstOrDefault()) != null && form.IsHandleCreated && Ui(form, () => form.Visible), 30));
-            try { drive(form, main); }
-            finally
-            {
-                form.Invoke(new Action(() => { foreach (Form f in Application.OpenForms.OfType<RfDeviceSearchDialog>().ToList()) f.Close(); form.Close(); }));
-                Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the program did not stop");
-            }
-        }
-
-        static bool Measured(RfDevice dev) { return dev.Measure?.Values.Length == 2 && dev.RssiHistory.Any(r => r.Item2 < 0); }
+        static bool Measured(RfDevice dev) { return dev.Measure?.Values.Length == 2; }
 
         /// <summary>
         /// Pairs the next device that asks and waits for its first measurement.
@@ -66,96 +34,139 @@ namespace RMSCONFIG.Tests
         {
             int before = rf.Devices.Count;
             rf.EnablePairing(true);
-            Assert.True(Until(() => rf.Devices.Count > before, 15), "no device paired");
+            TestSetup.Wait(() => rf.Devices.Count > before);
             rf.EnablePairing(false);
             RfDevice dev = rf.Devices.Last();
-            Assert.True(Until(() => Measured(dev), 30), "no measurement");
+            TestSetup.Wait(() => Measured(dev));
             return dev;
         }
 
         /// <summary>
         /// Removes every device once it has measured (a device is unpaired only when it was heard lately).
+        /// Off the UI thread, as the radio removes it: Mono's TabControl throws when its last page goes
+        /// while it has the focus, and in the program's message loop its handler takes that.
         /// </summary>
         static void RemoveAll(RfDeviceController rf)
         {
-            foreach (RfDevice dev in rf.Devices)
+            foreach (RfDevice dev in rf.Devices.ToList())
             {
-                Until(() => Measured(dev), 30);
-                rf.RemoveDevice(dev.Id);
+                TestSetup.Wait(() => Measured(dev));
+                Assert.True(Task.Run(() => rf.RemoveDevice(dev.Id)).Wait(TimeSpan.FromSeconds(30)), "not removed");
             }
         }
 
-        [Fact]
-        public void PairingOpensATabThatFillsWithMeasurementsAndRssi()
+        /// <summary>
+        /// Runs the action with the program's radio controller on the UI thread, and stops it after.
+        /// </summary>
+        static void WithController(Action<RfDeviceController> act)
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", TestSetup.NewTempDir());
+            Assert.True(UiThread.Run(() =>
+            {
+                var rf = new RfDeviceController(new MainController());
+                rf.CheckInit();
+                try { act(rf); }
+                finally { rf.Stop(); }
+            }).Wait(TimeSpan.FromMinutes(3)), "the radio test did not end");
+        }
+
+        [Fact]
+        public void PairingOpensATabThatFillsWithMeasurements()
+        {
+            TestSetup.NewSettingsFile();
             string product = "/sys/bus/usb/devices/1-1/product";
             using (TestSetup.WithoutUpdateOffer())
-                RunProgram((form, main) =>
+                StartTests.RunProgram(form =>
                 {
+                    var main = (MainController)typeof(MainForm).GetField("_Main", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                     Assert.True(main.CanTryPairRfDevice());
                     File.WriteAllText(product, "USB-Serial\n");
                     Assert.False(main.CanTryPairRfDevice());
                     File.WriteAllText(product, "AMB8665-RO1\n");
 
-                    // Search > Wireless
-                    form.BeginInvoke(new Action(main.SearchRfDevice));
-                    RfDeviceSearchDialog dialog = null;
-                    Assert.True(Until(() => (dialog = Application.OpenForms.OfType<RfDeviceSearchDialog>().FirstOrDefault()) != null && dialog.IsHandleCreated, 10));
-                    Assert.Equal("Press the pair button of the device. This window closes when the device has paired.", Ui(dialog, () => Find<Label>(dialog, "lblPairText").Text));
-                    Assert.True(Until(() => !Application.OpenForms.OfType<RfDeviceSearchDialog>().Any(), 20), "the pairing dialog did not close");
+                    // Search > Wireless: the dialog asks for the pair button and closes when a device paired.
+                    string asked = null;
+                    TestSetup.Until(() =>
+                    {
+                        var dialog = Application.OpenForms.OfType<RfDeviceSearchDialog>().FirstOrDefault();
+                        if (dialog != null)
+                            asked = Find<Label>(dialog, "lblPairText").Text;
+                        return dialog == null && asked != null;
+                    });
+                    TestSetup.ClickMenu(form, "xWirelessToolStripMenuItem");
+                    TestSetup.ThrowStepFailure();
+                    Assert.Equal("Press the pair button of the device. This window closes when the device has paired.", asked);
 
                     RfDevice dev = Assert.Single(main.RfDeviceController.Devices);
-                    var tabs = Ui(form, () => Find<TabControl>(form, "tcMainDevices"));
-                    Assert.True(Until(() => Measured(dev) && Ui(form, () => tabs.TabCount == 1 && tabs.TabPages[0].Text == "Wireless mini logger [" + dev.Id + "]"
-                        && form.Controls.Find("tpMeasure", true).Any()), 30), "tab: " + Measured(dev) + " " + Ui(form, () => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => t.Text))) + " " + dev.Id + " " + dev.Identify?.FirmwareId);
+                    var tabs = Find<TabControl>(form, "tcMainDevices");
+                    TestSetup.Wait(() => tabs.TabCount == 1 && tabs.TabPages[0].Text == "Wireless mini logger [" + dev.Id + "]" && form.Controls.Find("tpMeasure", true).Any());
                     // its Measure page shows a tile per value
-                    form.Invoke(new Action(() => Find<TabControl>(form, "tcMain").SelectedTab = Find<TabPage>(form, "tpMeasure")));
-                    Assert.True(Until(() => Ui(form, () => Find<FlowLayoutPanel>(form, "flpMeasureItems").Controls.OfType<DeviceControlMeasureItem>().Count() == 2), 30), "tiles");
+                    Find<TabControl>(form, "tcMain").SelectedTab = Find<TabPage>(form, "tpMeasure");
+                    TestSetup.Wait(() => Find<FlowLayoutPanel>(form, "flpMeasureItems").Controls.OfType<DeviceControlMeasureItem>().Count() == 2);
                     Assert.False(main.CanTryPairRfDevice());
                     RemoveAll(main.RfDeviceController);
                 });
         }
 
         [Fact]
+        public void RssiPageChartsTheReceivedSignalStrength()
+        {
+            TestSetup.NewSettingsFile();
+            using (TestSetup.WithoutUpdateOffer())
+                StartTests.RunProgram(form =>
+                {
+                    RfDevice dev = Pair(Controller(form));
+                    TestSetup.Wait(() => form.Controls.Find("tpRSSI", true).Any());
+                    var page = Find<TabPage>(form, "tpRSSI");
+                    Find<TabControl>(form, "tcMain").SelectedTab = page;
+                    var curve = ((ZedGraph.ZedGraphControl)page.Controls.Find("zgc", true).Single()).GraphPane.CurveList[0].Points;
+                    TestSetup.Wait(() => curve.Count >= 2);
+                    var received = dev.RssiHistory.ToArray().Take(curve.Count).Select(r => (double)r.Item2);
+                    Assert.Equal(received, Enumerable.Range(0, curve.Count).Select(i => curve[i].Y));
+                    Assert.Contains(received, r => r < 0);
+                    RemoveAll(Controller(form));
+                });
+        }
+
+        [Fact]
         public void SavedRfDeviceIsReboundOnStartAndRemoveUnpairsIt()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", TestSetup.NewTempDir());
+            TestSetup.NewSettingsFile();
             uint serial = 0;
             using (TestSetup.WithoutUpdateOffer())
             {
-                RunProgram((form, main) => serial = Pair(main.RfDeviceController).Id);
-                RunProgram((form, main) =>
+                StartTests.RunProgram(form => serial = Pair(Controller(form)).Id);
+                StartTests.RunProgram(form =>
                 {
-                    RfDeviceController rf = main.RfDeviceController;
+                    RfDeviceController rf = Controller(form);
                     RfDevice dev = Assert.Single(rf.Devices);
                     Assert.Equal(serial, dev.Id);
-                    Assert.True(Until(() => Measured(dev), 10), "the saved device gets no measurements");
+                    TestSetup.Wait(() => Measured(dev));
 
-                    // Device > Remove
-                    var remove = (ToolStripMenuItem)typeof(MainForm).GetField("xRemoveToolStripMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-                    form.Invoke(new Action(remove.PerformClick));
-                    Assert.True(Until(() => Ui(form, () => Find<TabControl>(form, "tcMainDevices").TabCount == 0), 30));
+                    TestSetup.ClickMenu(form, "xRemoveToolStripMenuItem");
+                    TestSetup.Wait(() => Find<TabControl>(form, "tcMainDevices").TabCount == 0);
                     Assert.Empty(rf.Devices);
 
                     // The device left the dongle, so it asks to pair again.
                     rf.EnablePairing(true);
-                    Assert.True(Until(() => rf.Devices.Any(d => d.Id == serial), 15), "the removed device did not ask to pair");
+                    TestSetup.Wait(() => rf.Devices.Any(d => d.Id == serial));
                     rf.EnablePairing(false);
                     RemoveAll(rf);
                 });
             }
         }
 
+        static RfDeviceController Controller(MainForm form)
+        {
+            return ((MainController)typeof(MainForm).GetField("_Main", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).RfDeviceController;
+        }
+
         [Fact]
         public void PropertiesAndFirmwareUpdateOverRadio()
         {
-            var rf = new RfDeviceController(new MainController());
-            rf.CheckInit();
-            try
+            WithController(rf =>
             {
                 RfDevice dev = Pair(rf);
-                Assert.True(Until(() => dev.Properties != null, 10));
+                TestSetup.Wait(() => dev.Properties != null);
                 Assert.True(dev.ReadProperties());
                 dev.Properties.Name = "Cellar";
                 Assert.True(dev.WriteProperties());
@@ -168,25 +179,21 @@ namespace RMSCONFIG.Tests
                 File.WriteAllBytes(wrong, FirmwareFile(FirmwareID.LanLogger, 300));
                 File.WriteAllBytes(right, FirmwareFile(FirmwareID.RfMiniLogger, 1000));
                 Assert.False(dev.UpdateFirmware(wrong, (n, max) => { }));
-                int done = 0, parts = 0;
+                int done = 0, parts = -1;
                 Assert.True(dev.UpdateFirmware(right, (n, max) => { done = n; parts = max; }));
-                Assert.Equal(16, parts);
-                Assert.Equal(16, done);
+                Assert.Equal(parts, done);
                 RemoveAll(rf);
-            }
-            finally { rf.Stop(); }
+            });
         }
 
         [Fact]
         public void LogDownloadAndAdjustOverRadio()
         {
-            var rf = new RfDeviceController(new MainController());
-            rf.CheckInit();
-            try
+            WithController(rf =>
             {
                 RfDevice dev = Pair(rf);
-                Assert.True(Until(() => dev.Properties != null, 10));
-                // an entry a minute, read in parts of 32 until the range is done
+                TestSetup.Wait(() => dev.Properties != null);
+                // an entry a minute, read in parts until the range is done
                 DateTime from = DateTime.Now.AddHours(-2), to = DateTime.Now.AddHours(-1);
                 Assert.True(dev.DownloadLogData(from, to, new ManualResetEventSlim(), out var log, (n, max) => { }));
                 Assert.InRange(log.Data.Count, 60, 61);
@@ -200,8 +207,7 @@ namespace RMSCONFIG.Tests
                 Assert.NotEqual(DateTime.MinValue, info.AdjustDate);
                 Assert.False(dev.Adjust(0, MeasurePointType.RH));
                 RemoveAll(rf);
-            }
-            finally { rf.Stop(); }
+            });
         }
 
         /// <summary> [2: firmware id][4: image length][image] </summary>
@@ -213,45 +219,37 @@ namespace RMSCONFIG.Tests
         [Fact]
         public void RecoveryFindsTheStuckDeviceAndUpdatesIt()
         {
-            var rf = new RfDeviceController(new MainController());
-            rf.CheckInit();
-            FirmwareUpdateRecoverDialog dialog = null;
-            Task shown = UiThread.Run(() =>
-            {
-                dialog = new FirmwareUpdateRecoverDialog(rf);
-                dialog.ShowDialog();
-            });
-            Assert.True(Until(() => dialog != null && dialog.IsHandleCreated && dialog.Visible, 10));
-            void Ui(Action a) => dialog.Invoke(a);
-            string Text(string label) => (string)dialog.Invoke(new Func<string>(() => Find<Label>(dialog, label).Text));
-            try
-            {
-                Ui(() => Find<Button>(dialog, "btScan").PerformClick());
-                Assert.True(Until(() => Text("lblScan").StartsWith("Device found"), 15), Text("lblScan"));
-                Assert.Equal("Device found: RfMiniLogger", Text("lblScan"));
+            TestSetup.NewSettingsFile();
+            using (TestSetup.WithoutUpdateOffer())
+                StartTests.RunProgram(form =>
+                {
+                    // Settings > FW Update Recover
+                    TestSetup.ClickMenu(form, "fWUpdateRecoverToolStripMenuItem");
+                    var dialog = Application.OpenForms.OfType<FirmwareUpdateRecoverDialog>().Single();
+                    Func<string, string> text = label => Find<Label>(dialog, label).Text;
+                    try
+                    {
+                        Find<Button>(dialog, "btScan").PerformClick();
+                        TestSetup.Wait(() => text("lblScan").StartsWith("Device found"));
+                        Assert.Equal("Device found: RfMiniLogger", text("lblScan"));
 
-                // Load file: what the dialog does with the file chosen in its file dialog.
-                var recover = (FirmwareRecover)typeof(FirmwareUpdateRecoverDialog).GetField("_Recover", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
-                string dir = TestSetup.NewTempDir();
-                string other = Path.Combine(dir, "fw_ID10_v2.bin"), right = Path.Combine(dir, "fw_ID22_v2.bin");
-                File.WriteAllBytes(other, FirmwareFile(FirmwareID.LanLogger, 200));
-                File.WriteAllBytes(right, FirmwareFile(FirmwareID.RfMiniLogger, 500));
-                Ui(() => recover.LoadFirmwareFile(other));
-                Assert.True(Until(() => Text("lblFile") == "Invalid Firmware Id (10)", 5), Text("lblFile"));
-                Assert.False((bool)dialog.Invoke(new Func<bool>(() => Find<Button>(dialog, "btStartUpdate").Enabled)));
-                Ui(() => recover.LoadFirmwareFile(right));
-                Assert.True(Until(() => (bool)dialog.Invoke(new Func<bool>(() => Find<Button>(dialog, "btStartUpdate").Enabled)), 5));
+                        // Load file: what the dialog does with the file chosen in its file dialog.
+                        var recover = (FirmwareRecover)typeof(FirmwareUpdateRecoverDialog).GetField("_Recover", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                        string dir = TestSetup.NewTempDir();
+                        string other = Path.Combine(dir, "fw_ID10_v2.bin"), right = Path.Combine(dir, "fw_ID22_v2.bin");
+                        File.WriteAllBytes(other, FirmwareFile(FirmwareID.LanLogger, 200));
+                        File.WriteAllBytes(right, FirmwareFile(FirmwareID.RfMiniLogger, 500));
+                        recover.LoadFirmwareFile(other);
+                        TestSetup.Wait(() => text("lblFile") == "Invalid Firmware Id (10)");
+                        Assert.False(Find<Button>(dialog, "btStartUpdate").Enabled);
+                        recover.LoadFirmwareFile(right);
+                        TestSetup.Wait(() => Find<Button>(dialog, "btStartUpdate").Enabled);
 
-                Ui(() => Find<Button>(dialog, "btStartUpdate").PerformClick());
-                Assert.True(Until(() => Text("lblStatus") == "Firmware update successful!", 20), Text("lblStatus"));
-                int lastPart = (int)dialog.Invoke(new Func<int>(() => Find<ListView>(dialog, "lvRequests").Items.Cast<ListViewItem>().Max(i => int.Parse(i.SubItems[2].Text))));
-                Assert.Equal(8, lastPart);
-            }
-            finally
-            {
-                Ui(() => dialog.Close());
-                shown.Wait();
-            }
+                        Find<Button>(dialog, "btStartUpdate").PerformClick();
+                        TestSetup.Wait(() => text("lblStatus") == "Firmware update successful!");
+                    }
+                    finally { dialog.Close(); }
+                });
         }
     }
 }

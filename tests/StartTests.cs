@@ -43,7 +43,8 @@ namespace RMSCONFIG.Tests
                 idle = TestSetup.WhileIdle(Shown);
                 main.Start();
             });
-            Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the program did not stop");
+            try { Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the program did not stop"); }
+            finally { TestSetup.ForgetClosedWindows(); }
             if (failure != null)
                 throw new Exception("while the main window was shown", failure);
             return main;
@@ -53,17 +54,13 @@ namespace RMSCONFIG.Tests
         [Fact]
         public void FirstStartCreatesSettingsAndNextStartRestoresThem()
         {
-            string appData = TestSetup.NewTempDir();
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", appData);
-            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Brasatra AG", "RMS-CONFIG", "appsettings.cfg");
-            Assert.StartsWith(appData, file);
+            string file = TestSetup.NewSettingsFile();
             using (TestSetup.WithoutUpdateOffer())
                 CheckStartAndRestart(file);
         }
 
         void CheckStartAndRestart(string file)
         {
-
             RunProgram(form =>
             {
                 Assert.DoesNotContain(AllTexts(form), t => t.StartsWith("##"));
@@ -76,27 +73,12 @@ namespace RMSCONFIG.Tests
             Assert.Equal(new Size(900, 650), saved.MainFormSize);
             Assert.NotNull(saved.Language);
 
-            // A device in the saved list comes back as a tab and is saved again.
-            saved.DeviceList.Add(new ModbusSaveDevice()
-            {
-                PortTypeName = typeof(wDeviceWin.PortDrivers.TCP_AutoClose).AssemblyQualifiedName,
-                PortAddress = "127.0.0.1:1",
-                IdnFirmwareId = wDevicePortable.Driver.Enums.FirmwareID.LanLogger,
-            });
-            File.WriteAllBytes(file, OSImpl.XMLSerialization.XMLSerialize(true, saved));
-
-            var main = RunProgram(form =>
+            // The saved device list comes back as tabs: ModbusDeviceTests.
+            RunProgram(form =>
             {
                 Assert.Equal(new Size(900, 650), form.Size);
                 Assert.Equal(new Point(60, 40), form.Location);
-                var tabs = (TabControl)form.Controls.Find("tcMainDevices", true).Single();
-                Assert.Equal(1, tabs.TabCount);
-                Assert.Equal("LAN logger [0]", tabs.TabPages[0].Text);
-                Assert.False(form.Controls.Find("pbRMS", true).Single().Visible);
             });
-            Assert.Single(main.ModbusDeviceController.Devices);
-            saved = OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file));
-            Assert.Equal("127.0.0.1:1", Assert.IsType<ModbusSaveDevice>(Assert.Single(saved.DeviceList)).PortAddress);
         }
 
         static System.Collections.Generic.IEnumerable<string> AllTexts(Form form)

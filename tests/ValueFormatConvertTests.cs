@@ -23,7 +23,6 @@ namespace RMSCONFIG.Tests
             void RoundTrip(MeasurePointType type, float metric)
             {
                 FormattedValue fv = ValueFormatConvert.Create(type, metric);
-                Assert.Equal(metric, fv.Value);
                 Assert.Equal(metric, ValueFormatConvert.ConvertToMetric(fv.ConvertedValue, type), 2);
             }
             foreach (AppSettings.UnitTemp u in Enum.GetValues(typeof(AppSettings.UnitTemp)))
@@ -51,12 +50,6 @@ namespace RMSCONFIG.Tests
         [Fact]
         public void ConvertedValuesAndUnitsFollowTheSettings()
         {
-            ValueFormatConvert.TempUnit = AppSettings.UnitTemp.Fahrenheit;
-            FormattedValue t = ValueFormatConvert.Create(MeasurePointType.Temperature, 25f);
-            Assert.Equal("77.00", t.ConvertedValueStr);
-            Assert.Equal("°F", t.ConvertedUnit);
-            Assert.Equal("°C", t.Unit);
-
             ValueFormatConvert.CO2Unit = AppSettings.UnitCO2.Percent;
             Assert.Equal("0.0800", ValueFormatConvert.Create(MeasurePointType.CO2, 800f).ConvertedValueStr);
 

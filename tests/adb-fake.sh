@@ -1,5 +1,6 @@
 #!/bin/sh
-# Test stand-in for the adb program: answers the commands ADBWrapper sends like adb does.
+# Test stand-in for the adb program: logs each command to ADB_FAKE_LOG and answers like adb does.
+echo "$*" >> "${ADB_FAKE_LOG:-/dev/null}"
 case "$*" in
   "devices") printf 'List of devices attached\nemulator-5554\tdevice\nR58M123\toffline\n\n* daemon started successfully\n' ;;
   "shell pm clear com.example.app"|"shell pm uninstall com.example.app") echo "Success" ;;
@@ -9,5 +10,4 @@ case "$*" in
   "shell settings put secure install_non_market_apps 1") ;;
   "shell settings put secure install_non_market_apps 0") echo "Error: permission denied" ;;
   "logcat -d "*) echo "I/ActivityManager: args ${*#logcat -d }" ;;
-  "shell am start -n "*) echo "$*" >> "${ADB_FAKE_LOG:-/dev/null}" ;;
 esac
