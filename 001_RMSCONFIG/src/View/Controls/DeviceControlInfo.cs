@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using RMSCONFIG.Model;
@@ -13,18 +12,9 @@ namespace RMSCONFIG.View.Controls
     /// Info page: identify, factory and status data of the device, refreshed as they are read, and
     /// its event log (events and state log) read on request.
     /// </summary>
-    public class DeviceControlInfo : UserControl
+    public partial class DeviceControlInfo : UserControl
     {
         #region Fields
-        private TableLayoutPanel tlpMain;
-        private ListView lvInfo;
-        private ColumnHeader chName;
-        private ColumnHeader chValue;
-        private Button btReadEvents;
-        private ListView lvEvents;
-        private ColumnHeader chTimestamp;
-        private ColumnHeader chEvent;
-        private ColumnHeader chDescription;
         private BaseDevice _Dev;
         #endregion
 
@@ -120,79 +110,6 @@ namespace RMSCONFIG.View.Controls
             UpdateInfo();
             if (_Dev.Events != null)
                 UpdateEvents();
-        }
-
-        private void InitializeComponent()
-        {
-            tlpMain = new TableLayoutPanel();
-            lvInfo = new ListView();
-            chName = new ColumnHeader();
-            chValue = new ColumnHeader();
-            btReadEvents = new Button();
-            lvEvents = new ListView();
-            chTimestamp = new ColumnHeader();
-            chEvent = new ColumnHeader();
-            chDescription = new ColumnHeader();
-            tlpMain.SuspendLayout();
-            SuspendLayout();
-            // 
-            // tlpMain
-            // 
-            tlpMain.ColumnCount = 1;
-            tlpMain.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-            tlpMain.Controls.Add(lvInfo, 0, 0);
-            tlpMain.Controls.Add(btReadEvents, 0, 1);
-            tlpMain.Controls.Add(lvEvents, 0, 2);
-            tlpMain.Dock = DockStyle.Fill;
-            tlpMain.Name = "tlpMain";
-            tlpMain.RowCount = 3;
-            tlpMain.RowStyles.Add(new RowStyle(SizeType.Percent, 50F));
-            tlpMain.RowStyles.Add(new RowStyle());
-            tlpMain.RowStyles.Add(new RowStyle(SizeType.Percent, 50F));
-            // 
-            // lvInfo
-            // 
-            lvInfo.Columns.AddRange(new[] { chName, chValue });
-            lvInfo.Dock = DockStyle.Fill;
-            lvInfo.FullRowSelect = true;
-            lvInfo.HeaderStyle = ColumnHeaderStyle.Nonclickable;
-            lvInfo.Name = "lvInfo";
-            lvInfo.View = System.Windows.Forms.View.Details;
-            chName.Width = 220;
-            chValue.Width = 300;
-            // 
-            // btReadEvents
-            // 
-            btReadEvents.AutoSize = true;
-            btReadEvents.Name = "btReadEvents";
-            btReadEvents.Size = new Size(130, 27);
-            btReadEvents.Tag = "Common.ReadEvents";
-            btReadEvents.Text = "xReadEvents";
-            btReadEvents.UseVisualStyleBackColor = true;
-            btReadEvents.Click += new EventHandler(btReadEvents_Click);
-            // 
-            // lvEvents
-            // 
-            lvEvents.Columns.AddRange(new[] { chTimestamp, chEvent, chDescription });
-            lvEvents.Dock = DockStyle.Fill;
-            lvEvents.FullRowSelect = true;
-            lvEvents.HeaderStyle = ColumnHeaderStyle.Nonclickable;
-            lvEvents.Name = "lvEvents";
-            lvEvents.View = System.Windows.Forms.View.Details;
-            chTimestamp.Width = 150;
-            chEvent.Width = 220;
-            chDescription.Width = 300;
-            // 
-            // DeviceControlInfo
-            // 
-            Controls.Add(tlpMain);
-            Font = new Font("Segoe UI", 9F);
-            Name = "DeviceControlInfo";
-            Size = new Size(786, 568);
-            Load += new EventHandler(DeviceControlInfo_Load);
-            tlpMain.ResumeLayout(false);
-            tlpMain.PerformLayout();
-            ResumeLayout(false);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,20 +13,9 @@ namespace RMSCONFIG.View.Controls
     /// Log data page: downloads the log of a time range with progress and abort and shows it in the
     /// log dialog; deletes the device's log.
     /// </summary>
-    public class DeviceControlLogData : UserControl
+    public partial class DeviceControlLogData : UserControl
     {
         #region Fields
-        private TableLayoutPanel tlpMain;
-        private FlowLayoutPanel flpRange;
-        private Label lblFrom;
-        private DateTimePicker dtpFrom;
-        private Label lblTo;
-        private DateTimePicker dtpTo;
-        private FlowLayoutPanel flpButtons;
-        private Button btDownload;
-        private Button btAbort;
-        private Button btDelete;
-        private ProgressBar pbDownload;
         private BaseDevice _Dev;
         private ManualResetEventSlim _AbortRequest;
         #endregion
@@ -124,136 +112,6 @@ namespace RMSCONFIG.View.Controls
             {
                 this.StartDeviceCall(() => _Dev.DeleteLogData(), null);
             }
-        }
-
-        private void InitializeComponent()
-        {
-            tlpMain = new TableLayoutPanel();
-            flpRange = new FlowLayoutPanel();
-            lblFrom = new Label();
-            dtpFrom = new DateTimePicker();
-            lblTo = new Label();
-            dtpTo = new DateTimePicker();
-            flpButtons = new FlowLayoutPanel();
-            btDownload = new Button();
-            btAbort = new Button();
-            btDelete = new Button();
-            pbDownload = new ProgressBar();
-            tlpMain.SuspendLayout();
-            flpRange.SuspendLayout();
-            flpButtons.SuspendLayout();
-            SuspendLayout();
-            // 
-            // tlpMain
-            // 
-            tlpMain.ColumnCount = 1;
-            tlpMain.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-            tlpMain.Controls.Add(flpRange, 0, 0);
-            tlpMain.Controls.Add(flpButtons, 0, 1);
-            tlpMain.Controls.Add(pbDownload, 0, 2);
-            tlpMain.Dock = DockStyle.Fill;
-            tlpMain.Name = "tlpMain";
-            tlpMain.RowCount = 4;
-            tlpMain.RowStyles.Add(new RowStyle());
-            tlpMain.RowStyles.Add(new RowStyle());
-            tlpMain.RowStyles.Add(new RowStyle());
-            tlpMain.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
-            // 
-            // flpRange
-            // 
-            flpRange.AutoSize = true;
-            flpRange.Controls.AddRange(new Control[] { lblFrom, dtpFrom, lblTo, dtpTo });
-            flpRange.Dock = DockStyle.Fill;
-            flpRange.Name = "flpRange";
-            // 
-            // lblFrom
-            // 
-            lblFrom.AutoSize = true;
-            lblFrom.Margin = new Padding(3, 8, 3, 0);
-            lblFrom.Name = "lblFrom";
-            lblFrom.Tag = "Common.From";
-            lblFrom.Text = "xFrom";
-            // 
-            // dtpFrom
-            // 
-            dtpFrom.Format = DateTimePickerFormat.Custom;
-            dtpFrom.Margin = new Padding(3, 5, 12, 3);
-            dtpFrom.Name = "dtpFrom";
-            dtpFrom.Size = new Size(170, 23);
-            // 
-            // lblTo
-            // 
-            lblTo.AutoSize = true;
-            lblTo.Margin = new Padding(3, 8, 3, 0);
-            lblTo.Name = "lblTo";
-            lblTo.Tag = "Common.To";
-            lblTo.Text = "xTo";
-            // 
-            // dtpTo
-            // 
-            dtpTo.Format = DateTimePickerFormat.Custom;
-            dtpTo.Margin = new Padding(3, 5, 3, 3);
-            dtpTo.Name = "dtpTo";
-            dtpTo.Size = new Size(170, 23);
-            // 
-            // flpButtons
-            // 
-            flpButtons.AutoSize = true;
-            flpButtons.Controls.AddRange(new Control[] { btDownload, btAbort, btDelete });
-            flpButtons.Dock = DockStyle.Fill;
-            flpButtons.Name = "flpButtons";
-            // 
-            // btDownload
-            // 
-            btDownload.AutoSize = true;
-            btDownload.Name = "btDownload";
-            btDownload.Size = new Size(100, 27);
-            btDownload.Tag = "Common.Download";
-            btDownload.Text = "xDownload";
-            btDownload.UseVisualStyleBackColor = true;
-            btDownload.Click += new EventHandler(btDownload_Click);
-            // 
-            // btAbort
-            // 
-            btAbort.AutoSize = true;
-            btAbort.Enabled = false;
-            btAbort.Name = "btAbort";
-            btAbort.Size = new Size(100, 27);
-            btAbort.Tag = "Common.Abort";
-            btAbort.Text = "xAbort";
-            btAbort.UseVisualStyleBackColor = true;
-            btAbort.Click += new EventHandler(btAbort_Click);
-            // 
-            // btDelete
-            // 
-            btDelete.AutoSize = true;
-            btDelete.Name = "btDelete";
-            btDelete.Size = new Size(100, 27);
-            btDelete.Tag = "Common.DeleteLogData";
-            btDelete.Text = "xDeleteLogData";
-            btDelete.UseVisualStyleBackColor = true;
-            btDelete.Click += new EventHandler(btDelete_Click);
-            // 
-            // pbDownload
-            // 
-            pbDownload.Dock = DockStyle.Fill;
-            pbDownload.Name = "pbDownload";
-            pbDownload.Size = new Size(780, 20);
-            // 
-            // DeviceControlLogData
-            // 
-            Controls.Add(tlpMain);
-            Font = new Font("Segoe UI", 9F);
-            Name = "DeviceControlLogData";
-            Size = new Size(786, 568);
-            Load += new EventHandler(DeviceControlLogData_Load);
-            flpButtons.ResumeLayout(false);
-            flpButtons.PerformLayout();
-            flpRange.ResumeLayout(false);
-            flpRange.PerformLayout();
-            tlpMain.ResumeLayout(false);
-            tlpMain.PerformLayout();
-            ResumeLayout(false);
         }
     }
 }

@@ -11,13 +11,9 @@ namespace RMSCONFIG.View.Controls
     /// One tile of the measure page: value type, value in the user's unit and the curve colour. A
     /// digital output gets a switch button that raises SwitchDORequest with the wanted state.
     /// </summary>
-    public class DeviceControlMeasureItem : UserControl
+    public partial class DeviceControlMeasureItem : UserControl
     {
         #region Fields
-        private Panel pnlColor;
-        private Label lblType;
-        private Label lblValue;
-        private Button btSwitch;
         private bool _ItemSelected = true;
         private float _Value;
         #endregion
@@ -66,61 +62,6 @@ namespace RMSCONFIG.View.Controls
         {
             // Clicks on the labels count as clicks on the tile.
             OnMouseClick(e);
-        }
-
-        private void InitializeComponent()
-        {
-            pnlColor = new Panel();
-            lblType = new Label();
-            lblValue = new Label();
-            btSwitch = new Button();
-            SuspendLayout();
-            // 
-            // pnlColor
-            // 
-            pnlColor.Dock = DockStyle.Left;
-            pnlColor.Name = "pnlColor";
-            pnlColor.Size = new Size(8, 76);
-            pnlColor.MouseClick += new MouseEventHandler(Child_MouseClick);
-            // 
-            // lblType
-            // 
-            lblType.AutoEllipsis = true;
-            lblType.Location = new Point(14, 4);
-            lblType.Name = "lblType";
-            lblType.Size = new Size(150, 18);
-            lblType.MouseClick += new MouseEventHandler(Child_MouseClick);
-            // 
-            // lblValue
-            // 
-            lblValue.Font = new Font("Segoe UI", 14F, FontStyle.Bold);
-            lblValue.Location = new Point(14, 22);
-            lblValue.Name = "lblValue";
-            lblValue.Size = new Size(150, 28);
-            lblValue.MouseClick += new MouseEventHandler(Child_MouseClick);
-            // 
-            // btSwitch
-            // 
-            btSwitch.Location = new Point(14, 48);
-            btSwitch.Name = "btSwitch";
-            btSwitch.Size = new Size(110, 26);
-            btSwitch.Visible = false;
-            btSwitch.UseVisualStyleBackColor = true;
-            btSwitch.Click += new EventHandler(btSwitch_Click);
-            // 
-            // DeviceControlMeasureItem
-            // 
-            BorderStyle = BorderStyle.FixedSingle;
-            Controls.Add(btSwitch);
-            Controls.Add(lblValue);
-            Controls.Add(lblType);
-            Controls.Add(pnlColor);
-            Cursor = Cursors.Hand;
-            Font = new Font("Segoe UI", 9F);
-            Margin = new Padding(4);
-            Name = "DeviceControlMeasureItem";
-            Size = new Size(170, 80);
-            ResumeLayout(false);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using RMSCONFIG.Model;
 using RMSCONFIG.Model.Devices;
@@ -12,23 +11,9 @@ namespace RMSCONFIG.View.Controls
     /// protection on/off, the Modbus address of an RTU device, reset and firmware update where the
     /// device has them.
     /// </summary>
-    public class DeviceControlProperties : UserControl
+    public partial class DeviceControlProperties : UserControl
     {
         #region Fields
-        private TableLayoutPanel tlpMain;
-        private FlowLayoutPanel flpButtons;
-        private Button btRead;
-        private Button btWrite;
-        private Button btWriteProtectionOn;
-        private Button btWriteProtectionOff;
-        private Button btReset;
-        private Button btFirmwareUpdate;
-        private FlowLayoutPanel flpAddress;
-        private Label lblAddress;
-        private NumericUpDown nudAddress;
-        private Button btChangeAddress;
-        private PropertyGrid pgProperties;
-        private ProgressBar pbFirmware;
         private BaseDevice _Dev;
         #endregion
 
@@ -124,172 +109,6 @@ namespace RMSCONFIG.View.Controls
                     });
                 }), null);
             }
-        }
-
-        private void InitializeComponent()
-        {
-            tlpMain = new TableLayoutPanel();
-            flpButtons = new FlowLayoutPanel();
-            btRead = new Button();
-            btWrite = new Button();
-            btWriteProtectionOn = new Button();
-            btWriteProtectionOff = new Button();
-            btReset = new Button();
-            btFirmwareUpdate = new Button();
-            flpAddress = new FlowLayoutPanel();
-            lblAddress = new Label();
-            nudAddress = new NumericUpDown();
-            btChangeAddress = new Button();
-            pgProperties = new PropertyGrid();
-            pbFirmware = new ProgressBar();
-            tlpMain.SuspendLayout();
-            flpButtons.SuspendLayout();
-            flpAddress.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)nudAddress).BeginInit();
-            SuspendLayout();
-            // 
-            // tlpMain
-            // 
-            tlpMain.ColumnCount = 1;
-            tlpMain.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-            tlpMain.Controls.Add(flpButtons, 0, 0);
-            tlpMain.Controls.Add(flpAddress, 0, 1);
-            tlpMain.Controls.Add(pgProperties, 0, 2);
-            tlpMain.Controls.Add(pbFirmware, 0, 3);
-            tlpMain.Dock = DockStyle.Fill;
-            tlpMain.Name = "tlpMain";
-            tlpMain.RowCount = 4;
-            tlpMain.RowStyles.Add(new RowStyle());
-            tlpMain.RowStyles.Add(new RowStyle());
-            tlpMain.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
-            tlpMain.RowStyles.Add(new RowStyle());
-            // 
-            // flpButtons
-            // 
-            flpButtons.AutoSize = true;
-            flpButtons.Controls.AddRange(new Control[] { btRead, btWrite, btWriteProtectionOn, btWriteProtectionOff, btReset, btFirmwareUpdate });
-            flpButtons.Dock = DockStyle.Fill;
-            flpButtons.Name = "flpButtons";
-            // 
-            // btRead
-            // 
-            btRead.AutoSize = true;
-            btRead.Name = "btRead";
-            btRead.Size = new Size(100, 27);
-            btRead.Tag = "Common.Read";
-            btRead.Text = "xRead";
-            btRead.UseVisualStyleBackColor = true;
-            btRead.Click += new EventHandler(btRead_Click);
-            // 
-            // btWrite
-            // 
-            btWrite.AutoSize = true;
-            btWrite.Name = "btWrite";
-            btWrite.Size = new Size(100, 27);
-            btWrite.Tag = "Common.Write";
-            btWrite.Text = "xWrite";
-            btWrite.UseVisualStyleBackColor = true;
-            btWrite.Click += new EventHandler(btWrite_Click);
-            // 
-            // btWriteProtectionOn
-            // 
-            btWriteProtectionOn.AutoSize = true;
-            btWriteProtectionOn.Name = "btWriteProtectionOn";
-            btWriteProtectionOn.Size = new Size(100, 27);
-            btWriteProtectionOn.Tag = "Common.WriteProtectionOn";
-            btWriteProtectionOn.Text = "xWriteProtectionOn";
-            btWriteProtectionOn.UseVisualStyleBackColor = true;
-            btWriteProtectionOn.Click += new EventHandler(btWriteProtectionOn_Click);
-            // 
-            // btWriteProtectionOff
-            // 
-            btWriteProtectionOff.AutoSize = true;
-            btWriteProtectionOff.Name = "btWriteProtectionOff";
-            btWriteProtectionOff.Size = new Size(100, 27);
-            btWriteProtectionOff.Tag = "Common.WriteProtectionOff";
-            btWriteProtectionOff.Text = "xWriteProtectionOff";
-            btWriteProtectionOff.UseVisualStyleBackColor = true;
-            btWriteProtectionOff.Click += new EventHandler(btWriteProtectionOff_Click);
-            // 
-            // btReset
-            // 
-            btReset.AutoSize = true;
-            btReset.Name = "btReset";
-            btReset.Size = new Size(100, 27);
-            btReset.Tag = "Common.Reset";
-            btReset.Text = "xReset";
-            btReset.UseVisualStyleBackColor = true;
-            btReset.Click += new EventHandler(btReset_Click);
-            // 
-            // btFirmwareUpdate
-            // 
-            btFirmwareUpdate.AutoSize = true;
-            btFirmwareUpdate.Name = "btFirmwareUpdate";
-            btFirmwareUpdate.Size = new Size(100, 27);
-            btFirmwareUpdate.Tag = "Common.FirmwareUpdate";
-            btFirmwareUpdate.Text = "xFirmwareUpdate";
-            btFirmwareUpdate.UseVisualStyleBackColor = true;
-            btFirmwareUpdate.Click += new EventHandler(btFirmwareUpdate_Click);
-            // 
-            // flpAddress
-            // 
-            flpAddress.AutoSize = true;
-            flpAddress.Controls.AddRange(new Control[] { lblAddress, nudAddress, btChangeAddress });
-            flpAddress.Dock = DockStyle.Fill;
-            flpAddress.Name = "flpAddress";
-            // 
-            // lblAddress
-            // 
-            lblAddress.AutoSize = true;
-            lblAddress.Margin = new Padding(3, 8, 3, 0);
-            lblAddress.Name = "lblAddress";
-            lblAddress.Tag = "Common.ModbusAddress";
-            lblAddress.Text = "xModbusAddress";
-            // 
-            // nudAddress
-            // 
-            nudAddress.Margin = new Padding(3, 5, 3, 3);
-            nudAddress.Maximum = 255;
-            nudAddress.Name = "nudAddress";
-            nudAddress.Size = new Size(60, 23);
-            // 
-            // btChangeAddress
-            // 
-            btChangeAddress.AutoSize = true;
-            btChangeAddress.Name = "btChangeAddress";
-            btChangeAddress.Size = new Size(100, 27);
-            btChangeAddress.Tag = "Common.ChangeAddress";
-            btChangeAddress.Text = "xChangeAddress";
-            btChangeAddress.UseVisualStyleBackColor = true;
-            btChangeAddress.Click += new EventHandler(btChangeAddress_Click);
-            // 
-            // pgProperties
-            // 
-            pgProperties.Dock = DockStyle.Fill;
-            pgProperties.Name = "pgProperties";
-            pgProperties.ToolbarVisible = false;
-            // 
-            // pbFirmware
-            // 
-            pbFirmware.Dock = DockStyle.Fill;
-            pbFirmware.Name = "pbFirmware";
-            pbFirmware.Size = new Size(780, 20);
-            // 
-            // DeviceControlProperties
-            // 
-            Controls.Add(tlpMain);
-            Font = new Font("Segoe UI", 9F);
-            Name = "DeviceControlProperties";
-            Size = new Size(786, 568);
-            Load += new EventHandler(DeviceControlProperties_Load);
-            ((System.ComponentModel.ISupportInitialize)nudAddress).EndInit();
-            flpAddress.ResumeLayout(false);
-            flpAddress.PerformLayout();
-            flpButtons.ResumeLayout(false);
-            flpButtons.PerformLayout();
-            tlpMain.ResumeLayout(false);
-            tlpMain.PerformLayout();
-            ResumeLayout(false);
         }
     }
 }
