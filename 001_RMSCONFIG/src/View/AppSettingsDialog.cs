@@ -129,16 +129,21 @@ namespace RMSCONFIG.View
         //------------------------------------------------------------------------
         private void btOK_Click(object sender, EventArgs e)
         {
-            if (cbLanguage.SelectedValue is CultureInfo language)
+            var language = cbLanguage.SelectedValue as CultureInfo;
+            if (language != null)
                 _Settings.Language = language.Name;
-            if (cbTemp.SelectedValue is AppSettings.UnitTemp temp)
-                _Settings.TempUnit = temp;
-            if (cbHumi.SelectedValue is AppSettings.UnitHumidity humi)
-                _Settings.HumiUnit = humi;
-            if (cbDiffPressure.SelectedValue is AppSettings.UnitDiffPressure diffPressure)
-                _Settings.DiffPressureUnit = diffPressure;
-            if (cbCO2.SelectedValue is AppSettings.UnitCO2 co2)
-                _Settings.CO2Unit = co2;
+            var temp = cbTemp.SelectedValue as AppSettings.UnitTemp?;
+            if (temp != null)
+                _Settings.TempUnit = temp.Value;
+            var humi = cbHumi.SelectedValue as AppSettings.UnitHumidity?;
+            if (humi != null)
+                _Settings.HumiUnit = humi.Value;
+            var diffPressure = cbDiffPressure.SelectedValue as AppSettings.UnitDiffPressure?;
+            if (diffPressure != null)
+                _Settings.DiffPressureUnit = diffPressure.Value;
+            var co2 = cbCO2.SelectedValue as AppSettings.UnitCO2?;
+            if (co2 != null)
+                _Settings.CO2Unit = co2.Value;
             _Settings.CheckUpdate = chkCheckUpdate.Checked;
 
             DialogResult = DialogResult.OK;

@@ -68,8 +68,13 @@ namespace wDeviceWin.PortDrivers
                {
                   client.Connect(new IPEndPoint(Array.Find(Dns.GetHostAddresses(host), a => a.AddressFamily == AddressFamily.InterNetwork), port));
                }
-               catch (SocketException e) when (e.SocketErrorCode == SocketError.WouldBlock || e.SocketErrorCode == SocketError.InProgress)
+               catch (SocketException e)
                {
+                  if (e.SocketErrorCode != SocketError.WouldBlock && e.SocketErrorCode != SocketError.InProgress)
+                  {
+                     client.Close();
+                     return Port.OpenResult.PortProblem;
+                  }
                }
                if (!client.Poll(maxWait * 1000, SelectMode.SelectWrite) || !client.Connected)
                {
