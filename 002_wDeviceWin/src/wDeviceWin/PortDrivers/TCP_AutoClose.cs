@@ -7,13 +7,11 @@ using wDevicePortable.PortDriver;
 namespace wDeviceWin.PortDrivers
 {
    /// <summary>
-   /// TCP client port to "host[:port]" (Modbus port 502 by default); like RS232_AutoClose it closes
+   /// TCP client port to the Modbus port 502 of a host; like RS232_AutoClose it closes
    /// itself after about a second with no traffic, and outside Close calls are ignored.
    /// </summary>
    public class TCP_AutoClose : PortBase
    {
-      public const int DEFAULT_PORT = 502;
-
       string _Address;
       Socket _Client;
       NetworkStream _Stream;
@@ -53,20 +51,12 @@ namespace wDeviceWin.PortDrivers
             InternalClose();
             try
             {
-               string host = _Address;
-               int port = DEFAULT_PORT;
-               int colon = _Address.LastIndexOf(':');
-               if (colon > 0)
-               {
-                  host = _Address.Substring(0, colon);
-                  port = StringHelper.TryParseIntDef(_Address.Substring(colon + 1), DEFAULT_PORT);
-               }
                // The connect waits on this thread, not on the thread pool, which the search's
                // blocking tasks may hold.
                Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) { Blocking = false };
                try
                {
-                  client.Connect(new IPEndPoint(Array.Find(Dns.GetHostAddresses(host), a => a.AddressFamily == AddressFamily.InterNetwork), port));
+                  client.Connect(new IPEndPoint(Array.Find(Dns.GetHostAddresses(_Address), a => a.AddressFamily == AddressFamily.InterNetwork), 502));
                }
                catch (SocketException e)
                {
