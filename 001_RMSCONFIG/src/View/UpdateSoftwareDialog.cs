@@ -23,14 +23,12 @@ namespace RMSCONFIG.View
         private LinkLabel llReleaseNotes;
         private LinkLabel llDownload;
         private Button btClose;
-        private ToolTip toolTip1;
 
         private readonly UpdateInformation _Update;
 
         //------------------------------------------------------------------------
         public UpdateSoftwareDialog(UpdateInformation update)
         {
-            if (update == null) throw new ArgumentNullException("update");
             _Update = update;
             InitializeComponent();
         }
@@ -46,61 +44,19 @@ namespace RMSCONFIG.View
         private void ShowUpdateInfo()
         {
             lblCurrent.Text = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            try
-            {
-                lblOnline.Text = _Update.OnlineVersion.ToString();
-            }
-            catch (Exception)
-            {
-                // OnlineVersion parses OnlineVersionStr; show it raw if it does not parse.
-                lblOnline.Text = _Update.OnlineVersionStr ?? string.Empty;
-            }
-            SetLink(llReleaseNotes, _Update.ReleaseNotesURL);
-            SetLink(llDownload, _Update.DownloadURL);
-        }
-
-        //------------------------------------------------------------------------
-        private void SetLink(LinkLabel link, string url)
-        {
-            bool hasUrl = !string.IsNullOrWhiteSpace(url);
-            link.Enabled = hasUrl;
-            toolTip1.SetToolTip(link, hasUrl ? url : null);
+            lblOnline.Text = _Update.OnlineVersion.ToString();
         }
 
         //------------------------------------------------------------------------
         private void llReleaseNotes_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            if (OpenUrl(_Update.ReleaseNotesURL))
-                llReleaseNotes.LinkVisited = true;
+            System.Diagnostics.Process.Start(_Update.ReleaseNotesURL);
         }
 
         //------------------------------------------------------------------------
         private void llDownload_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            if (OpenUrl(_Update.DownloadURL))
-                llDownload.LinkVisited = true;
-        }
-
-        //------------------------------------------------------------------------
-        /// <summary>
-        /// Opens the address with the system's handler; on failure the user gets the address
-        /// to open by hand.
-        /// </summary>
-        private bool OpenUrl(string url)
-        {
-            if (string.IsNullOrWhiteSpace(url)) return false;
-            try
-            {
-                System.Diagnostics.Process.Start(url);
-                return true;
-            }
-            catch (Exception)
-            {
-                MessageBox.Show(this,
-                    string.Format("{0}{1}{2}", LanguageData.GetText("Sentences.OpenLinkFailed"), Environment.NewLine, url),
-                    LanguageData.GetText("Errors.Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return false;
-            }
+            System.Diagnostics.Process.Start(_Update.DownloadURL);
         }
 
         //------------------------------------------------------------------------
@@ -129,7 +85,6 @@ namespace RMSCONFIG.View
         //------------------------------------------------------------------------
         private void InitializeComponent()
         {
-            components = new System.ComponentModel.Container();
             tableLayoutPanel1 = new TableLayoutPanel();
             lblInfo = new Label();
             lblCurrentCaption = new Label();
@@ -139,7 +94,6 @@ namespace RMSCONFIG.View
             llReleaseNotes = new LinkLabel();
             llDownload = new LinkLabel();
             btClose = new Button();
-            toolTip1 = new ToolTip(components);
             tableLayoutPanel1.SuspendLayout();
             SuspendLayout();
             // 
