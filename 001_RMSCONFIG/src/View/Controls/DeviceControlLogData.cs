@@ -36,7 +36,7 @@ namespace RMSCONFIG.View.Controls
             LanguageData.LanguageChanged += (ss, ee) => LanguageData.Localize(this);
             LanguageData.Localize(this);
             dtpFrom.CustomFormat = dtpTo.CustomFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " + CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern;
-            // The device ends the range at its current time, so the default range runs until now.
+            // Ends tomorrow; the device stops at its current time.
             dtpFrom.Value = DateTime.Today.AddDays(-1);
             dtpTo.Value = DateTime.Today.AddDays(1);
         }
