@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using DeviceSim;
+using RMSCONFIG.Controller;
 using RMSCONFIG.View;
 using RMSCONFIG.ViewModel;
 using Xunit;
@@ -79,9 +81,12 @@ namespace RMSCONFIG.Tests
         {
             TestSetup.NewSettingsFile();
             var sim = SimDevice.LanLogger(4100001, "127.0.0.7");
+            MainController main;
             using (new DiscoveryResponder(new[] { sim }))
+            using (new TcpTransport(sim))
             using (TestSetup.WithoutUpdateOffer())
-                StartTests.RunProgram(form =>
+            {
+                main = StartTests.RunProgram(form =>
                 {
                     bool edited = false;
                     string refused = null;
@@ -92,8 +97,11 @@ namespace RMSCONFIG.Tests
                             return false;
                         if (edited)
                         {
-                            Assert.Equal("TCP <127.0.0.9>", rows.Single(r => r.FDHolder.Serial == 4100001).PortTypeAddress);
-                            Button(dlg, "btCancel").PerformClick();
+                            var moved = rows.Single(r => r.FDHolder.Serial == 4100001);
+                            Assert.Equal("TCP <127.0.0.9>", moved.PortTypeAddress);
+                            Assert.False(moved.NetNotAvailable);
+                            Select(dlg, 4100001);
+                            Button(dlg, "btAdd").PerformClick();
                             return true;
                         }
                         edited = true;
@@ -117,8 +125,13 @@ namespace RMSCONFIG.Tests
                     });
                     TestSetup.ClickMenu(form, "xNetworkDevicesToolStripMenuItem");
                     TestSetup.ThrowStepFailure();
+                    Assert.Equal(1, ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).TabCount);
                 });
+                // The device answers at its new address only.
+                Assert.Throws<SocketException>(() => new TcpClient("127.0.0.7", 502));
+            }
             Assert.Equal("127.0.0.9", sim.Net.IP.ToString());
+            Assert.Equal("127.0.0.9", ((Model.ModbusSaveDevice)main.ModbusDeviceController.Devices.Single().ToSaveDevice()).PortAddress);
         }
 
         [Fact]

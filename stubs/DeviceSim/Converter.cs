@@ -9,23 +9,43 @@ namespace DeviceSim
    /// <summary>
    /// A converter: answers the discovery with device id 0xF8 (no Modbus over TCP) and serves
    /// HTTP on port 80 of its address: /cmd/getsn its serial, any other path a small status page.
+   /// Network settings written to it move the web server to the new address.
    /// </summary>
    public class Converter : SimDevice, IDisposable
    {
-      readonly HttpListener _Http = new HttpListener();
+      HttpListener _Http;
 
       public Converter(uint serial, string ip) : base(FirmwareID.CV602, serial, "CV602")
       {
          Net = Gateway.NetAnswer(DeviceType.ConverterLegacy, serial, ip);
-         _Http.Prefixes.Add("http://" + ip + ":80/");
-         _Http.Start();
+         Listen(ip);
+         Moved += a =>
+         {
+            try
+            {
+               Listen(a.ToString());
+            }
+            catch (Exception e)
+            {
+               // e.g. an address this side does not hold (a SocketException under Mono)
+               Console.Error.WriteLine("DeviceSim: no HTTP at {0}: {1}", a, e.Message);
+            }
+         };
+      }
+
+      void Listen(string ip)
+      {
+         _Http?.Close();
+         var http = _Http = new HttpListener();
+         http.Prefixes.Add("http://" + ip + ":80/");
+         http.Start();
          Link.Start(() =>
          {
             try
             {
                while (true)
                {
-                  HttpListenerContext c = _Http.GetContext();
+                  HttpListenerContext c = http.GetContext();
                   string body = c.Request.Url.AbsolutePath == "/cmd/getsn" ? Serial.ToString()
                      : "<html><head><title>Converter " + Serial + "</title></head><body><h1>Converter</h1><p>Serial " + Serial + "</p><p>IP " + ip + "</p></body></html>";
                   byte[] b = Encoding.UTF8.GetBytes(body);

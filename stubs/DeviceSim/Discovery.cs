@@ -58,12 +58,7 @@ namespace DeviceSim
          cfg.DeserializeReadAnswer(data);
          foreach (SimDevice d in devs.Where(d => d.Net.Serial == cfg.Serial && d.Net.MAC.Equals(cfg.MAC)))
             lock (d)
-            {
-               d.Net.IP = cfg.IP;
-               d.Net.Mask = cfg.Mask;
-               d.Net.Gateway = cfg.Gateway;
-               d.Net.DHCP = cfg.DHCP;
-            }
+               d.SetNet(cfg);
       }
 
       static byte[] Frame(byte function, byte[] data)

@@ -30,7 +30,7 @@ namespace DeviceSim
          foreach (var lan in new[] { SimDevice.LanLogger(2100001, "10.213.0.2"), SimDevice.LanLogger(2100002, "10.213.0.3") })
          {
             devices.Add(lan);
-            new TcpTransport(lan.Handle, lan.Net.IP.ToString());
+            new TcpTransport(lan);
          }
          devices.Add(SimDevice.LanLogger(2100003, "10.213.0.4"));
          var serial = SimDevice.SerialLogger(3100001);
@@ -38,7 +38,7 @@ namespace DeviceSim
          new SerialTransport(serial.Handle, Path.Combine(dir, "sim-serial"));
          var gateway = new Gateway(5100001, "10.213.0.5");
          devices.Add(gateway);
-         new TcpTransport(gateway.Handle, "10.213.0.5");
+         new TcpTransport(gateway);
          devices.Add(new Converter(5200001, "10.213.0.6"));
          new DiscoveryResponder(devices);
          new RadioDongle(Path.Combine(dir, "sim-dongle"), new[] { RadioDongle.Logger(4100001), RadioDongle.Logger(4100002),

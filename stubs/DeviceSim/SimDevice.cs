@@ -39,6 +39,9 @@ namespace DeviceSim
       /// <summary> network settings as the discovery answer carries them; null without network </summary>
       public UdpDiscoveryAnswer Net { get; set; }
 
+      /// <summary> raised with the new address when written network settings change the IP: the device's listeners move there </summary>
+      public event Action<IPAddress> Moved;
+
       public SimDevice(FirmwareID firmware, uint serial, string rpc)
       {
          Data[typeof(IdentifyData)] = new IdentifyData() { IdentifyFormat = 1, FirmwareId = firmware };
@@ -93,6 +96,20 @@ namespace DeviceSim
          {
             Channels = new[] { MeasurePointType.Temperature, MeasurePointType.RH },
          });
+      }
+
+      /// <summary>
+      /// Takes network settings written to the device (call it under the device's lock).
+      /// </summary>
+      public void SetNet(UdpDiscoveryAnswer cfg)
+      {
+         bool moved = !cfg.IP.Equals(Net.IP);
+         Net.IP = cfg.IP;
+         Net.Mask = cfg.Mask;
+         Net.Gateway = cfg.Gateway;
+         Net.DHCP = cfg.DHCP;
+         if (moved)
+            Moved?.Invoke(cfg.IP);
       }
 
       /// <summary>

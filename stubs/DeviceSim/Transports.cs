@@ -54,29 +54,59 @@ namespace DeviceSim
 
    /// <summary>
    /// A device reached over TCP at ip:port (Modbus port 502); one connection at a time is served per client thread.
+   /// Made for a SimDevice, it moves to the address that network settings written to the device give it.
    /// </summary>
    public class TcpTransport : IDisposable
    {
-      readonly TcpListener _Listener;
+      readonly Func<byte, byte[], byte[]> _Handle;
+      readonly int _Port;
+      TcpListener _Listener;
 
       public TcpTransport(Func<byte, byte[], byte[]> handle, string ip, int port = 502)
       {
-         _Listener = new TcpListener(IPAddress.Parse(ip), port);
-         _Listener.Start();
+         _Handle = handle;
+         _Port = port;
+         Listen(ip);
+      }
+
+      public TcpTransport(SimDevice dev, int port = 502) : this(dev.Handle, dev.Net.IP.ToString(), port)
+      {
+         dev.Moved += ip =>
+         {
+            try
+            {
+               Listen(ip.ToString());
+            }
+            catch (SocketException e)
+            {
+               // e.g. an address this side does not hold: the device is not reachable over TCP
+               Console.Error.WriteLine("DeviceSim: no TCP at {0}: {1}", ip, e.Message);
+            }
+         };
+      }
+
+      /// <summary>
+      /// Stops listening at the old address and listens at ip; connections made before stay open.
+      /// </summary>
+      public void Listen(string ip)
+      {
+         _Listener?.Stop();
+         var listener = _Listener = new TcpListener(IPAddress.Parse(ip), _Port);
+         listener.Start();
          Link.Start(() =>
          {
             try
             {
                while (true)
                {
-                  TcpClient client = _Listener.AcceptTcpClient();
+                  TcpClient client = listener.AcceptTcpClient();
                   client.NoDelay = true;
                   Link.Start(() =>
                   {
                      try
                      {
                         using (client)
-                           Link.Serve(client.GetStream(), client.GetStream(), handle);
+                           Link.Serve(client.GetStream(), client.GetStream(), _Handle);
                      }
                      catch (Exception)
                      {
