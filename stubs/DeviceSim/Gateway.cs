@@ -48,11 +48,14 @@ namespace DeviceSim
       ushort _NextModbus = 100;
       DateTime _PairingSince = DateTime.MaxValue;
       RfInitRequestData _Request;
-      bool _RequestSent;
+      /// <summary> the address and interval the device asking to be paired took; null before </summary>
+      SendRfDeviceInitData _Paired;
       uint _NextRfSerial;
 
       public Gateway(uint serial, string ip) : base(FirmwareID.EthernetGatewayV1, serial, "SAG-ETH")
       {
+         // first, so that the gateway's own status read below takes the place of the pages' one
+         DevicePages.Add(this);
          Net = NetAnswer(DeviceType.SAG, serial, ip);
          _NextRfSerial = serial + 1000;
          Add(SAG_SaveDeviceType.Wired, serial + 1, "Wired sensor", "", 1, false, 60, Points(MeasurePointType.Temperature, MeasurePointType.RH));
@@ -90,17 +93,19 @@ namespace DeviceSim
          {
             var s = (SendRfDeviceInitData)o;
             s.Result = _Request != null && _Request.Serial == s.Serial;
-            _RequestSent |= s.Result;
+            if (s.Result)
+               _Paired = s;
             return Status.OK;
          };
          Writes[typeof(AddRfDeviceData)] = o =>
          {
             var a = (AddRfDeviceData)o;
-            if (!_RequestSent || _Request.Serial != a.Serial)
+            if (_Paired == null || _Request.Serial != a.Serial)
                return Status.NotImplemented;
-            Add(SAG_SaveDeviceType.RadioDevice, a.Serial, a.Description, "", a.RfAddress, false, a.Interval, a.Points);
+            // the radio device sends at the address and interval it was paired with
+            Add(SAG_SaveDeviceType.RadioDevice, a.Serial, a.Description, "", _Paired.Address, false, _Paired.Interval, a.Points);
             _Request = null;
-            _RequestSent = false;
+            _Paired = null;
             _NextRfSerial++;
             return Status.OK;
          };
