@@ -114,6 +114,7 @@ namespace RMSCONFIG.View
                     }
 
                     tcMainDevices.TabPages.Remove(tabPage);
+                    tcMainDevices.SelectedTab?.Show();
                     break;
                 }
             }
