@@ -192,7 +192,7 @@ namespace wDevicePortable.Driver
          {
             if (PortType == null)
                return null;
-            _Port = (PortBase)Activator.CreateInstance(PortType, Port.NextHandle(), PortAddress);
+            _Port = (PortBase)Activator.CreateInstance(PortType, 0, PortAddress);
          }
          if (!_Port.IsOpen)
          {

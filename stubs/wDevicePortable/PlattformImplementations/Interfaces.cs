@@ -7,10 +7,7 @@ namespace wDevicePortable.PlattformImplementations
 {
    public interface IFile
    {
-      bool Exists(string file);
       byte[] ReadAllBytes(string file);
-      string ReadAllText(string file);
-      void WriteAllBytes(string file, byte[] data);
    }
 
    /// <summary>
@@ -32,8 +29,6 @@ namespace wDevicePortable.PlattformImplementations
    public interface IUdpDiscovery
    {
       List<UdpDiscoveryAnswer> Discover();
-      List<UdpDiscoveryAnswer> Discover(int sendTimeout, int receiveTimeout);
-      List<UdpDiscoveryAnswer> DiscoverOnSpecificInterfaceIp(wDevicePortable.Model.IPAddress interfaceAddr);
       void WriteConfig(UdpDiscoveryAnswer cfg);
    }
 }

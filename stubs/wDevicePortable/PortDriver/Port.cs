@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 
 namespace wDevicePortable.PortDriver
 {
@@ -15,7 +14,6 @@ namespace wDevicePortable.PortDriver
       }
 
       static readonly List<PortBase> _UsedPorts = new List<PortBase>();
-      static int _LastHandle;
 
       /// <summary>
       /// Addresses of the ports of the given type (or a type derived from it) that this library
@@ -52,14 +50,6 @@ namespace wDevicePortable.PortDriver
       {
          lock (_UsedPorts)
             _UsedPorts.Remove(port);
-      }
-
-      /// <summary>
-      /// Handle for the next port the library creates.
-      /// </summary>
-      internal static int NextHandle()
-      {
-         return Interlocked.Increment(ref _LastHandle);
       }
 
       static bool IsOpenSafe(PortBase p)

@@ -3,19 +3,13 @@ namespace wDevicePortable.PortDriver
 {
    /// <summary>
    /// A byte link to one device or dongle. Port drivers have a (int handle, string address)
-   /// constructor, through which the library creates them.
+   /// constructor, through which the library creates them; the handle is not used.
    /// </summary>
    public abstract class PortBase
    {
       protected PortBase(int hnd)
       {
-         Handle = hnd;
       }
-
-      /// <summary>
-      /// The number the library gave this port when it created it.
-      /// </summary>
-      internal int Handle { get; }
 
       public abstract string Address { get; }
 

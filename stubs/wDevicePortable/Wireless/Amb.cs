@@ -31,15 +31,6 @@ namespace wDevicePortable.Wireless.PortDriver
 
       internal string PortAddress { get; }
 
-      internal bool IsOpen
-      {
-         get
-         {
-            lock (_Sync)
-               return _Port != null && _Port.IsOpen;
-         }
-      }
-
       /// <summary>
       /// Opens the dongle's port at 115200 baud, 8N1; false when that fails.
       /// </summary>
@@ -50,7 +41,7 @@ namespace wDevicePortable.Wireless.PortDriver
             try
             {
                if (_Port == null)
-                  _Port = (PortBase)Activator.CreateInstance(PortType, wDevicePortable.PortDriver.Port.NextHandle(), PortAddress);
+                  _Port = (PortBase)Activator.CreateInstance(PortType, 0, PortAddress);
                if (!_Port.IsOpen)
                {
                   if (_Port.Open(1000) != wDevicePortable.PortDriver.Port.OpenResult.Success)

@@ -42,7 +42,6 @@ namespace wDevicePortable.Driver.Event2
       FactoryAdjustRestored = 11,
       PointDeleted = 12,
       MeasurementDefinitionChanged = 13,
-      ProbeError = 20,
       ProbeOK = 21,
    }
 
