@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -30,12 +31,22 @@ namespace RMSCONFIG.Tests
         /// <summary>
         /// Runs the program with the simulated LAN logger in its tab, selects the page and hands its
         /// page control to the action; a device call is done when the page takes input again.
+        /// Returns the texts of the message boxes the page showed meanwhile, each closed.
         /// </summary>
-        static void OnPage(SimDevice sim, string page, Action<Control> act)
+        static List<string> OnPage(SimDevice sim, string page, Action<Control> act)
         {
             string ip = sim.Net.IP.ToString();
+            var reported = new List<string>();
             ModbusDeviceTests.Run(sim, ip, TestSetup.NewSettingsFile(), (form, dev) =>
             {
+                bool done = false, ended = false;
+                TestSetup.Until(() =>
+                {
+                    string text = TestSetup.CloseMessageBox();
+                    if (text != null)
+                        reported.Add(text);
+                    return ended = done;
+                });
                 var device = (DeviceControl)((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab.Controls[0];
                 var tabs = Find<TabControl>(device, "tcMain");
                 TestSetup.Wait(() => tabs.TabPages.ContainsKey(page));
@@ -43,8 +54,14 @@ namespace RMSCONFIG.Tests
                 // the page control loads when it is first shown
                 Control control = tabs.SelectedTab.Controls[0];
                 TestSetup.Wait(() => control.Created);
-                act(control);
+                try { act(control); }
+                finally
+                {
+                    done = true;
+                    TestSetup.Wait(() => ended);
+                }
             });
+            return reported;
         }
 
         static SimDevice Lan(uint serial)
@@ -61,7 +78,7 @@ namespace RMSCONFIG.Tests
         [Fact]
         public void InfoShowsTheIdentifyAndReadsTheEventLog()
         {
-            OnPage(Lan(4100001), "tpInfo", page =>
+            Assert.Empty(OnPage(Lan(4100001), "tpInfo", page =>
             {
                 var info = Find<ListView>(page, "lvInfo").Items;
                 TestSetup.Wait(() => info.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == "4100001"));
@@ -70,14 +87,14 @@ namespace RMSCONFIG.Tests
                 var events = Find<ListView>(page, "lvEvents").Items;
                 Click(page, "btReadEvents");
                 Assert.Contains(events.Cast<ListViewItem>(), i => i.SubItems[1].Text == LanguageData.GetText("AuditTrailNames.ProbeOK"));
-            });
+            }));
         }
 
         [Fact]
         public void SettingsAreWrittenReadBackAndRefusedUnderWriteProtection()
         {
             var sim = Lan(4100002);
-            OnPage(sim, "tpSettings", page =>
+            var reported = OnPage(sim, "tpSettings", page =>
             {
                 var grid = Find<PropertyGrid>(page, "pgProperties");
                 Click(page, "btRead");
@@ -91,18 +108,15 @@ namespace RMSCONFIG.Tests
 
                 Click(page, "btWriteProtectionOn");
                 Assert.True(sim.WriteProtected);
-                string reported = null;
-                TestSetup.Until(() => (reported = TestSetup.CloseMessageBox()) != null);
                 Click(page, "btWrite");
-                TestSetup.Wait(() => reported != null);
-                Assert.Equal(LanguageData.GetText("Errors.IsWriteProtected"), reported);
             });
+            Assert.Equal(new[] { LanguageData.GetText("Errors.IsWriteProtected") }, reported);
         }
 
         [Fact]
         public void LogDownloadShowsTheRangeInTheLogDialogAndAbortShowsNothing()
         {
-            OnPage(Lan(4100003), "tpLogData", page =>
+            Assert.Empty(OnPage(Lan(4100003), "tpLogData", page =>
             {
                 DateTime from = DateTime.Now.AddHours(-5), to = DateTime.Now.AddHours(-4);
                 Find<DateTimePicker>(page, "dtpFrom").Value = from;
@@ -133,13 +147,13 @@ namespace RMSCONFIG.Tests
                 Find<Button>(page, "btAbort").PerformClick();
                 TestSetup.Wait(() => aborted);
                 Assert.Null(shown);
-            });
+            }));
         }
 
         [Fact]
         public void AdjustAcquiresTwoPointsAndShowsTheUserAdjustment()
         {
-            OnPage(Lan(4100004), "tpAdjust", page =>
+            Assert.Empty(OnPage(Lan(4100004), "tpAdjust", page =>
             {
                 var points = Find<DataGridView>(page, "dgvPoints");
                 var reference = Find<TextBox>(page, "tbReference");
@@ -158,30 +172,26 @@ namespace RMSCONFIG.Tests
                 TestSetup.Wait(() => state.Text.StartsWith(adjusted));
                 // without KeepAcquiredForAdjust in its config the device drops the points it adjusted with
                 Assert.Equal(0, points.RowCount);
-            });
+            }));
         }
 
         [Fact]
         public void MeasurementDefinitionIsReadAndWrittenWithTheDebugFlag()
         {
-            FieldInfo flag = typeof(AppStart).GetField("DBG_FLAG");
-            flag.SetValue(null, true);
-            try
+            // the debug flag is set in the test host's App.config
+            Assert.True(AppStart.DBG_FLAG);
+            Assert.Empty(OnPage(Lan(4100005), "tpMeasDef", page =>
             {
-                OnPage(Lan(4100005), "tpMeasDef", page =>
-                {
-                    var grid = Find<PropertyGrid>(page, "pgDefinition");
-                    Click(page, "btRead");
-                    TestSetup.Wait(() => grid.SelectedObject != null);
-                    var definition = (MeasurementDefinitionData)grid.SelectedObject;
-                    definition.Averaging = 16;
-                    Click(page, "btWrite");
-                    definition.Averaging = 0;
-                    Click(page, "btRead");
-                    Assert.Equal(16, definition.Averaging);
-                });
-            }
-            finally { flag.SetValue(null, false); }
+                var grid = Find<PropertyGrid>(page, "pgDefinition");
+                Click(page, "btRead");
+                TestSetup.Wait(() => grid.SelectedObject != null);
+                var definition = (MeasurementDefinitionData)grid.SelectedObject;
+                definition.Averaging = 16;
+                Click(page, "btWrite");
+                definition.Averaging = 0;
+                Click(page, "btRead");
+                Assert.Equal(16, definition.Averaging);
+            }));
         }
     }
 }

@@ -42,12 +42,18 @@ namespace RMSCONFIG.Tests
       /// <summary>
       /// Runs dialogs on the UI thread: show() opens the first one modally, and on each idle pass
       /// the first step whose form is shown acts on it, in order; the last step's form ends the run.
+      /// A message box the dialogs show ends the run too, and fails it with its text.
       /// </summary>
       static void Drive(Action show, params (Func<Form, bool> match, Action<Form> act)[] steps)
       {
          int next = 0;
+         string reported = null;
          EventHandler h = (s, e) =>
          {
+            reported = reported ?? TestSetup.CloseMessageBox();
+            if (reported != null)
+               foreach (Form m in Application.OpenForms.Cast<Form>().Where(x => x.Modal).ToList())
+                  m.Close();
             Form f = next < steps.Length ? Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && steps[next].match(x)) : null;
             if (f != null)
                steps[next++].act(f);
@@ -57,6 +63,7 @@ namespace RMSCONFIG.Tests
             using (TestSetup.WhileIdle(h))
                show();
          }).Wait(TimeSpan.FromSeconds(60)), "dialogs did not close");
+         Assert.Null(reported);
          Assert.Equal(steps.Length, next);
       }
 
