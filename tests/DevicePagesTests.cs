@@ -47,7 +47,7 @@ namespace RMSCONFIG.Tests
                         reported.Add(text);
                     return ended = done;
                 });
-                var device = (DeviceControl)((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab.Controls[0];
+                var device = (DeviceControl)((TabControl)form.Controls.Find("tcMainDevices", true).Single()).TabPages[0].Controls[0];
                 var tabs = Find<TabControl>(device, "tcMain");
                 TestSetup.Wait(() => tabs.TabPages.ContainsKey(page));
                 tabs.SelectedTab = tabs.TabPages[page];

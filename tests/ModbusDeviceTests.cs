@@ -42,7 +42,7 @@ namespace RMSCONFIG.Tests
             using (TestSetup.WithoutUpdateOffer())
                 return StartTests.RunProgram(form =>
                 {
-                    var tab = ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab;
+                    var tab = ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).TabPages[0];
                     whileShown(form, (ModbusDevice)((DeviceControl)tab.Controls[0]).Dev);
                     TestSetup.ThrowStepFailure();
                 });
@@ -56,7 +56,7 @@ namespace RMSCONFIG.Tests
             {
                 TestSetup.Wait(() => dev.MeasureHistory.TryGetValue(MeasurePointType.Temperature, out var h) && h[0].Count >= 2);
                 Assert.Equal(4, dev.MeasureHistory.Values.Sum(h => h.Count));
-                Assert.Equal("LAN logger [4200001]", ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab.Text);
+                Assert.Equal("LAN logger [4200001]", ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).TabPages[0].Text);
             });
             Assert.Single(main.ModbusDeviceController.Devices);
             var saved = OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file));
@@ -69,7 +69,7 @@ namespace RMSCONFIG.Tests
             var sim = SimDevice.LanLogger(4200002, "127.0.0.10");
             Run(sim, "127.0.0.10", TestSetup.NewSettingsFile(), (form, dev) =>
             {
-                var page = (DeviceControl)((TabControl)form.Controls.Find("tcMainDevices", true).Single()).SelectedTab.Controls[0];
+                var page = (DeviceControl)((TabControl)form.Controls.Find("tcMainDevices", true).Single()).TabPages[0].Controls[0];
                 var tabs = (TabControl)page.Controls.Find("tcMain", true).Single();
                 tabs.SelectedTab = tabs.TabPages["tpMeasure"];
                 var tiles = page.Controls.Find("flpMeasureItems", true).Single().Controls;
