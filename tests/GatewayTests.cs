@@ -202,11 +202,7 @@ namespace RMSCONFIG.Tests
       public void ModbusAndSnmpTablesListEveryDeviceAndMeasurePoint()
       {
          string ip = "127.0.6.7", file = TestSetup.NewSettingsFile();
-         var settings = new AppSettings();
-         settings.SetDefaultLanguage();
-         settings.DeviceList.Add(new StandaloneGatewaySaveDevice() { PortAddress = ip, IdnFirmwareId = FirmwareID.EthernetGatewayV1 });
-         Directory.CreateDirectory(Path.GetDirectoryName(file));
-         File.WriteAllBytes(file, wDevicePortable.PlattformImplementations.OSImpl.XMLSerialization.XMLSerialize(true, settings));
+         TestSetup.SaveDevice(file, new StandaloneGatewaySaveDevice() { PortAddress = ip, IdnFirmwareId = FirmwareID.EthernetGatewayV1 });
          var gw = new Gateway(4100009, ip);
          string dir = TestSetup.NewTempDir();
          using (new TcpTransport(gw.Handle, ip))

@@ -28,16 +28,12 @@ namespace RMSCONFIG.Tests
         /// </summary>
         internal static MainController Run(SimDevice sim, string ip, string file, Action<MainForm, ModbusDevice> whileShown)
         {
-            var settings = new AppSettings();
-            settings.SetDefaultLanguage();
-            settings.DeviceList.Add(new ModbusSaveDevice()
+            TestSetup.SaveDevice(file, new ModbusSaveDevice()
             {
                 PortTypeName = typeof(wDeviceWin.PortDrivers.TCP_AutoClose).AssemblyQualifiedName,
                 PortAddress = ip,
                 IdnFirmwareId = FirmwareID.LanLogger,
             });
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllBytes(file, OSImpl.XMLSerialization.XMLSerialize(true, settings));
             using (new TcpTransport(sim.Handle, ip))
             using (TestSetup.WithoutUpdateOffer())
                 return StartTests.RunProgram(form =>

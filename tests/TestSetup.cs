@@ -70,6 +70,18 @@ namespace RMSCONFIG.Tests
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Brasatra AG", "RMS-CONFIG", "appsettings.cfg");
         }
 
+        /// <summary>
+        /// Writes the program's settings file with the device as its saved device list.
+        /// </summary>
+        public static void SaveDevice(string file, Model.SaveDevice device)
+        {
+            var settings = new Model.AppSettings();
+            settings.SetDefaultLanguage();
+            settings.DeviceList.Add(device);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, wDevicePortable.PlattformImplementations.OSImpl.XMLSerialization.XMLSerialize(true, settings));
+        }
+
         static Exception _StepFailure;
 
         /// <summary>
