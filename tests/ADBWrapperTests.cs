@@ -39,6 +39,7 @@ namespace RMSCONFIG.Tests
             Environment.SetEnvironmentVariable("ADB_FAKE_LOG", log);
             Assert.False(ADBWrapper.ClearPackage("com.example.app; reboot"));
             ADBWrapper.StartActivity("pkg/.Main; reboot");
+            ADBWrapper.StartActivity("com.example.app/.Main", Tuple.Create("mode", "test; reboot"));
             ADBWrapper.StartActivity("com.example.app/.Main", Tuple.Create("mode", "test"));
             Assert.Equal("shell am start -n com.example.app/.Main -e mode test", File.ReadAllText(log).Trim());
         }

@@ -53,24 +53,26 @@ namespace wDeviceWin
                 if (ifip == null)
                    return;
 
-                UdpClient sender = new UdpClient();
-                ConfigureUdpClientForMulticast(sender, ipprops, ifip);
+                using (UdpClient sender = new UdpClient())
+                {
+                   ConfigureUdpClientForMulticast(sender, ipprops, ifip);
 
-               byte[] msg = SetupDiscoveryPackage();
+                  byte[] msg = SetupDiscoveryPackage();
 
-               // Zero or a negative value leaves the socket's default send timeout in place.
-               if (sendTimeout > 0)
-                  sender.Client.SendTimeout = sendTimeout;
-                // The request goes to the limited broadcast address, not to MCIP; the multicast
-                // settings only affect the outgoing interface and membership.
-                sender.Send(msg, msg.Length, new IPEndPoint(IPAddress.Broadcast, MCPORT));
+                  // Zero or a negative value leaves the socket's default send timeout in place.
+                  if (sendTimeout > 0)
+                     sender.Client.SendTimeout = sendTimeout;
+                   // The request goes to the limited broadcast address, not to MCIP; the multicast
+                   // settings only affect the outgoing interface and membership.
+                   sender.Send(msg, msg.Length, new IPEndPoint(IPAddress.Broadcast, MCPORT));
 
-               sender.Client.ReceiveTimeout = receiveTimeout;
-               // Blocks until a receive times out, so each worker lasts at least receiveTimeout
-               // milliseconds.
-               ReceiveAnswer(sender, ifip, result);
+                  sender.Client.ReceiveTimeout = receiveTimeout;
+                  // Blocks until a receive times out, so each worker lasts at least receiveTimeout
+                  // milliseconds.
+                  ReceiveAnswer(sender, ifip, result);
 
-               sender.Close();
+                  sender.Close();
+                }
 
 
             });
@@ -164,58 +166,60 @@ namespace wDeviceWin
          // If no adapter matches, the result is an empty list and nothing is sent.
          if (iface != null)
          {
-            UdpClient sender = new UdpClient();
-            sender.EnableBroadcast = true;
-
-
-            sender.Client.Bind(new IPEndPoint(new IPAddress(interfaceAddr.GetAddressBytes()), 0));
-
-            byte[] msg = null;
-            using (MemoryStream m = new MemoryStream())
+            using (UdpClient sender = new UdpClient())
             {
-               RoModbusProtocoll prot = new RoModbusProtocoll();
-
-               prot.WriteMessageToStream(true, 101, new byte[0], m);
-
-               msg = m.ToArray();
-            }
+               sender.EnableBroadcast = true;
 
 
+               sender.Client.Bind(new IPEndPoint(new IPAddress(interfaceAddr.GetAddressBytes()), 0));
 
-            sender.Send(msg, msg.Length, new IPEndPoint(IPAddress.Broadcast, MCPORT));
-
-            sender.Client.ReceiveTimeout = 2000;
-
-            while (true)
-            {
-               try
+               byte[] msg = null;
+               using (MemoryStream m = new MemoryStream())
                {
-                  IPEndPoint sep = new IPEndPoint(IPAddress.Any, 0);
-                  byte[] b = sender.Receive(ref sep);
+                  RoModbusProtocoll prot = new RoModbusProtocoll();
 
-                  if (b.Length == 37)
+                  prot.WriteMessageToStream(true, 101, new byte[0], m);
+
+                  msg = m.ToArray();
+               }
+
+
+
+               sender.Send(msg, msg.Length, new IPEndPoint(IPAddress.Broadcast, MCPORT));
+
+               sender.Client.ReceiveTimeout = 2000;
+
+               while (true)
+               {
+                  try
                   {
-                     //Check if a valid answer is received
+                     IPEndPoint sep = new IPEndPoint(IPAddress.Any, 0);
+                     byte[] b = sender.Receive(ref sep);
 
-                     byte[] ans = new byte[26];
-                     Array.Copy(b, 1 + 10, ans, 0, 26);
+                     if (b.Length == 37)
+                     {
+                        //Check if a valid answer is received
 
-                     UdpDiscoveryAnswer a = new UdpDiscoveryAnswer();
-                     a.LocalInterfaceAddres = interfaceAddr;
-                     a.DeserializeReadAnswer(ans);
+                        byte[] ans = new byte[26];
+                        Array.Copy(b, 1 + 10, ans, 0, 26);
 
-                     lock (result)
-                        result.Add(a);
+                        UdpDiscoveryAnswer a = new UdpDiscoveryAnswer();
+                        a.LocalInterfaceAddres = interfaceAddr;
+                        a.DeserializeReadAnswer(ans);
+
+                        lock (result)
+                           result.Add(a);
+                     }
+
                   }
+                  catch (Exception)
+                  {
+                     break;
+                  }
+               }
 
-               }
-               catch (Exception)
-               {
-                  break;
-               }
+               sender.Close();
             }
-
-            sender.Close();
 
 
          }
@@ -239,32 +243,34 @@ namespace wDeviceWin
 
          if (iface != null)
          {
-            UdpClient sender = new UdpClient();
-            sender.EnableBroadcast = true;
-
-            sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastInterface, IPAddress.HostToNetworkOrder(iface.GetIPProperties().GetIPv4Properties().Index));
-            sender.JoinMulticastGroup(MCIP, new IPAddress(cfg.LocalInterfaceAddres.GetAddressBytes()));
-            sender.Client.Bind(new IPEndPoint(new IPAddress(cfg.LocalInterfaceAddres.GetAddressBytes()), 0));
-            sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 64);
-
-
-
-            byte[] msg = null;
-
-            using (MemoryStream m = new MemoryStream())
+            using (UdpClient sender = new UdpClient())
             {
-               RoModbusProtocoll prot = new RoModbusProtocoll();
-               byte[] param = cfg.SerializeWriteParameter();
+               sender.EnableBroadcast = true;
 
-               // Function code 103 carries the write parameters.
-               prot.WriteMessageToStream(true, 103, param, m);
+               sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastInterface, IPAddress.HostToNetworkOrder(iface.GetIPProperties().GetIPv4Properties().Index));
+               sender.JoinMulticastGroup(MCIP, new IPAddress(cfg.LocalInterfaceAddres.GetAddressBytes()));
+               sender.Client.Bind(new IPEndPoint(new IPAddress(cfg.LocalInterfaceAddres.GetAddressBytes()), 0));
+               sender.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 64);
 
-               msg = m.ToArray();
+
+
+               byte[] msg = null;
+
+               using (MemoryStream m = new MemoryStream())
+               {
+                  RoModbusProtocoll prot = new RoModbusProtocoll();
+                  byte[] param = cfg.SerializeWriteParameter();
+
+                  // Function code 103 carries the write parameters.
+                  prot.WriteMessageToStream(true, 103, param, m);
+
+                  msg = m.ToArray();
+               }
+
+               sender.Send(msg, msg.Length, new IPEndPoint(IPAddress.Broadcast, MCPORT));
+
+               sender.Close();
             }
-
-            sender.Send(msg, msg.Length, new IPEndPoint(IPAddress.Broadcast, MCPORT));
-
-            sender.Close();
          }
       }
    }    

@@ -339,8 +339,8 @@ root@beaglebone:~#
       }
 
       /// <summary>
-      /// Returns the product string of the last matching USB device, or "" unless exactly one
-      /// ttyUSB exists.
+      /// Returns the product string of the last USB device that is an AMB8665 or AMB9665 dongle, or
+      /// "" unless exactly one ttyUSB exists.
       /// </summary>
       public static string GetAmbDongleTypeLinux()
       {
@@ -357,7 +357,9 @@ root@beaglebone:~#
                var f = System.IO.Path.Combine(usbdev, "product");
                if (System.IO.File.Exists(f))
                {
-                  ret = System.IO.File.ReadAllText(f).Trim();
+                  f = System.IO.File.ReadAllText(f).Trim();
+                  if (f.StartsWith("AMB8665-RO1") || f.StartsWith("AMB9665-RO1"))
+                     ret = f;
                }
             }
             return ret;

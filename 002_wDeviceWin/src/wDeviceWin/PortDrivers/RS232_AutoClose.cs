@@ -109,9 +109,9 @@ namespace wDeviceWin.PortDrivers
 
       private void CurrentDomain_ProcessExit(object sender, EventArgs e)
       {
-         // Moves the last activity back so that the forced timer pass sees a timeout and closes
-         // the port.
-         _LastComTime -= 5000;//Force closing immediately
+         // Dates the last activity well in the past, even after a read whose timeout still lies
+         // ahead, so that the forced timer pass sees a timeout and closes the port.
+         _LastComTime = Environment.TickCount - 5000;//Force closing immediately
          TimerCloseCb(null);
          _CloseTimer.Dispose();
       }

@@ -111,7 +111,10 @@ namespace wDeviceWin.Tools
          {
             foreach (var item in extras)
             {
-               // Extras are appended as "-e key value" pairs without quoting.
+               // Extras are appended as "-e key value" pairs without quoting, so they are checked
+               // like the activity name; an unsafe one runs nothing.
+               if (!IsSafeShellName(item.Item1) || !IsSafeShellName(item.Item2))
+                  return;
                arg = string.Format("{0} -e {1} {2}", arg, item.Item1, item.Item2);
             }
          }
