@@ -202,7 +202,7 @@ namespace RMSCONFIG.Tests
       public void ModbusAndSnmpTablesListEveryDeviceAndMeasurePoint()
       {
          string ip = "127.0.6.7", file = TestSetup.NewSettingsFile();
-         TestSetup.SaveDevice(file, new StandaloneGatewaySaveDevice() { PortAddress = ip, IdnFirmwareId = FirmwareID.EthernetGatewayV1 });
+         TestSetup.SaveDevice(file, new StandaloneGatewaySaveDevice() { PortAddress = ip, IdnFirmwareId = FirmwareID.EthernetGatewayV1, IdnFactoryId = 2 });
          var gw = new Gateway(4100009, ip);
          string dir = TestSetup.NewTempDir();
          using (new TcpTransport(gw.Handle, ip))
@@ -242,6 +242,8 @@ namespace RMSCONFIG.Tests
                TestSetup.Wait(() => ended);
                TestSetup.ThrowStepFailure();
             });
+         var saved = wDevicePortable.PlattformImplementations.OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file));
+         Assert.Equal(2, ((StandaloneGatewaySaveDevice)saved.DeviceList.Single()).IdnFactoryId);
 
          // the wired sensor's block from 100, the radio sensor's from 109, each with two values
          Assert.Equal(new[]

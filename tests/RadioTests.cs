@@ -236,7 +236,7 @@ namespace RMSCONFIG.Tests
                         // Load file: what the dialog does with the file chosen in its file dialog.
                         var recover = (FirmwareRecover)typeof(FirmwareUpdateRecoverDialog).GetField("_Recover", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
                         string dir = TestSetup.NewTempDir();
-                        string other = Path.Combine(dir, "fw_ID10_v2.bin"), right = Path.Combine(dir, "fw_ID22_v2.bin");
+                        string other = Path.Combine(dir, "fw_ID10_v2.bin"), right = Path.Combine(dir, "fw_ID22.bin");
                         File.WriteAllBytes(other, FirmwareFile(FirmwareID.LanLogger, 200));
                         File.WriteAllBytes(right, FirmwareFile(FirmwareID.RfMiniLogger, 500));
                         recover.LoadFirmwareFile(other);

@@ -219,7 +219,7 @@ namespace RMSCONFIG.Model
         {
             switch (deviceID)
             {
-                case DeviceType.PCTCD: return GetFirmwareName(FirmwareID.HCD);
+                case DeviceType.PCTCD: return GetFirmwareName(FirmwareID.TCD);
 
                 case DeviceType.LanLogger: return GetFirmwareName(FirmwareID.LanLogger);
                 case DeviceType.LanLoggerDi: return GetFirmwareName(FirmwareID.LanLoggerDi);

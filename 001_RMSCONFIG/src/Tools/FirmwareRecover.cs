@@ -88,9 +88,10 @@ namespace RMSCONFIG.Tools
         {
             if (!_IsRunning)
             {
-                // The ID is taken from the first '_' or '-' separated token containing "ID"; e.g.
-                // "fw_ID12_v2.bin" gives "ID12", which parses to 12.
-                string fwIdPart = filename.Split('_', '-').Where(x => x.Contains("ID")).FirstOrDefault();
+                // The ID is taken from the first '_' or '-' separated token of the file name, without
+                // folder and extension, containing "ID"; e.g. "fw_ID12_v2.bin" gives "ID12", which
+                // parses to 12.
+                string fwIdPart = Path.GetFileNameWithoutExtension(filename).Split('_', '-').Where(x => x.Contains("ID")).FirstOrDefault();
                 if (fwIdPart != null)
                 {
                     int number;

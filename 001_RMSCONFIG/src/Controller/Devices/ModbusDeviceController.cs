@@ -22,7 +22,7 @@ namespace RMSCONFIG.Controller.Devices
         #endregion
 
         #region Properties
-        public List<ModbusDevice> Devices { get { return _Devices.Values.ToList(); } }
+        public List<ModbusDevice> Devices { get { lock (_Devices) return _Devices.Values.ToList(); } }
         #endregion
 
         #region Events
@@ -94,15 +94,19 @@ namespace RMSCONFIG.Controller.Devices
         private void AddDevice(ModbusDevice dev)
         {
             // Throws on a duplicate id; unique ids rely on GetNextId and single-threaded calls.
-            _Devices.Add(dev.Id, dev);
+            lock (_Devices)
+                _Devices.Add(dev.Id, dev);
             DeviceAdded?.Invoke(this, dev.Id);
         }
         public void RemoveDevice(uint devId)
         {
-            if(_Devices.ContainsKey(devId))
+            lock (_Devices)
             {
-                _Devices.Remove(devId);
-                DeviceRemoved?.Invoke(this, devId);
+                if(_Devices.ContainsKey(devId))
+                {
+                    _Devices.Remove(devId);
+                    DeviceRemoved?.Invoke(this, devId);
+                }
             }
         }
         /// <summary>
@@ -112,8 +116,9 @@ namespace RMSCONFIG.Controller.Devices
         private uint GetNextId()
         {
             uint nextId = 1;
-            while (_Devices.ContainsKey(nextId))
-                nextId++;
+            lock (_Devices)
+                while (_Devices.ContainsKey(nextId))
+                    nextId++;
             return nextId;
         }
         #endregion
@@ -130,7 +135,8 @@ namespace RMSCONFIG.Controller.Devices
                     tasks.Add(Task.Factory.StartNew(() => dev.Update()));
                 // If any Update throws, WaitAll rethrows and the loop ends, so polling stops until
                 // Start is called again.
-                Task.WaitAll(tasks.ToArray());
+                try { Task.WaitAll(tasks.ToArray()); }
+                catch (AggregateException) { return; }
             }
             while (!_AbortEvent.Wait(MONITOR_INTERVAL));
         }

@@ -303,8 +303,8 @@ namespace RMSCONFIG.Controller.Devices
         private void AddDevice(RfDevice dev)
         {
             // Add to the list
-            _Devices.TryAdd(dev.Id, dev);
-            DeviceAdded?.Invoke(this, dev.Id);
+            if (_Devices.TryAdd(dev.Id, dev))
+                DeviceAdded?.Invoke(this, dev.Id);
         }
         #endregion
     }

@@ -23,7 +23,7 @@ namespace RMSCONFIG.Controller.Devices
         #endregion
 
         #region Properties
-        public List<StandaloneGatewayDevice> Devices { get { return _Devices.Values.ToList(); } }
+        public List<StandaloneGatewayDevice> Devices { get { lock (_Devices) return _Devices.Values.ToList(); } }
         #endregion
 
         #region Events
@@ -96,15 +96,19 @@ namespace RMSCONFIG.Controller.Devices
         {
             // Dictionary.Add throws on a duplicate id; GetNextId picks a free one first, so this
             // holds only while calls stay on one thread.
-            _Devices.Add(dev.Id, dev);
+            lock (_Devices)
+                _Devices.Add(dev.Id, dev);
             DeviceAdded?.Invoke(this, dev.Id);
         }
         public void RemoveDevice(uint devId)
         {
-            if(_Devices.ContainsKey(devId))
+            lock (_Devices)
             {
-                _Devices.Remove(devId);
-                DeviceRemoved?.Invoke(this, devId);
+                if(_Devices.ContainsKey(devId))
+                {
+                    _Devices.Remove(devId);
+                    DeviceRemoved?.Invoke(this, devId);
+                }
             }
         }
         /// <summary>
@@ -114,8 +118,9 @@ namespace RMSCONFIG.Controller.Devices
         private uint GetNextId()
         {
             uint nextId = 1000;
-            while (_Devices.ContainsKey(nextId))
-                nextId++;
+            lock (_Devices)
+                while (_Devices.ContainsKey(nextId))
+                    nextId++;
             return nextId;
         }
         #endregion
@@ -132,7 +137,8 @@ namespace RMSCONFIG.Controller.Devices
                     tasks.Add(Task.Factory.StartNew(() => dev.Update()));
                 // The wait is only checked after all updates finish, so one slow device delays the
                 // round and Stop.
-                Task.WaitAll(tasks.ToArray());
+                try { Task.WaitAll(tasks.ToArray()); }
+                catch (AggregateException) { return; }
             }
             while (!_AbortEvent.Wait(MONITOR_INTERVAL));
         }

@@ -39,6 +39,7 @@ namespace RMSCONFIG.Model.Devices
 				IdentifyFormat = sd.IdnFormat,
 				FirmwareId = sd.IdnFirmwareId,
 				PropertyId = sd.IdnPropertyId,
+				FactoryId = sd.IdnFactoryId,
 				StatusId = sd.IdnStatusId
 			});
 			InitClasses();

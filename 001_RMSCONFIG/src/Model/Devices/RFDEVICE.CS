@@ -59,6 +59,7 @@ namespace RMSCONFIG.Model.Devices
                 IdentifyFormat = saveDef.IdnFormat,
                 FirmwareId = saveDef.IdnFirmwareId,
                 PropertyId = saveDef.IdnPropertyId,
+                FactoryId = saveDef.IdnFactoryId,
                 StatusId = saveDef.IdnStatusId
             };
         }

@@ -82,6 +82,7 @@ namespace RMSCONFIG.Model.Devices
                 IdentifyFormat = sd.IdnFormat,
                 FirmwareId = sd.IdnFirmwareId,
                 PropertyId = sd.IdnPropertyId,
+                FactoryId = sd.IdnFactoryId,
                 StatusId = sd.IdnStatusId
             });
             _Devices = new Dictionary<long, SAGDevice>();
@@ -247,13 +248,13 @@ namespace RMSCONFIG.Model.Devices
         }
 
         /// <summary>
-        /// Collects only radio devices from the last device snapshot. The address and interval
-        /// pairs feed CalcFreeAddresses.
+        /// Collects only radio devices from a copy of the last device snapshot, taken under
+        /// _ComLock. The address and interval pairs feed CalcFreeAddresses.
         /// </summary>
         public List<AddressInterval> GetUsedRfAddressesAndIntervals()
         {
             List<AddressInterval> usedDevices = new List<AddressInterval>();
-            foreach (var d in this._Devices)
+            foreach (var d in this.Devices)
             {
                 if(d.Value.Type == SAG_SaveDeviceType.RadioDevice)
                     usedDevices.Add(new AddressInterval() { Address = d.Value.Address, Interval = Convert.ToUInt16(d.Value.Interval.TotalSeconds) });
