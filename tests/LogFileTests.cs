@@ -31,7 +31,8 @@ namespace RMSCONFIG.Tests
                     Timestamp = t0.AddMinutes(i),
                     MeasureValues = new Dictionary<MeasurePointType, List<float>>()
                     {
-                        { MeasurePointType.Temperature, new List<float>() { 20f + i, 30f + i } },
+                        // the first entry holds one temperature, the others two
+                        { MeasurePointType.Temperature, i == 0 ? new List<float>() { 20f } : new List<float>() { 20f + i, 30f + i } },
                         // a missing value is written as "-.-"
                         { MeasurePointType.RH, new List<float>() { i == 1 ? float.NaN : 40.5f } },
                     },
@@ -45,6 +46,10 @@ namespace RMSCONFIG.Tests
                 SetField(dialog, "_ProbeSerial", 4712u);
                 typeof(LogDataDialog).GetMethod("ExportToCSV", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(string) }, null).Invoke(dialog, new object[] { file });
             }
+            // One column per value of a type, in the order the rows hold them.
+            string header = File.ReadLines(file).Single(l => l.StartsWith(Model.LanguageData.GetText("Common.Timestamp") + ";"));
+            Assert.Equal(new[] { MeasurePointType.Temperature, MeasurePointType.Temperature, MeasurePointType.RH }.Select(Model.LanguageData.GetValueTypeName),
+                header.Split(';').Skip(1).Select(c => c.Substring(0, c.IndexOf(" ["))));
 
             using (var dialog = new LogDataDialog())
             {
@@ -56,6 +61,7 @@ namespace RMSCONFIG.Tests
                 Assert.Equal(new List<float>() { 22f, 32f }, read[2].MeasureValues[MeasurePointType.Temperature]);
                 Assert.True(float.IsNaN(read[1].MeasureValues[MeasurePointType.RH][0]));
                 Assert.Equal(40.5f, read[0].MeasureValues[MeasurePointType.RH][0]);
+                Assert.True(float.IsNaN(read[0].MeasureValues[MeasurePointType.Temperature][1]));
                 Assert.Contains("log.csv", dialog.Text);
             }
         }

@@ -60,11 +60,13 @@ namespace RMSCONFIG.View
                 return;
             }
 
-            // This handler is added on each load and is never removed.
-            LanguageData.LanguageChanged += delegate
+            // This handler is added on each load and removed when the dialog closes.
+            EventHandler localize = delegate
             {
                 this.Localize();
             };
+            LanguageData.LanguageChanged += localize;
+            this.FormClosed += delegate { LanguageData.LanguageChanged -= localize; };
             this.Localize();
             this.InitControls();
 
@@ -279,12 +281,14 @@ namespace RMSCONFIG.View
 
         private void ExportToCSV()
         {
-            var sfd = new SaveFileDialog();
-            sfd.Filter = "Logfile(.csv)|*.csv;";
-
-            if (sfd.ShowDialog(this.FindForm()) == System.Windows.Forms.DialogResult.OK)
+            using (var sfd = new SaveFileDialog())
             {
-                this.ExportToCSV(sfd.FileName);
+                sfd.Filter = "Logfile(.csv)|*.csv;";
+
+                if (sfd.ShowDialog(this.FindForm()) == System.Windows.Forms.DialogResult.OK)
+                {
+                    this.ExportToCSV(sfd.FileName);
+                }
             }
         }
 
@@ -631,11 +635,11 @@ namespace RMSCONFIG.View
 
         private List<MeasurePointType> GetValueTypes()
         {
-            // This builds one column per value index of each type. Example: A with 2 values gives
-            // [A, A]. If entries hold different counts for one type, each distinct count adds its
-            // own group of columns.
-            var query = this._Data.Data.SelectMany(d => d.MeasureValues.Select(mv => new { Type = mv.Key, Cnt = mv.Value.Count })).Distinct()
-                                       .SelectMany(tc => Enumerable.Range(0, tc.Cnt).Select(x => tc.Type)).ToList();
+            // This builds one column per value index of each type, grouped by type in order of
+            // first appearance as the rows are written. Example: A with 2 values gives [A, A]. If
+            // entries hold different counts for one type, the largest count sets its columns.
+            var query = this._Data.Data.SelectMany(d => d.MeasureValues.Select(mv => new { Type = mv.Key, Cnt = mv.Value.Count })).GroupBy(tc => tc.Type)
+                                       .SelectMany(g => Enumerable.Range(0, g.Max(tc => tc.Cnt)).Select(x => g.Key)).ToList();
 
             return query;
         }
