@@ -24,16 +24,18 @@ namespace RMSCONFIG.Tests
         public ModbusDeviceTests() { TestSetup.Init(); }
 
         /// <summary>
-        /// Saves a settings file that lists the simulated LAN logger at ip, then runs the program with it.
+        /// Saves a settings file that lists the simulated LAN logger at ip (and the others after it),
+        /// then runs the program with it.
         /// </summary>
-        internal static MainController Run(SimDevice sim, string ip, string file, Action<MainForm, ModbusDevice> whileShown)
+        internal static MainController Run(SimDevice sim, string ip, string file, Action<MainForm, ModbusDevice> whileShown, params SaveDevice[] others)
         {
-            TestSetup.SaveDevice(file, new ModbusSaveDevice()
+            TestSetup.SaveDevice(file, new SaveDevice[] { new ModbusSaveDevice()
             {
                 PortTypeName = typeof(wDeviceWin.PortDrivers.TCP_AutoClose).AssemblyQualifiedName,
                 PortAddress = ip,
                 IdnFirmwareId = FirmwareID.LanLogger,
-            });
+                IdnFactoryId = 2,
+            } }.Concat(others).ToArray());
             using (new TcpTransport(sim.Handle, ip))
             using (TestSetup.WithoutUpdateOffer())
                 return StartTests.RunProgram(form =>
@@ -56,7 +58,9 @@ namespace RMSCONFIG.Tests
             });
             Assert.Single(main.ModbusDeviceController.Devices);
             var saved = OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file));
-            Assert.Equal("127.0.0.8", Assert.IsType<ModbusSaveDevice>(Assert.Single(saved.DeviceList)).PortAddress);
+            var savedDev = Assert.IsType<ModbusSaveDevice>(Assert.Single(saved.DeviceList));
+            Assert.Equal("127.0.0.8", savedDev.PortAddress);
+            Assert.Equal(2, savedDev.IdnFactoryId);
         }
 
         [Fact]
@@ -93,20 +97,40 @@ namespace RMSCONFIG.Tests
             });
         }
 
+        static Delegate[] Handlers(Type owner, string evt, object instance)
+        {
+            var field = owner.GetField(evt, BindingFlags.NonPublic | (instance == null ? BindingFlags.Static : BindingFlags.Instance));
+            return ((Delegate)field.GetValue(instance))?.GetInvocationList() ?? new Delegate[0];
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Tree(Control c) { return new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Tree)); }
+
+        /// <summary>
+        /// The LAN logger (id 1) is removed; a converter with serial 1, its id too, stays.
+        /// </summary>
         [Fact]
         public void RemovedDeviceLeavesEveryControllerAndTheSavedList()
         {
             string file = TestSetup.NewSettingsFile();
             var main = Run(SimDevice.LanLogger(4200003, "127.0.0.11"), "127.0.0.11", file, (form, dev) =>
             {
+                var tabs = (TabControl)form.Controls.Find("tcMainDevices", true).Single();
+                var page = Tree(tabs.TabPages[0]).ToList();
                 TestSetup.ClickMenu(form, "xRemoveToolStripMenuItem");
-                TestSetup.Wait(() => ((TabControl)form.Controls.Find("tcMainDevices", true).Single()).TabCount == 0);
-            });
+                // The removal runs on a task; the tab goes when its result is back on this thread.
+                Assert.Equal(2, tabs.TabCount);
+                TestSetup.Wait(() => tabs.TabCount == 1);
+
+                // The closed tab's controls let go of the language, unit and device events.
+                Assert.DoesNotContain(Handlers(typeof(LanguageData), "LanguageChanged", null).Concat(Handlers(typeof(ValueFormatConvert), "UnitFormatChanged", null)), h => page.Contains(h.Target));
+                foreach (string evt in new[] { "MeasurementUpdated", "StatusUpdated", "PropertiesUpdated", "FactoryUpdated", "MeasurementDefinitionUpdated" })
+                    Assert.Empty(Handlers(typeof(BaseDevice), evt, dev));
+            }, new ConverterSaveDevice() { Serial = 1, PortAddress = "127.0.0.12" });
             Assert.Empty(main.ModbusDeviceController.Devices);
             Assert.Empty(main.RfDeviceController.Devices);
-            Assert.Empty(main.ConverterDeviceController.Devices);
+            Assert.Equal(1u, main.ConverterDeviceController.Devices.Single().Id);
             Assert.Empty(main.StandaloneGatewayDeviceController.Devices);
-            Assert.Empty(OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file)).DeviceList);
+            Assert.IsType<ConverterSaveDevice>(Assert.Single(OSImpl.XMLSerialization.XMLDeSerialize<AppSettings>(true, File.ReadAllBytes(file)).DeviceList));
         }
     }
 }

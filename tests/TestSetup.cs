@@ -71,13 +71,13 @@ namespace RMSCONFIG.Tests
         }
 
         /// <summary>
-        /// Writes the program's settings file with the device as its saved device list.
+        /// Writes the program's settings file with the devices as its saved device list.
         /// </summary>
-        public static void SaveDevice(string file, Model.SaveDevice device)
+        public static void SaveDevice(string file, params Model.SaveDevice[] devices)
         {
             var settings = new Model.AppSettings();
             settings.SetDefaultLanguage();
-            settings.DeviceList.Add(device);
+            settings.DeviceList.AddRange(devices);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllBytes(file, wDevicePortable.PlattformImplementations.OSImpl.XMLSerialization.XMLSerialize(true, settings));
         }
@@ -150,9 +150,8 @@ namespace RMSCONFIG.Tests
         }
 
         /// <summary>
-        /// A device's Measure page stays subscribed to the static language and unit events after its
-        /// window is gone, which one program run per process never notices; the next run in this
-        /// process must not call the disposed page.
+        /// The main window stays subscribed to the static language event after it is gone, which one
+        /// program run per process never notices; the next run in this process must not call it.
         /// </summary>
         public static void ForgetClosedWindows()
         {

@@ -116,11 +116,14 @@ namespace RMSCONFIG.Controller
             ofd.Filter = "|*.csv";
             ofd.Multiselect = false;
             if (ofd.ShowDialog(_MainForm) == DialogResult.OK)
-                if (Path.GetExtension(ofd.FileName).Equals(".csv"))
+                if (Path.GetExtension(ofd.FileName).Equals(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     LogDataDialog dialog = new LogDataDialog();
                     if (dialog.SetDataFromFile(ofd.FileName))
+                    {
                         dialog.ShowDialog(_MainForm);
+                        dialog.Dispose();
+                    }
                     else
                     {
                         dialog.Dispose();
@@ -197,15 +200,20 @@ namespace RMSCONFIG.Controller
         }
 
         /// <summary>
-        /// The id is removed from every controller because Modbus and gateway ids come from
-        /// separate counters and can overlap; a controller without that id ignores the call.
+        /// Only the controller of the device's own type removes it, because Modbus and gateway ids
+        /// come from separate counters and radio and converter ids are serials, so one id can stand
+        /// in two controllers.
         /// </summary>
-        internal void RemoveDevice(uint devId)
+        internal void RemoveDevice(Model.Devices.BaseDevice dev)
         {
-            ModbusDeviceController.RemoveDevice(devId);
-            RfDeviceController.RemoveDevice(devId);
-            ConverterDeviceController.RemoveDevice(devId);
-            StandaloneGatewayDeviceController.RemoveDevice(devId);
+            if (dev is Model.Devices.ModbusDevice)
+                ModbusDeviceController.RemoveDevice(dev.Id);
+            if (dev is Model.Devices.RfDevice)
+                RfDeviceController.RemoveDevice(dev.Id);
+            if (dev is Model.Devices.ConverterDevice)
+                ConverterDeviceController.RemoveDevice(dev.Id);
+            if (dev is Model.Devices.StandaloneGatewayDevice)
+                StandaloneGatewayDeviceController.RemoveDevice(dev.Id);
         }
 
         /// <summary>

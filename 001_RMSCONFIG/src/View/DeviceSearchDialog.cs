@@ -67,7 +67,10 @@ namespace RMSCONFIG.View
 
         private void DeviceSearchDialog_Load(object sender, EventArgs e)
         {
-            LanguageData.LanguageChanged += (ss, ee) => Localize();
+            // Released when the dialog closes, so the static event does not keep it.
+            EventHandler localize = (ss, ee) => Localize();
+            LanguageData.LanguageChanged += localize;
+            FormClosed += (ss, ee) => LanguageData.LanguageChanged -= localize;
             Localize();
             tbFilter.SetCueText("{Filter}");
 
@@ -116,9 +119,9 @@ namespace RMSCONFIG.View
             if (_SelDev == null)
                 return;
 
-            UdpEthConfigDialog dlg = new UdpEthConfigDialog(_SelDev);
-            if (dlg.ShowDialog(this.FindForm()) == DialogResult.OK)
-                btSearch.PerformClick();
+            using (UdpEthConfigDialog dlg = new UdpEthConfigDialog(_SelDev))
+                if (dlg.ShowDialog(this.FindForm()) == DialogResult.OK)
+                    btSearch.PerformClick();
         }
 
         private void dgvFoundDevs_SelectionChanged(object sender, EventArgs e)

@@ -114,6 +114,7 @@ namespace RMSCONFIG.View
                     }
 
                     tcMainDevices.TabPages.Remove(tabPage);
+                    tabPage.Dispose();
                     tcMainDevices.SelectedTab?.Show();
                     break;
                 }
@@ -194,8 +195,7 @@ namespace RMSCONFIG.View
         {
             // This assumes a selected tab exists. The Remove item is disabled when there are no
             // pages, which keeps SelectedTab from being null here.
-            UInt32 id = (UInt32)(GetDeviceFromPage(tcMainDevices.SelectedTab)).Id;
-            StartRemoveDevice(id);
+            StartRemoveDevice(GetDeviceFromPage(tcMainDevices.SelectedTab));
         }
 
         private void optionsToolStripMenuItem_Click(object sender, EventArgs e)
@@ -321,13 +321,12 @@ namespace RMSCONFIG.View
             }
         }
 
-        private void StartRemoveDevice(UInt32 devId)
+        private void StartRemoveDevice(BaseDevice dev)
         {
             this.Cursor = Cursors.WaitCursor;
-            _Main.RemoveDevice(devId);
             Task task = new Task(() =>
             {
-                _Main.RemoveDevice((UInt32)devId);
+                _Main.RemoveDevice(dev);
             });
             // The continuation runs whether the task succeeds or throws, so the cursor is restored
             // even if removal fails; BeginInvokeIfRequired moves the reset back onto the UI

@@ -37,23 +37,28 @@ namespace RMSCONFIG.View.Controls
             // In the designer there is no device and no language data, so setup is skipped.
             if (this.DesignMode) { return; }
 
-            // Labels are localized now and again whenever the language changes.
-            LanguageData.LanguageChanged += (ss, ee) => {
+            // Labels are localized now and again whenever the language changes, until the
+            // control is disposed.
+            EventHandler localize = (ss, ee) => {
                 Localize();
             };
+            LanguageData.LanguageChanged += localize;
+            Disposed += (ss, ee) => LanguageData.LanguageChanged -= localize;
 
             Localize();
 
             // Subscribed before InitPages, so an identify read that ends meanwhile still brings its pages.
             if (this.Dev is RfDevice)
             {
-                (this.Dev as RfDevice).IdenitfyUpdated += (ss, ee) => {
+                EventHandler identify = (ss, ee) => {
                     // InitPages changes TabPages, so the identify handler routes it through
                     // BeginInvokeIfRequired instead of running it directly in the event.
                     this.BeginInvokeIfRequired((t) => {
                         t.InitPages();
                     });
                 };
+                (this.Dev as RfDevice).IdenitfyUpdated += identify;
+                Disposed += (ss, ee) => (this.Dev as RfDevice).IdenitfyUpdated -= identify;
             }
 
             InitPages();

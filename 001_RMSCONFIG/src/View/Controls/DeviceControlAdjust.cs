@@ -45,13 +45,17 @@ namespace RMSCONFIG.View.Controls
         private void DeviceControlAdjust_Load(object sender, EventArgs e)
         {
             if (DesignMode) return;
-            LanguageData.LanguageChanged += (ss, ee) => Localize();
-            ValueFormatConvert.UnitFormatChanged += (ss, ee) => UpdateView();
-            _Dev.MeasurementUpdated += (ss, ee) => this.BeginInvokeIfRequired((t) =>
+            EventHandler localize = (ss, ee) => Localize();
+            EventHandler unitFormatChanged = (ss, ee) => UpdateView();
+            EventHandler update = (ss, ee) => this.BeginInvokeIfRequired((t) =>
             {
                 t.UpdateTypes(false);
                 t.UpdateDeviceValue();
             });
+            LanguageData.LanguageChanged += localize;
+            ValueFormatConvert.UnitFormatChanged += unitFormatChanged;
+            _Dev.MeasurementUpdated += update;
+            Disposed += (ss, ee) => { LanguageData.LanguageChanged -= localize; ValueFormatConvert.UnitFormatChanged -= unitFormatChanged; _Dev.MeasurementUpdated -= update; };
             Localize();
         }
 

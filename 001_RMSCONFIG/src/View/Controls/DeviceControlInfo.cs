@@ -31,9 +31,12 @@ namespace RMSCONFIG.View.Controls
         private void DeviceControlInfo_Load(object sender, EventArgs e)
         {
             if (DesignMode) return;
-            LanguageData.LanguageChanged += (ss, ee) => Localize();
-            _Dev.FactoryUpdated += (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateInfo());
-            _Dev.StatusUpdated += (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateInfo());
+            EventHandler localize = (ss, ee) => Localize();
+            EventHandler update = (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateInfo());
+            LanguageData.LanguageChanged += localize;
+            _Dev.FactoryUpdated += update;
+            _Dev.StatusUpdated += update;
+            Disposed += (ss, ee) => { LanguageData.LanguageChanged -= localize; _Dev.FactoryUpdated -= update; _Dev.StatusUpdated -= update; };
             Localize();
         }
 

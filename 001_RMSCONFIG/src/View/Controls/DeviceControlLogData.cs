@@ -33,7 +33,9 @@ namespace RMSCONFIG.View.Controls
         private void DeviceControlLogData_Load(object sender, EventArgs e)
         {
             if (DesignMode) return;
-            LanguageData.LanguageChanged += (ss, ee) => LanguageData.Localize(this);
+            EventHandler localize = (ss, ee) => LanguageData.Localize(this);
+            LanguageData.LanguageChanged += localize;
+            Disposed += (ss, ee) => LanguageData.LanguageChanged -= localize;
             LanguageData.Localize(this);
             dtpFrom.CustomFormat = dtpTo.CustomFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " + CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern;
             // Ends tomorrow; the device stops at its current time.

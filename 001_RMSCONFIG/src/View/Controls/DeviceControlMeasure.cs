@@ -40,15 +40,22 @@ namespace RMSCONFIG.View.Controls
                 return;
             }
 
-            // These handlers are attached on every Load and never detached, so they keep this
-            // control reachable from the static events.
-            ValueFormatConvert.UnitFormatChanged += (ss, ee) =>
+            // These handlers are attached on Load and detached when the control is disposed, so
+            // the static events do not keep it reachable.
+            EventHandler unitFormatChanged = (ss, ee) =>
             {
                 this.UnitFormatChanged();
             };
-            LanguageData.LanguageChanged += (ss, ee) =>
+            EventHandler localize = (ss, ee) =>
             {
                 this.Localize();
+            };
+            ValueFormatConvert.UnitFormatChanged += unitFormatChanged;
+            LanguageData.LanguageChanged += localize;
+            this.Disposed += (ss, ee) =>
+            {
+                ValueFormatConvert.UnitFormatChanged -= unitFormatChanged;
+                LanguageData.LanguageChanged -= localize;
             };
             this.Localize();
             
@@ -286,13 +293,15 @@ namespace RMSCONFIG.View.Controls
 
         private void AddDeviceHandlers()
         {
-            this._Dev.MeasurementUpdated += (s, e) =>
+            EventHandler update = (s, e) =>
             {
                 this.BeginInvokeIfRequired((t) =>
                 {
                     t.UpdateView();
                 });
             };
+            this._Dev.MeasurementUpdated += update;
+            this.Disposed += (s, e) => this._Dev.MeasurementUpdated -= update;
         }
 
         private void UpdateChartVisiblity(int idx, bool visible)

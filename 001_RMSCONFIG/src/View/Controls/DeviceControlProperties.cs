@@ -30,9 +30,12 @@ namespace RMSCONFIG.View.Controls
         private void DeviceControlProperties_Load(object sender, EventArgs e)
         {
             if (DesignMode) return;
-            LanguageData.LanguageChanged += (ss, ee) => LanguageData.Localize(this);
+            EventHandler localize = (ss, ee) => LanguageData.Localize(this);
+            EventHandler update = (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateProperties());
+            LanguageData.LanguageChanged += localize;
             LanguageData.Localize(this);
-            _Dev.PropertiesUpdated += (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateProperties());
+            _Dev.PropertiesUpdated += update;
+            Disposed += (ss, ee) => { LanguageData.LanguageChanged -= localize; _Dev.PropertiesUpdated -= update; };
             UpdateProperties();
         }
 

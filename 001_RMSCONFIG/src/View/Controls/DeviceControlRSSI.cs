@@ -38,9 +38,10 @@ namespace RMSCONFIG.View.Controls
         private void DeviceControlRSSI_Load(object sender, EventArgs e)
         {
             if (DesignMode) return;
-            // The language handler is never removed, so the event holds this control for as long
-            // as it lives.
-            LanguageData.LanguageChanged += (ss, ee) => Localize();
+            // The language handler is removed when the control is disposed.
+            EventHandler localize = (ss, ee) => Localize();
+            LanguageData.LanguageChanged += localize;
+            Disposed += (ss, ee) => LanguageData.LanguageChanged -= localize;
             Localize();
             InitChart();
             // Needs SetDevice to have been called before Load, since _Dev is used without a null
@@ -62,9 +63,11 @@ namespace RMSCONFIG.View.Controls
         private void AddDeviceHandlers()
         {
             // Measurement events can arrive off the UI thread, so the redraw is marshalled to the
-            // control.
-            _Dev.MeasurementUpdated +=
+            // control; the handler goes with the control.
+            EventHandler update =
                 (s, e) => { this.BeginInvokeIfRequired(t => t.UpdateView()); };
+            _Dev.MeasurementUpdated += update;
+            Disposed += (s, e) => _Dev.MeasurementUpdated -= update;
         }
 
         /// <summary> initializes the chart </summary>

@@ -32,7 +32,9 @@ namespace RMSCONFIG.View.Controls
 			// The designer gets no browser and no language hook.
 			if (DesignMode)
 				return;
-			LanguageData.LanguageChanged += (ss, ee) => { Localize(); };
+			EventHandler localize = (ss, ee) => { Localize(); };
+			LanguageData.LanguageChanged += localize;
+			Disposed += (ss, ee) => LanguageData.LanguageChanged -= localize;
 			Localize();
 
 			_WbInterface = new WebBrowser() { Dock = DockStyle.Fill };

@@ -28,9 +28,12 @@ namespace RMSCONFIG.View.DebugControls
         private void DeviceControlProbeMeasurementDefinition_Load(object sender, EventArgs e)
         {
             if (DesignMode) return;
-            LanguageData.LanguageChanged += (ss, ee) => LanguageData.Localize(this);
+            EventHandler localize = (ss, ee) => LanguageData.Localize(this);
+            EventHandler update = (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateDefinition());
+            LanguageData.LanguageChanged += localize;
             LanguageData.Localize(this);
-            _Dev.MeasurementDefinitionUpdated += (ss, ee) => this.BeginInvokeIfRequired(t => t.UpdateDefinition());
+            _Dev.MeasurementDefinitionUpdated += update;
+            Disposed += (ss, ee) => { LanguageData.LanguageChanged -= localize; _Dev.MeasurementDefinitionUpdated -= update; };
             UpdateDefinition();
         }
 

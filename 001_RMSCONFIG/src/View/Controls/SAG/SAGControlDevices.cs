@@ -56,9 +56,11 @@ namespace RMSCONFIG.View.Controls.SAG
                 return;
             }
 
-            // This subscription is never removed, so the static event keeps a reference to this
-            // control.
-            LanguageData.LanguageChanged += (ss, ee) => { Localize(); };
+            // This subscription is removed when the control is disposed, so the static event does
+            // not keep a reference to it.
+            EventHandler localize = (ss, ee) => { Localize(); };
+            LanguageData.LanguageChanged += localize;
+            Disposed += (ss, ee) => LanguageData.LanguageChanged -= localize;
             Localize();
 
             AddDeviceHandlers();
@@ -405,7 +407,9 @@ namespace RMSCONFIG.View.Controls.SAG
         {
             // The model may raise SAGDevicesUpdated from a non-UI thread, so the refresh is
             // marshalled onto the control's thread first.
-            this._Dev.SAGDevicesUpdated += (ss, ee) => { this.BeginInvokeIfRequired((t) => { t.UpdateView(); }); };
+            EventHandler update = (ss, ee) => { this.BeginInvokeIfRequired((t) => { t.UpdateView(); }); };
+            this._Dev.SAGDevicesUpdated += update;
+            this.Disposed += (ss, ee) => this._Dev.SAGDevicesUpdated -= update;
         }
         #endregion
 
