@@ -65,6 +65,20 @@ fi
 shim="$B/ptyshim.so"
 gcc -shared -fPIC -O2 -o "$shim" "$here/ptyshim/ptyshim.c" -ldl
 
+# Under xvfb-run: waits until the display answers (libX11 through python3, at most 10 s), then runs
+# the command; a display that never answers is reported with Xvfb's own messages.
+cat > "$B/with-display.sh" <<'END'
+#!/bin/sh
+for i in $(seq 100); do
+  python3 -c 'import ctypes, sys; x = ctypes.CDLL("libX11.so.6"); x.XOpenDisplay.restype = ctypes.c_void_p; sys.exit(not x.XOpenDisplay(None))' && exec "$@"
+  sleep 0.1
+done
+echo "bench: display $DISPLAY does not answer; Xvfb said:" >&2
+cat "$BENCH_DIR/xvfb.log" >&2
+exec "$@"
+END
+chmod +x "$B/with-display.sh"
+
 set +e
 ip netns exec $PC bash -c '
   set -e
@@ -73,6 +87,6 @@ ip netns exec $PC bash -c '
   mkdir -p /sys/bus/usb/devices/1-1
   echo AMB8665-RO1 > /sys/bus/usb/devices/1-1/product
   export LD_PRELOAD='"$shim"' MONO_IOMAP=all
-  exec xvfb-run -a -s "-screen 0 1280x1024x24" "$@"' bench "$@"
+  exec xvfb-run -a -e "$BENCH_DIR/xvfb.log" -s "-screen 0 1280x1024x24" "$BENCH_DIR/with-display.sh" "$@"' bench "$@"
 rc=$?
 exit $rc
