@@ -3,7 +3,8 @@
 # two network namespaces joined by a veth pair, with the devices played by DeviceSim on the other
 # side, pseudo-terminal serial ports (/dev/ttyS9 for a serial logger, /dev/ttyUSB0 for the radio
 # dongle), a fake USB product entry for the dongle, the update server's host name mapped to the
-# device side, the pty shim preloaded and an Xvfb display. Run as root. Tears everything down.
+# device side (served there over HTTPS with a throw-away CA that only the PC side trusts), the pty
+# shim preloaded and an Xvfb display. Run as root. Tears everything down.
 #   usage: stubs/bench.sh COMMAND [ARGS...]
 #   BENCH_SIM=0 starts no DeviceSim (tests that start their own).
 set -euo pipefail
@@ -51,9 +52,24 @@ for i in $(seq 50); do [ -e "$B/sim-serial" ] && [ -e "$B/sim-dongle" ] && break
 # The update server's host name points at the device side (ip netns exec binds this over /etc/hosts).
 mkdir -p /etc/netns/$PC
 printf '127.0.0.1 localhost\n%s www2.vendor.example\n' "$BENCH_DEV_IP" > /etc/netns/$PC/hosts
+# It serves over HTTPS only, with a certificate from a CA made here; $B/trust holds just that CA
+# (named by subject hash, as cert-sync names them) for the PC side's Mono trust store below.
+mkdir -p "$B/trust"
+openssl req -x509 -newkey rsa:2048 -nodes -days 1 -subj "/CN=RMS bench CA" -keyout "$B/ca.key" -out "$B/ca.pem" 2>/dev/null
+openssl req -newkey rsa:2048 -nodes -subj "/CN=www2.vendor.example" -keyout "$B/www.key" -out "$B/www.csr" 2>/dev/null
+openssl x509 -req -in "$B/www.csr" -CA "$B/ca.pem" -CAkey "$B/ca.key" -CAcreateserial -days 1 -out "$B/www.pem" \
+  -extfile <(echo subjectAltName=DNS:www2.vendor.example) 2>/dev/null
+cp "$B/ca.pem" "$B/trust/$(openssl x509 -noout -subject_hash -in "$B/ca.pem").0"
 if [ -f "$here/update.xml" ]; then
   cp "$here/update.xml" "$B/www/div/me/rmsconfig/update.xml"
-  ip netns exec $DEV python3 -m http.server 80 --bind "$BENCH_DEV_IP" --directory "$B/www" >/dev/null 2>&1 & pids+=($!)
+  ip netns exec $DEV python3 -c '
+import functools, http.server, ssl, sys
+ip, www, cert, key = sys.argv[1:]
+tls = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+tls.load_cert_chain(cert, key)
+server = http.server.ThreadingHTTPServer((ip, 443), functools.partial(http.server.SimpleHTTPRequestHandler, directory=www))
+server.socket = tls.wrap_socket(server.socket, server_side=True)
+server.serve_forever()' "$BENCH_DEV_IP" "$B/www" "$B/www.pem" "$B/www.key" >/dev/null 2>&1 & pids+=($!)
 fi
 
 sim="$root/stubs/DeviceSim/bin/Debug/net48/DeviceSim.exe"
@@ -72,6 +88,8 @@ ip netns exec $PC bash -c '
   mount -t tmpfs bench-usb /sys/bus
   mkdir -p /sys/bus/usb/devices/1-1
   echo AMB8665-RO1 > /sys/bus/usb/devices/1-1/product
+  # Mono trusts the bench CA only, and only here (this mount namespace is private to the PC side).
+  mount --bind '"$B/trust"' /usr/share/.mono/new-certs/Trust
   export LD_PRELOAD='"$shim"' MONO_IOMAP=all
   exec xvfb-run -a -s "-screen 0 1280x1024x24" "$@"' bench "$@"
 rc=$?

@@ -35,7 +35,7 @@ namespace RMSCONFIG.Model
             {
                 UriBuilder bu = new UriBuilder()
                 {
-                    Scheme = "http",
+                    Scheme = "https",
                     Host = "www2.vendor.example",
                     Path = "div/me/rmsconfig/update.xml",
                 };
