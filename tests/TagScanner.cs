@@ -22,7 +22,7 @@ namespace RMSCONFIG.Tests
         {
             var tag = new Regex("\"((Common|Errors|Sentences|AuditTrailNames|NetVery)\\.[A-Za-z0-9_.-]+)\"");
             return Directory.GetFiles(Path.Combine(RepoRoot(), "001_RMSCONFIG", "src"), "*.*", SearchOption.AllDirectories)
-                .Where(f => f.EndsWith(".cs") || f.EndsWith(".CS"))
+                .Where(f => f.EndsWith(".cs"))
                 .SelectMany(f => tag.Matches(File.ReadAllText(f)).Cast<Match>().Select(m => m.Groups[1].Value))
                 .Distinct();
         }
