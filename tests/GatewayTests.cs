@@ -128,7 +128,7 @@ namespace RMSCONFIG.Tests
                Find<ComboBox>(d, "cbAc300SearchType").SelectedValue = SAG_AC3000SearchMode.ByNetworkRange;
                Find<TextBox>(d, "tbHost").Text = "10.0.0.9";
                Find<TextBox>(d, "tbAddr").Text = "3";
-               Find<Button>(d, "btStartSeach").PerformClick();
+               Find<Button>(d, "btStartSearch").PerformClick();
             }),
             When<SAGAddDevicesDialog>(d =>
             {
@@ -156,7 +156,7 @@ namespace RMSCONFIG.Tests
             When<SAGSearchDeviceDialog>(d =>
             {
                Find<ComboBox>(d, "cbType").SelectedValue = SAG_SaveDeviceType.Undefined;
-               Find<Button>(d, "btStartSeach").PerformClick();
+               Find<Button>(d, "btStartSearch").PerformClick();
             }),
             When<SAGAddRfDeviceDialog>(d =>
             {

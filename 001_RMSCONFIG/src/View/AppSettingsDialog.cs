@@ -78,7 +78,7 @@ namespace RMSCONFIG.View
         //------------------------------------------------------------------------
         private static void FillComboBox<T>(ComboBox cb, IEnumerable<T> values, Func<T, string> display, T selected)
         {
-            var items = values.Select(v => new h<T, string>(v, display(v))).ToList();
+            var items = values.Select(v => new ValueDisplayPair<T, string>(v, display(v))).ToList();
             cb.DisplayMember = "Display";
             cb.ValueMember = "Value";
             cb.DataSource = items;

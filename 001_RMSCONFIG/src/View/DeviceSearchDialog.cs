@@ -188,7 +188,7 @@ namespace RMSCONFIG.View
                     break;
 
                 case SearchMode.Ethernet:
-                    found = SeachEthernet();
+                    found = SearchEthernet();
                     break;
             }
 
@@ -238,7 +238,7 @@ namespace RMSCONFIG.View
             return foundDevs;
         }
 
-        private List<FoundDevice> SeachEthernet()
+        private List<FoundDevice> SearchEthernet()
         {
             List<FoundDevice> foundDevs = new List<FoundDevice>();
             List<Task<FoundDevice>> searchTasks = new List<Task<FoundDevice>>();

@@ -305,23 +305,23 @@ namespace RMSCONFIG.View
             byte[] metaBytes = XMLSerialization.XMLSerialize(true, meta);
             string metaText = Convert.ToBase64String(metaBytes);
 
-            using (StreamWriter tb_Output = new StreamWriter(fileName, false, Encoding.UTF8))
+            using (StreamWriter writer = new StreamWriter(fileName, false, Encoding.UTF8))
             {
                 // The metadata is serialized XML in Base64 behind "#M" on the first line, so the
                 // loader can find it by that prefix and a semicolon can never split it.
-                tb_Output.WriteLine("#M" + metaText);
-                tb_Output.WriteLine("");
-                tb_Output.WriteLine("{0};{1}", LanguageData.GetText("Common.DeviceSerial"), meta.DeviceSerial);
-                tb_Output.WriteLine("{0};{1}", LanguageData.GetText("Common.ProbeSerial"), meta.ProbeSerial);
-                tb_Output.WriteLine("");
+                writer.WriteLine("#M" + metaText);
+                writer.WriteLine("");
+                writer.WriteLine("{0};{1}", LanguageData.GetText("Common.DeviceSerial"), meta.DeviceSerial);
+                writer.WriteLine("{0};{1}", LanguageData.GetText("Common.ProbeSerial"), meta.ProbeSerial);
+                writer.WriteLine("");
 
                 List<string> line = new List<string>();
                 line.Add(LanguageData.GetText("Common.Timestamp"));
                 foreach (MeasurePointType type in meta.Types)
                     line.Add(string.Format("{0} [{1}]", LanguageData.GetValueTypeName(type), ValueFormatConvert.Create(type, 0f).Unit));
 
-                string delimiter = string.Join(";", line);
-                tb_Output.WriteLine(delimiter);
+                string lineText = string.Join(";", line);
+                writer.WriteLine(lineText);
 
                 foreach (LogDataEntry data in this._Data.Data)
                 {
@@ -367,11 +367,11 @@ namespace RMSCONFIG.View
                         }
                     }
 
-                    delimiter = string.Join(";", line);
-                    tb_Output.WriteLine(delimiter);
+                    lineText = string.Join(";", line);
+                    writer.WriteLine(lineText);
                 }
 
-                tb_Output.WriteLine("");
+                writer.WriteLine("");
             }
         }
 

@@ -110,7 +110,7 @@ namespace RMSCONFIG.View
                     baseDevice.StatusUpdated -= Dev_MeasFactStaUpdated;
                     if (baseDevice is RfDevice)
                     {
-                        (baseDevice as RfDevice).IdenitfyUpdated -= Dev_IdenitfyUpdated;
+                        (baseDevice as RfDevice).IdentifyUpdated -= Dev_IdentifyUpdated;
                     }
 
                     tcMainDevices.TabPages.Remove(tabPage);
@@ -245,7 +245,7 @@ namespace RMSCONFIG.View
             // Subscribed before the title is made, so an identify read that ends meanwhile still renames the tab.
             if (dev is RfDevice)
             {
-                (dev as RfDevice).IdenitfyUpdated += Dev_IdenitfyUpdated;
+                (dev as RfDevice).IdentifyUpdated += Dev_IdentifyUpdated;
             }
             TabPage tabPage = new TabPage();
             tabPage.Text = CreatePageTitle(dev);
@@ -270,7 +270,7 @@ namespace RMSCONFIG.View
 
         /// <summary>
         /// Only Modbus and standalone-gateway devices refresh their title on these events. RF
-        /// devices refresh on IdenitfyUpdated instead, and converter titles use the Id, so they are
+        /// devices refresh on IdentifyUpdated instead, and converter titles use the Id, so they are
         /// not refreshed here.
         /// </summary>
         private void Dev_MeasFactStaUpdated(object sender, EventArgs e)
@@ -295,7 +295,7 @@ namespace RMSCONFIG.View
             }
         }
 
-        private void Dev_IdenitfyUpdated(object sender, EventArgs e)
+        private void Dev_IdentifyUpdated(object sender, EventArgs e)
         {
             if (sender is RfDevice)
             {

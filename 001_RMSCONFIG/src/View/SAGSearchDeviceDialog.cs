@@ -31,7 +31,7 @@ namespace RMSCONFIG.View
 		private Label tbHostTitle;
 		private Label tbAddrTitle;
 		private TableLayoutPanel tableLayoutPanel2;
-		private Button btStartSeach;
+		private Button btStartSearch;
 		private Button btCancel;
 
 		#region Init and destruction
@@ -42,7 +42,7 @@ namespace RMSCONFIG.View
 			this._Dev = dev;
 		}
 
-		private void SAGAddDeviceDialog_Load(object sender, EventArgs e)
+		private void SAGSearchDeviceDialog_Load(object sender, EventArgs e)
 		{
 			this.Localize();
 
@@ -50,7 +50,7 @@ namespace RMSCONFIG.View
 
 			// There is one entry per enum value, including Undefined, which the type handler uses
 			// for the RF pairing flow.
-			List<h<SAG_SaveDeviceType, string>> devTypes = Enum.GetValues(typeof(SAG_SaveDeviceType)).Cast<SAG_SaveDeviceType>().Select(dt => new h<SAG_SaveDeviceType, string>(dt, LanguageData.GetSAGDeviceName(dt))).ToList();
+			List<ValueDisplayPair<SAG_SaveDeviceType, string>> devTypes = Enum.GetValues(typeof(SAG_SaveDeviceType)).Cast<SAG_SaveDeviceType>().Select(dt => new ValueDisplayPair<SAG_SaveDeviceType, string>(dt, LanguageData.GetSAGDeviceName(dt))).ToList();
 
 			this.cbType.DisplayMember = "Display";
 			this.cbType.ValueMember = "Value";
@@ -60,8 +60,8 @@ namespace RMSCONFIG.View
 
 			#region Fill search type dropdown
 
-			List<h<SAG_AC3000SearchMode, string>> stypes = Enum.GetValues(typeof(SAG_AC3000SearchMode)).Cast<SAG_AC3000SearchMode>().Select(
-				st => new h<SAG_AC3000SearchMode, string>(st, LanguageData.GetSAGAC3000SearchModeName(st))).ToList();
+			List<ValueDisplayPair<SAG_AC3000SearchMode, string>> stypes = Enum.GetValues(typeof(SAG_AC3000SearchMode)).Cast<SAG_AC3000SearchMode>().Select(
+				st => new ValueDisplayPair<SAG_AC3000SearchMode, string>(st, LanguageData.GetSAGAC3000SearchModeName(st))).ToList();
 
 			this.cbAc300SearchType.DisplayMember = "Display";
 			this.cbAc300SearchType.ValueMember = "Value";
@@ -86,7 +86,7 @@ namespace RMSCONFIG.View
 		#endregion
 		#region Events
 
-		private void btStartSeach_Click(object sender, EventArgs e)
+		private void btStartSearch_Click(object sender, EventArgs e)
 		{
 			// The Undefined entry stands for RF pairing, not for a missing choice. A null
 			// selection is treated the same way and also starts pairing.
@@ -173,7 +173,7 @@ namespace RMSCONFIG.View
 
 			#endregion
 
-			btStartSeach.Text = buttonText;
+			btStartSearch.Text = buttonText;
 
 			SetControlsVisibility(visibleSearchModeCombo, cbAc300SearchTypeTitle, cbAc300SearchType);
 			SetControlsVisibility(visibleHostTextbox, tbHostTitle, tbHost);
@@ -346,13 +346,13 @@ namespace RMSCONFIG.View
 
 		private static void SetControlsVisibility(bool visible, params Control[] controls)
 		{
-			foreach (Control crtl in controls)
+			foreach (Control ctrl in controls)
 			{
 				// Visible is assigned only when it actually changes, which avoids extra layout
 				// passes on every combo change.
-				if (crtl.Visible != visible)
+				if (ctrl.Visible != visible)
 				{
-					crtl.Visible = visible;
+					ctrl.Visible = visible;
 				}
 			}
 		}
@@ -370,7 +370,7 @@ namespace RMSCONFIG.View
 			this.label1 = new Label();
 			this.tbHostTitle = new Label();
 			this.tableLayoutPanel2 = new TableLayoutPanel();
-			this.btStartSeach = new Button();
+			this.btStartSearch = new Button();
 			this.btCancel = new Button();
 			this.cbAc300SearchTypeTitle = new Label();
 			this.tbAddrTitle = new Label();
@@ -445,7 +445,7 @@ namespace RMSCONFIG.View
 			this.tableLayoutPanel2.ColumnCount = 2;
 			this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
 			this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
-			this.tableLayoutPanel2.Controls.Add(this.btStartSeach, 0, 0);
+			this.tableLayoutPanel2.Controls.Add(this.btStartSearch, 0, 0);
 			this.tableLayoutPanel2.Controls.Add(this.btCancel, 1, 0);
 			this.tableLayoutPanel2.Location = new System.Drawing.Point(0, 225);
 			this.tableLayoutPanel2.Margin = new Padding(0);
@@ -455,17 +455,17 @@ namespace RMSCONFIG.View
 			this.tableLayoutPanel2.Size = new System.Drawing.Size(282, 33);
 			this.tableLayoutPanel2.TabIndex = 4;
 			// 
-			// btStartSeach
+			// btStartSearch
 			// 
-			this.btStartSeach.Anchor = AnchorStyles.None;
-			this.btStartSeach.Location = new System.Drawing.Point(27, 3);
-			this.btStartSeach.Name = "btStartSeach";
-			this.btStartSeach.Size = new System.Drawing.Size(87, 27);
-			this.btStartSeach.TabIndex = 0;
-			this.btStartSeach.Tag = "Common.Start";
-			this.btStartSeach.Text = "xStart";
-			this.btStartSeach.UseVisualStyleBackColor = true;
-			this.btStartSeach.Click += new EventHandler(this.btStartSeach_Click);
+			this.btStartSearch.Anchor = AnchorStyles.None;
+			this.btStartSearch.Location = new System.Drawing.Point(27, 3);
+			this.btStartSearch.Name = "btStartSearch";
+			this.btStartSearch.Size = new System.Drawing.Size(87, 27);
+			this.btStartSearch.TabIndex = 0;
+			this.btStartSearch.Tag = "Common.Start";
+			this.btStartSearch.Text = "xStart";
+			this.btStartSearch.UseVisualStyleBackColor = true;
+			this.btStartSearch.Click += new EventHandler(this.btStartSearch_Click);
 			// 
 			// btCancel
 			// 
@@ -561,7 +561,7 @@ namespace RMSCONFIG.View
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.Tag = "Common.AddDevice";
 			this.Text = "SAGSearchDeviceDialog";
-			this.Load += new EventHandler(this.SAGAddDeviceDialog_Load);
+			this.Load += new EventHandler(this.SAGSearchDeviceDialog_Load);
 			this.tlpMain.ResumeLayout(false);
 			this.tlpMain.PerformLayout();
 			this.tableLayoutPanel2.ResumeLayout(false);

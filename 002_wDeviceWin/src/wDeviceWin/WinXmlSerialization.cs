@@ -52,12 +52,12 @@ namespace wDeviceWin
             data = Decompress(data);
          using (MemoryStream m = new MemoryStream(data))
          {
-            using (XmlTextReader writerr = new XmlTextReader(m))
+            using (XmlTextReader reader = new XmlTextReader(m))
             {
                // With no resolver, external entities and DTD references are not fetched.
-               writerr.XmlResolver = null;
+               reader.XmlResolver = null;
                XmlSerializer serial = new XmlSerializer(t);
-               return serial.Deserialize(writerr);
+               return serial.Deserialize(reader);
 
             }
          }

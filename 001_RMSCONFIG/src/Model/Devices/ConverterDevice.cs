@@ -16,12 +16,12 @@ namespace RMSCONFIG.Model.Devices
     /// </summary>
     public class ConverterDevice : BaseDevice
     {
-        private IdentifyData _SavedIdenitfy;
+        private IdentifyData _SavedIdentify;
         public override IdentifyData Identify
         {
             get
             {
-                return _SavedIdenitfy;
+                return _SavedIdentify;
             }
         }
         public uint Serial { get; private set; }
@@ -34,7 +34,7 @@ namespace RMSCONFIG.Model.Devices
         public ConverterDevice(uint id, ConverterSaveDevice sd)
             : base(id)
         {
-            _SavedIdenitfy = new IdentifyData
+            _SavedIdentify = new IdentifyData
             {
                 IdentifyFormat = 0x01,
                 FirmwareId = FirmwareID.CV602,
@@ -53,7 +53,7 @@ namespace RMSCONFIG.Model.Devices
         public ConverterDevice(uint id, FoundDevice foundDev)
             : base(id)
         {
-            _SavedIdenitfy = new IdentifyData
+            _SavedIdentify = new IdentifyData
             {
                 IdentifyFormat = 0x01,
                 FirmwareId = FirmwareID.CV602,
@@ -78,11 +78,11 @@ namespace RMSCONFIG.Model.Devices
             {
                 Serial = this.Serial,
                 PortAddress = this.IP.ToString(),
-                IdnFormat = this._SavedIdenitfy.IdentifyFormat,
-                IdnFirmwareId = this._SavedIdenitfy.FirmwareId,
-                IdnPropertyId = this._SavedIdenitfy.PropertyId,
-                IdnFactoryId = this._SavedIdenitfy.FactoryId,
-                IdnStatusId = this._SavedIdenitfy.StatusId,
+                IdnFormat = this._SavedIdentify.IdentifyFormat,
+                IdnFirmwareId = this._SavedIdentify.FirmwareId,
+                IdnPropertyId = this._SavedIdentify.PropertyId,
+                IdnFactoryId = this._SavedIdentify.FactoryId,
+                IdnStatusId = this._SavedIdentify.StatusId,
             };
         }
 

@@ -19,9 +19,9 @@ namespace RMSCONFIG.Model.Devices
     {
         private wRfDevice _Driver;
         private wRfDeviceController _RfCont;
-        private IdentifyData _SavedIdenitfy;
+        private IdentifyData _SavedIdentify;
 
-        public override IdentifyData Identify { get { return _SavedIdenitfy; } }
+        public override IdentifyData Identify { get { return _SavedIdentify; } }
 
         private ManualResetEventSlim _ReadLock;
 
@@ -38,7 +38,7 @@ namespace RMSCONFIG.Model.Devices
         public RfDevice(uint serial)
             : base(serial)
         {
-            _SavedIdenitfy = new IdentifyData()
+            _SavedIdentify = new IdentifyData()
             {
                 IdentifyFormat = 1,
                 FirmwareId = FirmwareID.UNDEFINED,
@@ -54,7 +54,7 @@ namespace RMSCONFIG.Model.Devices
 
         public RfDevice(RfSaveDevice saveDef) : this(saveDef.Serial)
         {
-            _SavedIdenitfy = new IdentifyData()
+            _SavedIdentify = new IdentifyData()
             {
                 IdentifyFormat = saveDef.IdnFormat,
                 FirmwareId = saveDef.IdnFirmwareId,
@@ -76,7 +76,7 @@ namespace RMSCONFIG.Model.Devices
                 }
                 _Driver = wRfDevice;
                 _Driver.MeasurementUpdated += Driver_MeasurementUpdated;
-                _Driver.SetIdentify(_SavedIdenitfy);
+                _Driver.SetIdentify(_SavedIdentify);
                 InitClasses();
             }
         }
@@ -102,7 +102,7 @@ namespace RMSCONFIG.Model.Devices
         {
             Measure = _Driver.Measure;
 
-            TaskRSSI();
+            TakeRSSI();
             TakeMeasurement();
 
             if (_Driver.Identify.FirmwareId == FirmwareID.UNDEFINED && !_ReadLock.IsSet)
@@ -113,9 +113,9 @@ namespace RMSCONFIG.Model.Devices
                 {
                     if (s == wRfDevice.CommandStatus.OK)
                     {
-                        _SavedIdenitfy = _Driver.Identify;
+                        _SavedIdentify = _Driver.Identify;
                         InitClasses();
-                        IdenitfyUpdated?.Invoke(this, null);
+                        IdentifyUpdated?.Invoke(this, null);
                     }
                     _ReadLock.Reset();
                     return;
@@ -175,7 +175,7 @@ namespace RMSCONFIG.Model.Devices
             }
         }
 
-        private void TaskRSSI()
+        private void TakeRSSI()
         {
             DateTime now = DateTime.Now;
             float rssi = _Driver.Rssi;
@@ -454,8 +454,8 @@ namespace RMSCONFIG.Model.Devices
             ManualResetEventSlim writeDone = new ManualResetEventSlim();
             bool writeRes = false;
 
-            var cmd_init = _Driver.CreateSpecific<wDevicePortable.Driver.RfUnpair.RfUnpairData>();
-            _Driver.BeginWriteObject(cmd_init, (s, o) =>
+            var cmd_unpair = _Driver.CreateSpecific<wDevicePortable.Driver.RfUnpair.RfUnpairData>();
+            _Driver.BeginWriteObject(cmd_unpair, (s, o) =>
             {
                 writeRes = (s == wRfDevice.CommandStatus.OK);
                 writeDone.Set();
@@ -888,11 +888,11 @@ namespace RMSCONFIG.Model.Devices
             return new RfSaveDevice()
             {
                 Serial = Id,
-                IdnFormat = _SavedIdenitfy.IdentifyFormat,
-                IdnFirmwareId = _SavedIdenitfy.FirmwareId,
-                IdnPropertyId = _SavedIdenitfy.PropertyId,
-                IdnFactoryId = _SavedIdenitfy.FactoryId,
-                IdnStatusId = _SavedIdenitfy.StatusId,
+                IdnFormat = _SavedIdentify.IdentifyFormat,
+                IdnFirmwareId = _SavedIdentify.FirmwareId,
+                IdnPropertyId = _SavedIdentify.PropertyId,
+                IdnFactoryId = _SavedIdentify.FactoryId,
+                IdnStatusId = _SavedIdentify.StatusId,
             };
         }
 
@@ -919,6 +919,6 @@ namespace RMSCONFIG.Model.Devices
             return new List<ProbeCalculation>();
         }
 
-        public event EventHandler IdenitfyUpdated;
+        public event EventHandler IdentifyUpdated;
     }
 }

@@ -57,8 +57,8 @@ namespace RMSCONFIG.View.Controls
                         t.InitPages();
                     });
                 };
-                (this.Dev as RfDevice).IdenitfyUpdated += identify;
-                Disposed += (ss, ee) => (this.Dev as RfDevice).IdenitfyUpdated -= identify;
+                (this.Dev as RfDevice).IdentifyUpdated += identify;
+                Disposed += (ss, ee) => (this.Dev as RfDevice).IdentifyUpdated -= identify;
             }
 
             InitPages();

@@ -34,7 +34,7 @@ namespace RMSCONFIG.View.Controls
 
         private MeasurePointType SelectedType
         {
-            get { return (cbType.SelectedItem as h<MeasurePointType, string>)?.Value ?? MeasurePointType.TYPE_NONE; }
+            get { return (cbType.SelectedItem as ValueDisplayPair<MeasurePointType, string>)?.Value ?? MeasurePointType.TYPE_NONE; }
         }
 
         private int SelectedProbe
@@ -66,12 +66,12 @@ namespace RMSCONFIG.View.Controls
         private void UpdateTypes(bool force)
         {
             var types = _Dev.GetSupportedAdjustTypes();
-            var shown = cbType.Items.Cast<h<MeasurePointType, string>>().Select(i => i.Value);
+            var shown = cbType.Items.Cast<ValueDisplayPair<MeasurePointType, string>>().Select(i => i.Value);
             if (force || !types.SequenceEqual(shown))
             {
                 var selected = SelectedType;
                 cbType.Items.Clear();
-                cbType.Items.AddRange(types.Select(t => new h<MeasurePointType, string>(t, LanguageData.GetValueTypeName(t))).ToArray());
+                cbType.Items.AddRange(types.Select(t => new ValueDisplayPair<MeasurePointType, string>(t, LanguageData.GetValueTypeName(t))).ToArray());
                 cbType.SelectedIndex = Math.Max(types.IndexOf(selected), types.Count > 0 ? 0 : -1);
             }
             UpdateProbes();

@@ -248,7 +248,7 @@ namespace RMSCONFIG.View.Controls
             var dcmi = sender as DeviceControlMeasureItem;
             dcmi.ItemSelected = !dcmi.ItemSelected;
             int idx = this.flpMeasureItems.Controls.IndexOf(dcmi);
-            this.UpdateChartVisiblity(idx, dcmi.ItemSelected);
+            this.UpdateChartVisibility(idx, dcmi.ItemSelected);
         }
 
         private void Dcmi_SwitchDORequest(object sender, bool e)
@@ -304,7 +304,7 @@ namespace RMSCONFIG.View.Controls
             this.Disposed += (s, e) => this._Dev.MeasurementUpdated -= update;
         }
 
-        private void UpdateChartVisiblity(int idx, bool visible)
+        private void UpdateChartVisibility(int idx, bool visible)
         {
             if (this._Dev.Measure.Values.Length > idx)
             {
@@ -318,8 +318,8 @@ namespace RMSCONFIG.View.Controls
                 c.IsVisible = visible;
                 // The whole chart panel is hidden when none of its curves is visible and shown
                 // again once any curve is.
-                bool parentVisible = !zgc.GraphPane.CurveList.Any((c0) => c0.IsVisible);
-                zgc.Parent.Visible = !parentVisible;
+                bool parentHidden = !zgc.GraphPane.CurveList.Any((c0) => c0.IsVisible);
+                zgc.Parent.Visible = !parentHidden;
                 zgc.GraphPane.AxisChange();
                 zgc.Refresh();
             }
@@ -327,9 +327,9 @@ namespace RMSCONFIG.View.Controls
 
         private void UnitFormatChanged()
         {
-            foreach (var zgc in this._TypeCharts.Values)
+            foreach (var tc in this._TypeCharts.Values)
             {
-                foreach (var p in zgc.zgc.GraphPane.CurveList)
+                foreach (var p in tc.zgc.GraphPane.CurveList)
                 {
                     // Daten löschen, damit die Anzeige von Null an berechnet wird
                     ((p.Points as PointPairList) as List<PointPair>).Clear();

@@ -444,7 +444,7 @@ namespace RMSCONFIG.View.Controls.SAG
             this.Font = new System.Drawing.Font("Segoe UI", 9F);
             this.Name = "SAGControlDevices";
             this.Size = new System.Drawing.Size(819, 514);
-            this.Load += new System.EventHandler(this.SAGControlDebug_Load);
+            this.Load += new System.EventHandler(this.SAGControlDevices_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dgvSAGDevs)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.sAGDeviceViewModelBindingSource)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.dgvSAGMeasurePoints)).EndInit();

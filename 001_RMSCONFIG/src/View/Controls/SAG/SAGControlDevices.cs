@@ -49,7 +49,7 @@ namespace RMSCONFIG.View.Controls.SAG
         }
 
         #region General Functions
-        private void SAGControlDebug_Load(object sender, EventArgs e)
+        private void SAGControlDevices_Load(object sender, EventArgs e)
         {
             if (this.DesignMode)
             {
@@ -222,7 +222,7 @@ namespace RMSCONFIG.View.Controls.SAG
             zgc.GraphPane.AxisChange();
             zgc.Refresh();
         }
-        private void UpdateChartsVisiblity()
+        private void UpdateChartsVisibility()
         {
             List<long> activeCharts = new List<long>();
 
@@ -325,7 +325,7 @@ namespace RMSCONFIG.View.Controls.SAG
         }
         private void dgvSAGMeasurePoints_SelectionChanged(object sender, EventArgs e)
         {
-            UpdateChartsVisiblity();
+            UpdateChartsVisibility();
         }
         #endregion
 

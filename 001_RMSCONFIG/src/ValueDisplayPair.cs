@@ -3,12 +3,12 @@ namespace RMSCONFIG
     /// <summary>
     /// A value with its display text, for binding combo boxes (ValueMember "Value", DisplayMember "Display").
     /// </summary>
-    public class h<TValue, TDisplay>
+    public class ValueDisplayPair<TValue, TDisplay>
     {
         public TValue Value { get; private set; }
         public TDisplay Display { get; private set; }
 
-        public h(TValue value, TDisplay display)
+        public ValueDisplayPair(TValue value, TDisplay display)
         {
             Value = value;
             Display = display;
