@@ -185,13 +185,13 @@ namespace RMSCONFIG.Controller
             }
         }
         /// <summary>
-        /// Routing order matters: converter discovery answers first (DeviceID Converter or raw
-        /// value 248), then EthernetGatewayV1 firmware, and everything else goes to the Modbus
+        /// Routing order matters: converter discovery answers first (DeviceID Converter or
+        /// ConverterLegacy), then EthernetGatewayV1 firmware, and everything else goes to the Modbus
         /// controller.
         /// </summary>
         internal void AddFoundDevice(FoundDevice dev)
         {
-            if (dev.NetDiscoveryData is wDevicePortable.Driver.UdpDiscoveryAnswer && ((dev.NetDiscoveryData as wDevicePortable.Driver.UdpDiscoveryAnswer).DeviceID == wDevicePortable.Driver.Enums.DeviceType.Converter || (int)(dev.NetDiscoveryData as wDevicePortable.Driver.UdpDiscoveryAnswer).DeviceID == 248))
+            if (dev.NetDiscoveryData is wDevicePortable.Driver.UdpDiscoveryAnswer && ((dev.NetDiscoveryData as wDevicePortable.Driver.UdpDiscoveryAnswer).DeviceID == wDevicePortable.Driver.Enums.DeviceType.Converter || (dev.NetDiscoveryData as wDevicePortable.Driver.UdpDiscoveryAnswer).DeviceID == wDevicePortable.Driver.Enums.DeviceType.ConverterLegacy))
                 ConverterDeviceController.AddNewDevice(dev);
             else if (dev.Driver?.Identify?.FirmwareId == wDevicePortable.Driver.Enums.FirmwareID.EthernetGatewayV1)
                 StandaloneGatewayDeviceController.AddNewDevice(dev);

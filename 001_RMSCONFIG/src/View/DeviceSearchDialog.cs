@@ -335,7 +335,7 @@ namespace RMSCONFIG.View
             };
             // These two device IDs are not queried over Modbus. They are probed over HTTP instead,
             // and stay NetNotAvailable if the request fails or throws.
-            if (disc.DeviceID != wDevicePortable.Driver.Enums.DeviceType.Device_gRMS_3332 && (int)disc.DeviceID != 0xF8)
+            if (disc.DeviceID != wDevicePortable.Driver.Enums.DeviceType.Device_gRMS_3332 && disc.DeviceID != wDevicePortable.Driver.Enums.DeviceType.ConverterLegacy)
             {
                 if (fDev.Driver.ReadIdentify() == RoModbusProtocoll.Status.Succeeded)
                 {

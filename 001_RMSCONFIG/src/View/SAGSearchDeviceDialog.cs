@@ -195,8 +195,7 @@ namespace RMSCONFIG.View
 			// further input.
 			Task<ActionResult> task = new Task<ActionResult>(() =>
 			{
-				ActionResult r = this._Dev.SetEnableRespondPairingRequest(true);
-				return r;
+				return this._Dev.SetEnableRespondPairingRequest(true);
 			});
 			// The continuation runs on a pool thread, so the UI work in EndRfStep1 is marshalled
 			// back to the form's thread.

@@ -110,7 +110,7 @@ namespace RMSCONFIG.Model.Devices
 					{
 						var mtype = mt.Key;
 						// Values of type 0xFF are not added to the history.
-						if (mtype != (MeasurePointType)0xFF)
+						if (mtype != MeasurePointType.TYPE_NONE)
 						{
 							List<List<Tuple<DateTime, float>>> hist = null;
 							if (!_MeasureHistory.TryGetValue(mtype, out hist))
@@ -659,7 +659,7 @@ namespace RMSCONFIG.Model.Devices
 			var list = new List<ProbeCalculation>();
 			// Only these firmware IDs offer probe calculations; every other firmware gets an empty
 			// list.
-			switch ((FirmwareID)Identify.FirmwareId)
+			switch (Identify.FirmwareId)
 			{
 				case FirmwareID.MoistureProbe:
 				case FirmwareID.ATM_RMP:

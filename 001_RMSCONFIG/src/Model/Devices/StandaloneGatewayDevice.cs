@@ -485,9 +485,9 @@ namespace RMSCONFIG.Model.Devices
             }
 
             if (res == RoModbusProtocoll.Status.OK)
-                return (bool)ActionResult.OK();
+                return ActionResult.OK();
             else
-                return (bool)ActionResult.Failed(res);
+                return ActionResult.Failed(res);
         }
 
         private void UpdateDevices()

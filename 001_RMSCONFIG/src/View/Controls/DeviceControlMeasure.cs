@@ -111,12 +111,10 @@ namespace RMSCONFIG.View.Controls
         {
             // Charts updaten
             List<MeasurePointType> types = this._Dev.Measure.Values.Select((v) => v.ValueType).Distinct().ToList();
-            var ts = types;
-            var cs = this._TypeCharts.Keys.ToList();
             // Charts are rebuilt only when the distinct value types or their order change; both
             // lists keep first-appearance order, so a reordered type list also triggers a full
             // rebuild and drops all plotted points.
-            if (!ts.SequenceEqual(cs))
+            if (!types.SequenceEqual(this._TypeCharts.Keys.ToList()))
             {
                 // Typ-Charts neu erstellen
                 this.tlpCharts.Controls.Clear();
@@ -332,7 +330,7 @@ namespace RMSCONFIG.View.Controls
                 foreach (var p in tc.zgc.GraphPane.CurveList)
                 {
                     // Daten löschen, damit die Anzeige von Null an berechnet wird
-                    ((p.Points as PointPairList) as List<PointPair>).Clear();
+                    (p.Points as PointPairList).Clear();
                 }
             }
             this.UpdateView();

@@ -187,7 +187,7 @@ namespace RMSCONFIG.View.Controls
                 // Adds only samples past the current point count, so each update appends new
                 // readings instead of rebuilding the whole list.
                 while (pl.Count < rss.Count)
-                    pl.Add(rss[pl.Count].Item1.ToOADate(), (double)rss[pl.Count].Item2);
+                    pl.Add(rss[pl.Count].Item1.ToOADate(), rss[pl.Count].Item2);
             }
             else
             {

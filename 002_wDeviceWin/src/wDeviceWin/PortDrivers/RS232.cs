@@ -131,7 +131,7 @@ namespace wDeviceWin.PortDrivers
          {
             //Wenn RTS Handshake aktiv ist, wird die Timeout Zeit um die Sendezeit + Handshake overhead verlängert....
             //bits per char: start + Anz Datenbits + stop 
-            int overhead_ms = (int)Math.Ceiling(((float)((data.Length * (_Port.DataBits + (int)_Port.StopBits + 1)) / (float)_Port.BaudRate)) * 1100.0f);
+            int overhead_ms = (int)Math.Ceiling(((data.Length * (_Port.DataBits + (int)_Port.StopBits + 1)) / (float)_Port.BaudRate) * 1100.0f);
             _Port.WriteTimeout = overhead_ms; //ca 10% Overhead für RTS/CTS einrechnen....
          }
          else

@@ -124,9 +124,7 @@ namespace wDeviceWin.Tools
 
       public static string GetLogcat(string param)
       {
-         string ret = RunAdbCommand(string.Format("logcat -d {0}", param));
-
-         return ret;
+         return RunAdbCommand(string.Format("logcat -d {0}", param));
       }
 
       /// <summary>
@@ -171,7 +169,7 @@ namespace wDeviceWin.Tools
          if (e.Data != null)
          {
             // Each line gets a platform newline, so callers split on CR and LF.
-            _ProcOutString += e.Data.TrimEnd(new char[0]);
+            _ProcOutString += e.Data.TrimEnd();
             _ProcOutString += Environment.NewLine;
          }
       }

@@ -214,7 +214,7 @@ namespace RMSCONFIG.View.Controls.SAG
                     // at the ends, the old points would stay as they are.
                     while (points.Count < vmp.History.Count)
                     {
-                        points.Add(vmp.History[points.Count].Item1.ToOADate(), (double)vmp.History[points.Count].Item2);
+                        points.Add(vmp.History[points.Count].Item1.ToOADate(), vmp.History[points.Count].Item2);
                     }
                 }
             }
@@ -369,7 +369,7 @@ namespace RMSCONFIG.View.Controls.SAG
             this.zgc.GraphPane.IsFontsScaled = false;
             this.zgc.GraphPane.Title.IsVisible = false;
 
-            this.zgc.GraphPane.Chart.Fill = new Fill(Color.White, Color.FromArgb(255, 245, 245, 245), 45.0f);
+            this.zgc.GraphPane.Chart.Fill = new Fill(Color.White, Color.WhiteSmoke, 45.0f);
             this.zgc.GraphPane.Chart.Border.Width = 2;
             this.zgc.GraphPane.Margin.Top = this.zgc.GraphPane.Margin.Top * 1.5f;
 
@@ -426,7 +426,7 @@ namespace RMSCONFIG.View.Controls.SAG
                                         SymbolType.None);
 
             ret.Line.IsAntiAlias = true;
-            ret.Line.Width = 2;
+            ret.Line.Width = DeviceControlMeasure.DEF_LINE_WIDTH;
             ret.IsVisible = false;
 
             return ret;
