@@ -6,7 +6,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Job 21: ADBWrapper drives the adb program named in ADB_PATH (here a script that answers like adb).
+    /// ADBWrapper drives the adb program named in ADB_PATH (here a script that answers like adb).
     /// </summary>
     public class ADBWrapperTests
     {

@@ -17,7 +17,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Jobs 12, 14, 15, 16 and 18: the pages of a LAN logger's tab in the main window, clicked as a
+    /// The pages of a LAN logger's tab in the main window, clicked as a
     /// user clicks them, against a simulated device over TCP.
     /// </summary>
     public class DevicePagesTests

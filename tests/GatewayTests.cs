@@ -20,7 +20,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
    /// <summary>
-   /// Jobs 4 (gateway and converter routing), 19 and 20 (with the Modbus and SNMP tables) against in-process DeviceSim gateways and
+   /// Gateway and converter routing, the gateway's devices and its Modbus and SNMP tables, against in-process DeviceSim gateways and
    /// converters on 127.0.6.x, one address per test.
    /// </summary>
    public class GatewayTests

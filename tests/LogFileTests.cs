@@ -11,7 +11,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Job 2: a log saved as .csv by the log dialog opens again with File > Open.
+    /// A log saved as .csv by the log dialog opens again with File > Open.
     /// </summary>
     public class LogFileTests
     {

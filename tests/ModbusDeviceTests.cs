@@ -16,8 +16,8 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// A LAN logger in the main window: restored from the saved settings and polled (job 1), its
-    /// Measure page (job 13), and removed (job 7).
+    /// A LAN logger in the main window: restored from the saved settings and polled, its
+    /// Measure page, and removed.
     /// </summary>
     public class ModbusDeviceTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Jobs 8 and 10: Settings > Options and the update check at start.
+    /// Settings > Options and the update check at start.
     /// </summary>
     public class OptionsAndUpdateTests : IDisposable
     {

@@ -18,7 +18,7 @@ using static RMSCONFIG.Tests.OptionsAndUpdateTests;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Jobs 6, 7, 11, 14, 15, 16 and 17 over radio, with the bench's dongle and its radio loggers (DeviceSim).
+    /// Pairing, removal, recovery, properties, firmware update, log data, adjust and RSSI over radio, with the bench's dongle and its radio loggers (DeviceSim).
     /// Each test unpairs what it paired.
     /// </summary>
     public class RadioTests

@@ -15,7 +15,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Jobs 3, 4 and 5: local, network and manual search, started from the main window's menu.
+    /// Local, network and manual search, started from the main window's menu.
     /// </summary>
     public class SearchTests
     {

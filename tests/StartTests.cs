@@ -14,7 +14,7 @@ using Xunit;
 namespace RMSCONFIG.Tests
 {
     /// <summary>
-    /// Job 1: the program starts as AppStart does, and the next start finds what closing saved.
+    /// The program starts as AppStart does, and the next start finds what closing saved.
     /// </summary>
     public class StartTests
     {

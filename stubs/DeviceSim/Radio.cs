@@ -73,9 +73,8 @@ namespace DeviceSim
          _Nodes.AddRange(nodes);
          foreach (RfNode n in _Nodes.Where(n => n.Device != null))
          {
-            RfNode node = n;
-            n.Device.Writes[typeof(RfUnpairData)] = o => { node.Paired = false; return Status.OK; };
-            n.Device.Writes[typeof(FirmwareUpdateData_Rf_Init)] = o => { node.StartBootLoader(); return Status.OK; };
+            n.Device.Writes[typeof(RfUnpairData)] = o => { n.Paired = false; return Status.OK; };
+            n.Device.Writes[typeof(FirmwareUpdateData_Rf_Init)] = o => { n.StartBootLoader(); return Status.OK; };
          }
          var input = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
          var output = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
