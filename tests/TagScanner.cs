@@ -21,7 +21,7 @@ namespace RMSCONFIG.Tests
         public static IEnumerable<string> ProgramTags()
         {
             var tag = new Regex("\"((Common|Errors|Sentences|AuditTrailNames|NetVery)\\.[A-Za-z0-9_.-]+)\"");
-            return Directory.GetFiles(Path.Combine(RepoRoot(), "001_RMSCONFIG", "src"), "*.*", SearchOption.AllDirectories)
+            return Directory.GetFiles(Path.Combine(RepoRoot(), "RMSCONFIG", "src"), "*.*", SearchOption.AllDirectories)
                 .Where(f => f.EndsWith(".cs"))
                 .SelectMany(f => tag.Matches(File.ReadAllText(f)).Cast<Match>().Select(m => m.Groups[1].Value))
                 .Distinct();
