@@ -211,8 +211,8 @@ namespace RMSCONFIG.Tests
             {
                // the gateway's page in its tab, filled by the controller's polling
                var tabs = Find<TabControl>(form, "tcMain");
-               TestSetup.Wait(() => tabs.TabPages.ContainsKey("tpSAGDebug"));
-               tabs.SelectedTab = tabs.TabPages["tpSAGDebug"];
+               TestSetup.Wait(() => tabs.TabPages.ContainsKey("tpSAGDevices"));
+               tabs.SelectedTab = tabs.TabPages["tpSAGDevices"];
                var page = (SAGControlDevices)tabs.SelectedTab.Controls[0];
                TestSetup.Wait(() => Find<DataGridView>(page, "dgvSAGDevs").RowCount == 2);
 

@@ -45,8 +45,8 @@ namespace RMSCONFIG.View.Controls
             this.dcRSSI = new RMSCONFIG.View.Controls.DeviceControlRSSI();
             this.tpMeasDef = new System.Windows.Forms.TabPage();
             this.dcMeasDef = new RMSCONFIG.View.DebugControls.DeviceControlProbeMeasurementDefinition();
-            this.tpSAGDebug = new System.Windows.Forms.TabPage();
-            this.dcSagDebug = new RMSCONFIG.View.Controls.SAG.SAGControlDevices();
+            this.tpSAGDevices = new System.Windows.Forms.TabPage();
+            this.dcSagDevices = new RMSCONFIG.View.Controls.SAG.SAGControlDevices();
             this.tcMain.SuspendLayout();
             this.tpWebInterface.SuspendLayout();
             this.tpInfo.SuspendLayout();
@@ -56,7 +56,7 @@ namespace RMSCONFIG.View.Controls
             this.tpAdjust.SuspendLayout();
             this.tpRSSI.SuspendLayout();
             this.tpMeasDef.SuspendLayout();
-            this.tpSAGDebug.SuspendLayout();
+            this.tpSAGDevices.SuspendLayout();
             this.SuspendLayout();
             // 
             // tcMain
@@ -69,7 +69,7 @@ namespace RMSCONFIG.View.Controls
             this.tcMain.Controls.Add(this.tpAdjust);
             this.tcMain.Controls.Add(this.tpRSSI);
             this.tcMain.Controls.Add(this.tpMeasDef);
-            this.tcMain.Controls.Add(this.tpSAGDebug);
+            this.tcMain.Controls.Add(this.tpSAGDevices);
             this.tcMain.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tcMain.Location = new System.Drawing.Point(0, 0);
             this.tcMain.Multiline = true;
@@ -246,26 +246,26 @@ namespace RMSCONFIG.View.Controls
             this.dcMeasDef.Size = new System.Drawing.Size(786, 568);
             this.dcMeasDef.TabIndex = 0;
             // 
-            // tpSAGDebug
+            // tpSAGDevices
             // 
-            this.tpSAGDebug.Controls.Add(this.dcSagDebug);
-            this.tpSAGDebug.Location = new System.Drawing.Point(4, 22);
-            this.tpSAGDebug.Name = "tpSAGDebug";
-            this.tpSAGDebug.Padding = new System.Windows.Forms.Padding(3);
-            this.tpSAGDebug.Size = new System.Drawing.Size(792, 574);
-            this.tpSAGDebug.TabIndex = 8;
-            this.tpSAGDebug.Tag = "Common.Devices";
-            this.tpSAGDebug.Text = "xSAGDevices";
-            this.tpSAGDebug.UseVisualStyleBackColor = true;
+            this.tpSAGDevices.Controls.Add(this.dcSagDevices);
+            this.tpSAGDevices.Location = new System.Drawing.Point(4, 22);
+            this.tpSAGDevices.Name = "tpSAGDevices";
+            this.tpSAGDevices.Padding = new System.Windows.Forms.Padding(3);
+            this.tpSAGDevices.Size = new System.Drawing.Size(792, 574);
+            this.tpSAGDevices.TabIndex = 8;
+            this.tpSAGDevices.Tag = "Common.Devices";
+            this.tpSAGDevices.Text = "xSAGDevices";
+            this.tpSAGDevices.UseVisualStyleBackColor = true;
             // 
-            // dcSagDebug
+            // dcSagDevices
             // 
-            this.dcSagDebug.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.dcSagDebug.Font = new System.Drawing.Font("Segoe UI", 9F);
-            this.dcSagDebug.Location = new System.Drawing.Point(3, 3);
-            this.dcSagDebug.Name = "dcSagDebug";
-            this.dcSagDebug.Size = new System.Drawing.Size(786, 568);
-            this.dcSagDebug.TabIndex = 1;
+            this.dcSagDevices.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.dcSagDevices.Font = new System.Drawing.Font("Segoe UI", 9F);
+            this.dcSagDevices.Location = new System.Drawing.Point(3, 3);
+            this.dcSagDevices.Name = "dcSagDevices";
+            this.dcSagDevices.Size = new System.Drawing.Size(786, 568);
+            this.dcSagDevices.TabIndex = 1;
             // 
             // DeviceControl
             // 
@@ -284,7 +284,7 @@ namespace RMSCONFIG.View.Controls
             this.tpAdjust.ResumeLayout(false);
             this.tpRSSI.ResumeLayout(false);
             this.tpMeasDef.ResumeLayout(false);
-            this.tpSAGDebug.ResumeLayout(false);
+            this.tpSAGDevices.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }
@@ -308,7 +308,7 @@ namespace RMSCONFIG.View.Controls
         private DebugControls.DeviceControlProbeMeasurementDefinition dcMeasDef;
         private System.Windows.Forms.TabPage tpWebInterface;
         private DeviceControlWebInterface dcWebInterface;
-        private System.Windows.Forms.TabPage tpSAGDebug;
-        private SAG.SAGControlDevices dcSagDebug;
+        private System.Windows.Forms.TabPage tpSAGDevices;
+        private SAG.SAGControlDevices dcSagDevices;
     }
 }

@@ -29,7 +29,7 @@ namespace RMSCONFIG.View.Controls
 
             // For any other device type the cast yields null; its tab is then removed by
             // InitStandaloneGatewayPages.
-            dcSagDebug.SetDevice(d as StandaloneGatewayDevice);
+            dcSagDevices.SetDevice(d as StandaloneGatewayDevice);
         }
 
         private void DeviceControl_Load(object sender, EventArgs e)
@@ -190,13 +190,13 @@ namespace RMSCONFIG.View.Controls
                 sae = true;
             }
 
-            if (!sae && tcMain.TabPages.Contains(tpSAGDebug))
+            if (!sae && tcMain.TabPages.Contains(tpSAGDevices))
             {
-                tcMain.TabPages.Remove(tpSAGDebug);
+                tcMain.TabPages.Remove(tpSAGDevices);
             }
-            else if (sae && !tcMain.TabPages.Contains(tpSAGDebug))
+            else if (sae && !tcMain.TabPages.Contains(tpSAGDevices))
             {
-                tcMain.TabPages.Add(tpSAGDebug);
+                tcMain.TabPages.Add(tpSAGDevices);
             }
         }
 
