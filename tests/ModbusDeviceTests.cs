@@ -97,6 +97,29 @@ namespace RMSCONFIG.Tests
             });
         }
 
+        /// <summary>
+        /// The last tab goes while the focus is inside it; the tab before it is then the shown one.
+        /// </summary>
+        [Fact]
+        public void RemovedLastTabWithTheFocusLeavesTheOtherTabShown()
+        {
+            Run(SimDevice.LanLogger(4200004, "127.0.0.13"), "127.0.0.13", TestSetup.NewSettingsFile(), (form, dev) =>
+            {
+                var tabs = (TabControl)form.Controls.Find("tcMainDevices", true).Single();
+                tabs.SelectedIndex = 1;
+                form.ActiveControl = tabs.TabPages[1].Controls.Find("tcMain", true).Single();
+                TestSetup.ClickMenu(form, "xRemoveToolStripMenuItem");
+                TestSetup.Wait(() => tabs.TabCount == 1);
+                Assert.Same(dev, ((DeviceControl)tabs.SelectedTab.Controls[0]).Dev);
+                Assert.True(tabs.SelectedTab.Visible);
+            }, new ModbusSaveDevice()
+            {
+                PortTypeName = typeof(wDeviceWin.PortDrivers.TCP_AutoClose).AssemblyQualifiedName,
+                PortAddress = "127.0.0.14",
+                IdnFirmwareId = FirmwareID.LanLogger,
+            });
+        }
+
         static Delegate[] Handlers(Type owner, string evt, object instance)
         {
             var field = owner.GetField(evt, BindingFlags.NonPublic | (instance == null ? BindingFlags.Static : BindingFlags.Instance));

@@ -113,6 +113,9 @@ namespace RMSCONFIG.View
                         (baseDevice as RfDevice).IdentifyUpdated -= Dev_IdentifyUpdated;
                     }
 
+                    // The focus leaves the page first: under Mono, removing the page that holds it
+                    // moves it while the selected index still points past the last page.
+                    tcMainDevices.Select();
                     tcMainDevices.TabPages.Remove(tabPage);
                     tabPage.Dispose();
                     tcMainDevices.SelectedTab?.Show();
